@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class Entry : MonoBehaviour
+{  
+	void OnGUI()
+	{
+		if(GUI.Button(new Rect(150,100,500,100),"AnalyticsEntry"))
+		{
+			// Each button loads a scene by name; the name must match a scene in the build.
+			Application.LoadLevel("AnalyticsEntry");
+		}
+		
+		if (GUI.Button (new Rect (150, 300, 500, 100), "Push")) {
+			Application.LoadLevel ("PushDemo");	
+		}
+		
+		if (GUI.Button (new Rect (150, 500, 500, 100), "Social")) {
+			Application.LoadLevel ("SocialDemo");
+		}
+	}
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to BaseSkill.
+/// </summary>
+public class MonsterSkill : BaseSkill
+{
+
+}

@@ -1,0 +1,197 @@
+using Com.ObjectPool.Pool;
+using Com.ObjectPool.Pool.U3D;
+using DG.Tweening;
+using System.Linq;
+using UnityEngine;
+using ServerBase.Config;
+using System;
+
+/// <summary>
+/// Pooled magic projectile that homes on a target Transform. Restore tells the pool when it may be
+/// taken back.
+/// </summary>
+public class StaffAttack : BaseSkill, IAutoRestoreChecker
+{
+    private Rigidbody rigid = null;
+    private Vector3 startPosition;
+    private bool isMove = true;
+    private BasePlayer player;
+    private Transform target;
+    private PlayerReference playerReference;
+    private WeaponReference weaponReference;
+    private SkillReference skillReference;
+    private float bulletSpeed;
+    private float time;
+    private bool isAttack;
+    private bool isBowAttack;
+    private Vector3 targetPosition;
+    private bool isShooting;
+    private bool isCanRestore;
+    private bool isSkill;
+    public bool Restore { private set; get; }
+
+    void Awake()
+    {
+        rigid = transform.GetComponent<Rigidbody>();
+    }
+
+    /// <summary>
+    /// startPosition comes from the current transform, so the caller places the projectile first.
+    /// isSkill is always false here, so the first hit recalls it and grants power.
+    /// </summary>
+    public void Init(BasePlayer player, Transform target, PlayerReference playerReference, WeaponReference weaponReference, bool isBowAttack)
+    {
+        this.player = player;
+        this.target = target;
+        this.playerReference = playerReference;
+        this.weaponReference = weaponReference;
+        this.isBowAttack = isBowAttack;
+        int weaponGrade = PlayerSystem.GetWeaponGrade(weaponReference.ID);
+        var weaponGradeReference = GlobalConfig.GetWeaponGradeReference(weaponReference.ID, weaponGrade);
+        bulletSpeed = weaponGradeReference.BulletSpeed;
+        startPosition = transform.position;
+        isMove = true;
+        time = 0;
+        rigid.velocity = Vector3.zero;
+        rigid.angularVelocity = Vector3.zero;
+        isAttack = false;
+        isCanRestore = true;
+        isSkill = false;
+        Restore = false;
+    }
+
+    void Update()
+    {
+        time += Time.deltaTime;
+        // After 2 seconds it is parked at a fixed far point and marked for return, hit or not.
+        if (time > 2)
+        {
+            rigid.velocity = Vector3.zero;
+            rigid.angularVelocity = Vector3.zero;
+            transform.position = new Vector3(200, 200, 200);
+            Restore = true;
+        }
+        if (isMove)
+        {
+            if (isBowAttack)
+            {
+                targetPosition = target.position;
+                transform.LookAt(targetPosition);
+                // The nose-up tilt grows with launch distance and is clamped to 10 degrees; 2
+                // units gives 9.
+                float arcOffset = Mathf.Min(1, Vector3.Distance(startPosition, targetPosition) / 10f) * 45;
+                transform.rotation = transform.rotation * Quaternion.Euler(Mathf.Clamp(-arcOffset, -10, 10), 0, 0);
+
+                // Measured from the launch point, not the projectile. Flight stops once the target
+                // is within 0.5 of where it started.
+                float remainingDistance = Vector3.Distance(startPosition, target.position);
+                transform.Translate(Vector3.forward * Mathf.Min(bulletSpeed * Time.deltaTime, remainingDistance));
+
+                if (remainingDistance < 0.3F + 0.2F)
+                {
+                    isMove = false;
+                }
+            }
+            else if (isShooting)
+            {
+                transform.LookAt(targetPosition);
+            }
+        }
+
+    }
+
+    public void SetShooting()
+    {
+        isShooting = true;
+    }
+
+    private void OnCollisionEnter(Collision other)
+    {
+        if (isAttack) return;
+
+        if (other.gameObject.layer == 9 || other.gameObject.layer == 12)
+        {
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Self)
+            {
+                AudioManager.GetInstance().SoundPlay("PlayerStaffHit");
+                SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
+            }
+            if (!isSkill)
+            {
+                isAttack = true;
+                transform.position = Vector3.zero;
+                transform.localEulerAngles = Vector3.zero;
+                rigid.velocity = Vector3.zero;
+                rigid.angularVelocity = Vector3.zero;
+            }
+            var monster = other.gameObject.GetComponent<BaseMonster>();
+            int damage = 0;
+            int damageLevel = PlayerSystem.GetDamageLevel();
+            var weaponLevelReference = GlobalConfig.GetWeaponLevelReference(weaponReference.ID, damageLevel);
+            int weaponGrade = PlayerSystem.GetWeaponGrade(weaponReference.ID);
+            var weaponGradeReference = GlobalConfig.GetWeaponGradeReference(weaponReference.ID, weaponGrade);
+            Define.BloodType type = Define.BloodType.Normal;
+
+            damage = weaponLevelReference.Attack + weaponGradeReference.Attack;
+            float buffAttack = 0;
+            for (int i = 0; i < PlayerSystem.SelectBuffItems.Count; i++)
+            {
+                BuffItem item = PlayerSystem.SelectBuffItems[i];
+                if (item.Reference.BuffType == (int)Define.BuffType.Attack)
+                {
+                    // BuffValue is per mille of base damage, and buffs add up: base 50 with two
+                    // buffs of 100 adds 10.
+                    buffAttack += ((float)damage * item.Reference.BuffValue / 1000F);
+                }
+
+            }
+            damage += Convert.ToInt32(buffAttack);
+
+            if (isBowAttack)
+            {
+                // Range(0, 101) gives 0 to 100, and rates are in tenths of a percent. A total of
+                // 200 crits on 20 of 101 rolls. A crit doubles the buffed damage.
+                if (UnityEngine.Random.Range(0, 101) < (weaponLevelReference.CritRate + weaponGradeReference.CritRate + player.BuffCritical) / 10f)
+                {
+                    type = Define.BloodType.Crit;
+                    damage *= 2;
+                }
+                else
+                {
+                    type = Define.BloodType.Normal;
+                }
+            }
+            else
+            {
+                damage = Convert.ToInt32(((float)damage * skillReference.AttackPercent / 1000F));
+            }
+
+            var contact = other.contacts[0];
+            Quaternion rotation = Quaternion.FromToRotation(Vector3.up, contact.normal);
+            var point = contact.point;
+            MonsterSystem.OnAttacked(monster, player, damage, point, type);
+            switch (playerReference.PlayerType)
+            {
+                case (int)Define.PlayerType.Self:
+                    if (!isSkill)
+                        PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
+                    break;
+                case (int)Define.PlayerType.Friend:
+
+                    if (!isSkill)
+                        PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);
+                    break;
+            }
+
+            if (isCanRestore)
+            {
+                rigid.velocity = Vector3.zero;
+                rigid.angularVelocity = Vector3.zero;
+                transform.position = new Vector3(200, 200, 200);
+                Restore = true;
+            }
+
+        }
+
+    }
+}
