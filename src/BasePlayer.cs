@@ -1,9 +1,4 @@
-using CutscenePlayer;
 using ServerBase.Config;
-using ServerBase.Data;
-using ServerBase.Net;
-using ServerBase.Net.Protocol;
-using ServerBase.System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -145,7 +145,7 @@ public class BowArrow : BaseSkill, IAutoRestoreChecker
 
         if (other.gameObject.layer == 9 || other.gameObject.layer == 12)
         {
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Self)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 AudioManager.GetInstance().SoundPlay("PlayerBowArrowHit");
                 SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
@@ -212,11 +212,11 @@ public class BowArrow : BaseSkill, IAutoRestoreChecker
             // of it for a friend.
             switch (playerReference.PlayerType)
             {
-                case (int)Define.PlayerType.Self:
+                case (int)Define.PlayerType.Player:
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
                     break;
-                case (int)Define.PlayerType.Friend:
+                case (int)Define.PlayerType.Robot:
 
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);

@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using ServerBase.Config;
 using Com.ObjectPool.Pool;
-using CustomObject;
 
 /// <summary>
 /// Chest enemy driven from FixedUpdate. Each SkillTimeCycle it rolls a skill by HP percent. Restore

@@ -1,9 +1,5 @@
 using DG.Tweening;
 using ServerBase.Config;
-using ServerBase.Data;
-using ServerBase.Net;
-using ServerBase.Net.Protocol;
-using ServerBase.System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

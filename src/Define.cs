@@ -63,6 +63,13 @@ public class Define
     public static float RedPointSpeed = 2.5f;
     public static float ShowSkipButtonTime = 2;
 
+    /// <summary>
+    /// Analytics key prefixes, followed by the stage and wave or weapon like GameManager's
+    /// "Pass_Level": stage 3, wave 2 gives "Failed_Level3_2".
+    /// </summary>
+    public const string Failed_Level = "Failed_Level";
+    public const string Revive_Level = "Revive_Level";
+
 
     /// <summary>
     /// Enum members take ordinal values from 0. Append new ones at the end, because inserting one

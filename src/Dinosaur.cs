@@ -177,13 +177,13 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Assemble&& isPlayedDead == false)
+            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDinosaur&& isPlayedDead == false)
             {
                 isAttacked = true;
                 direction = player.transform.forward;
                 SetAnimator(Define.MonsterState.Idle);
             }
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Leader)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 // During artifact time with Monster_HP on, the shown number is 6x, but a
                 // non-minion loses only 2x. For example, attack 10 shows 60 and the boss loses 20.
@@ -195,7 +195,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         tempAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Assemble)
+                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
                         }
@@ -221,11 +221,11 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(position);
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Boss)
+            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Assemble && player.playerReference.PlayerType == (int)Define.PlayerType.Leader && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -240,7 +240,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Leader)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 int tempAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -248,7 +248,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         tempAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Assemble)
+                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
                         }
@@ -275,11 +275,11 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             // Skill hits carry no position, so the bleed is placed 3 units above the pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-            if (monsterReference.MonsterType == (byte)Define.MonsterType.Boss)
+            if (monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Assemble && player.playerReference.PlayerType == (int)Define.PlayerType.Leader && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -311,7 +311,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         }
         switch (monsterReference.MonsterType)
         {
-            case (byte)Define.MonsterType.Assemble:
+            case (byte)Define.MonsterType.SmallDinosaur:
                 // The texture is loaded once per object and kept when the object is reused from
                 // the pool.
                 if (texture == null)
@@ -330,7 +330,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 Global.SetMaterialRenderingMode(tongue, Define.RenderingMode.Opaque);
                 tongue.color = new Color(tongue.color.r, tongue.color.g, tongue.color.b, 1);
                 break;
-            case (byte)Define.MonsterType.Boss:
+            case (byte)Define.MonsterType.Dinosaur:
                 if (texture == null)
                 {
                     texture = Resources.Load<Texture>($"Models/Dinosaur/Textures/Dinosaur");
@@ -345,7 +345,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         // below needs the list to be non-empty.
         monsterSkillList = GlobalConfig.GetMonsterSkillListByID(reference.ID, ((float)currentHp / (float)hp) * 100);
         gameObject.name = reference.Model + reference.ID;
-        if (PlayerSystem.Stage == (int)Define.Stage.AIStage)
+        if (PlayerSystem.Stage == 0)
         {
             // Random.Range with int arguments returns an int and excludes the maximum, so rx is
             // one of -3..2 and rz is 4 or 5.
@@ -396,7 +396,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.Assemble:
+                case (int)Define.MonsterType.SmallDinosaur:
                     if (PlayerSystem.IsCompleteTouchScreenMovePlayer == false)
                     {
                         return;
@@ -406,7 +406,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         return;
                     }
                     break;
-                case (int)Define.MonsterType.Boss:
+                case (int)Define.MonsterType.Dinosaur:
                     if (PlayerSystem.IsCanNoviceGuideBossAction == false)
                     {
                         return;
@@ -423,7 +423,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
         // Knockback is checked before death, so a minion hit down to 0 HP is pushed back first and
         // its death runs on the next tick.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Leader && monsterReference.MonsterType == (int)Define.MonsterType.Assemble && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallDinosaur && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);
@@ -459,7 +459,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (byte)Define.MonsterType.Assemble:
+                    case (byte)Define.MonsterType.SmallDinosaur:
 
 
                         // The minion fades at 0.5 s, starts sinking at 1 s, and reports Restore
@@ -468,7 +468,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         Invoke("Disappear", 1);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (byte)Define.MonsterType.Boss:
+                    case (byte)Define.MonsterType.Dinosaur:
                         AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
                         break;
                     default:
@@ -1007,7 +1007,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2);
-        if (monsterReference.MonsterType == (byte)Define.MonsterType.Boss)
+        if (monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
         {
             PlayerSystem.OnShakeCamera();
         }

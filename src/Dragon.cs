@@ -109,13 +109,13 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   /// </summary>
   private void MonsterSystem_EventAttackPlayer(int skillType, int index) {
     switch (skillType) {
-      case (int)Define.MonsterSkill.SummonMeteorites:
+      case (int)Define.SkillType.SummonMeteorites:
         if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
           meteoriteRedCircles[index].CheckRestore();
           AttackPlayers(meteoritesPosition[index]);
         }
         break;
-      case (int)Define.MonsterSkill.ShootFireballs:
+      case (int)Define.SkillType.ShootFireballs:
         if (fireballRedCircles != null && index < fireballRedCircles.Count) {
           fireballRedCircles[index].CheckRestore();
           AttackPlayers(fireballsPosition[index]);
@@ -151,22 +151,22 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   private void MonsterSystem_EventAttacked(BaseMonster monster, BasePlayer player, int attack, Vector3 position, Define.BloodType bloodType) {
     if (monster == this) {
       this.player = player;
-      // A living Boss is knocked back along the attacker's facing. The move itself happens in the
-      // next FixedUpdate.
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Boss && !isPlayedDead) {
+      // A living SmallDragon is knocked back along the attacker's facing. The move itself happens
+      // in the next FixedUpdate.
+      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && !isPlayedDead) {
         isAttacked = true;
         direction = player.transform.forward;
         SetAnimator(Define.MonsterState.Idle);
       }
       if (player.playerReference.PlayerType == (int)Define.PlayerType.Player) {
         int changedAttack = attack;
-        // The artifact multiplies damage. With Monster_HP the shown number is ×6, but only a Boss
-        // takes ×6 and others take ×2. Without it, both the shown and the taken damage are ×10.
-        // For example, 100 against a non-boss with Monster_HP shows 600 and removes 200.
+        // The artifact multiplies damage. With Monster_HP the shown number is ×6, but only a
+        // SmallDragon takes ×6 and others take ×2. Without it, both the shown and the taken damage
+        // are ×10. For example, 100 against a Dragon with Monster_HP shows 600 and removes 200.
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
             changedAttack = attack * 6;
-            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.Boss ? attack * 6 : attack * 2;
+            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
@@ -183,13 +183,13 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       }
 
       BleedFactory.Instance.CreateBleed(position);
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.TeamBoss) {
+      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Dragon) {
         MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
       }
 
-      // When a player's hit leaves a Boss at zero HP, it counts toward the daily mission.
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Boss && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
-        PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Boss);
+      // When a player's hit leaves a SmallDragon at zero HP, it counts toward the daily mission.
+      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+        PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
       StartCoroutine(ChangeMeshColor());
@@ -203,7 +203,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
             changedAttack = attack * 6;
-            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.Boss ? attack * 6 : attack * 2;
+            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
@@ -219,12 +219,12 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       }
       // Skill hits carry no hit point, so the bleed effect appears 3 units above the pivot.
       BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-      if (monsterReference.MonsterType == (int)Define.MonsterType.TeamBoss) {
+      if (monsterReference.MonsterType == (int)Define.MonsterType.Dragon) {
         MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
       }
 
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Boss && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
-        PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Boss);
+      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+        PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
       StartCoroutine(ChangeMeshColor());
@@ -265,9 +265,9 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
 
     int monsterType = monsterReference.MonsterType;
     switch (monsterType) {
-      // A Boss fades to zero alpha in Fade mode when it dies. This makes it opaque and fully
+      // A SmallDragon fades to zero alpha in Fade mode when it dies. This makes it opaque and fully
       // visible again when it is reused.
-      case (int)Define.MonsterType.Boss:
+      case (int)Define.MonsterType.SmallDragon:
         for (int i = 0; i < skinnedMeshRenderer.materials.Length; i++) {
           Material material = skinnedMeshRenderer.materials[i];
           Global.SetMaterialRenderingMode(material, Define.RenderingMode.Opaque);
@@ -313,7 +313,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     
     // The knockback doubles the stored facing and tweens the dragon that far over
     // MonsterRepelTime. A unit forward gives 2 units. The rest of this step is skipped.
-    if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.Boss && isAttacked) {
+    if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && isAttacked) {
       isAttacked = false;
       SetAnimatorState(Define.MonsterState.Idle);
       direction *= 2f;
@@ -323,7 +323,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     }
 
     // isPlayedDead makes this run once. It withdraws every warning circle, leaves
-    // MonsterSystem.Monsters, and for a Boss fades at 0.5 s and sinks at 1 s.
+    // MonsterSystem.Monsters, and for a SmallDragon fades at 0.5 s and sinks at 1 s.
     if (currentHp <= 0) {
       if (!isPlayedDead) {
         isPlayedDead = true;
@@ -340,11 +340,11 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         MonsterSystem.Monsters.Remove(this);
         int monsterType = monsterReference.MonsterType;
         switch (monsterType) {
-          case (int)Define.MonsterType.Boss:
+          case (int)Define.MonsterType.SmallDragon:
             Invoke("Disappear", 1f);
             Invoke("Transparent", 0.5f);
             break;
-          case (int)Define.MonsterType.TeamBoss:
+          case (int)Define.MonsterType.Dragon:
             AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
             break;
         }
@@ -375,20 +375,20 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       skillReference = GlobalConfig.GetSkillReference(monsterSkillReference.SkillID);
       float posX = 0, posZ = 0;
       switch (skillReference.SkillType) {
-        case (int)Define.MonsterSkill.PursueTarget:
+        case (int)Define.SkillType.PursueTarget:
           targetPlayer = PlayerSystem.GetPlayer();
           targetPosition = targetPlayer.transform.position;
           isRotateToTargetDirection = true;
           switch (monsterReference.MonsterType) {
-            case (int)Define.MonsterType.Boss:
+            case (int)Define.MonsterType.SmallDragon:
               SetAnimatorState(Define.MonsterState.Fly);
               break;
-            case (int)Define.MonsterType.TeamBoss:
+            case (int)Define.MonsterType.Dragon:
               SetAnimatorState(Define.MonsterState.Walk);
               break;
           }
           break;
-        case (int)Define.MonsterSkill.SummonMeteorites:
+        case (int)Define.SkillType.SummonMeteorites:
           isCanCountdown = true;
           SetAnimator(Define.MonsterState.SummonMeteorites);
           meteoritesPosition.Clear();
@@ -415,17 +415,17 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
             MonsterSystem.OnMeteoriteRedCircleExpand(i);
           }
           break;
-        case (int)Define.MonsterSkill.Strike:
+        case (int)Define.SkillType.Strike:
           targetPlayer = PlayerSystem.GetRandomPlayer();
 
           if (targetPlayer != null) {
             targetPosition = targetPlayer.transform.position;
             isRotateToTargetDirection = true;
             switch (monsterReference.MonsterType) {
-              case (int)Define.MonsterType.Boss:
+              case (int)Define.MonsterType.SmallDragon:
                 SetAnimatorState(Define.MonsterState.Fly);
                 break;
-              case (int)Define.MonsterType.TeamBoss:
+              case (int)Define.MonsterType.Dragon:
                 SetAnimatorState(Define.MonsterState.Walk);
                 break;
             }
@@ -437,7 +437,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
             SetAnimatorState(Define.MonsterState.Idle);
           }
           break;
-        case (int)Define.MonsterSkill.ShootFireballs:
+        case (int)Define.SkillType.ShootFireballs:
           targetPlayer = PlayerSystem.Player;
           // Fireballs are used only when the player is within Range. Otherwise the skill is
           // rerolled at once.
@@ -503,15 +503,15 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       isCanCountdown = true;
       time = 0;
       switch (skillReference.SkillType) {
-        case (int)Define.MonsterSkill.PursueTarget:
+        case (int)Define.SkillType.PursueTarget:
           isPursueTarget = true;
           SetAnimator(Define.MonsterState.Walk);
           break;
-        case (int)Define.MonsterSkill.Strike:
+        case (int)Define.SkillType.Strike:
           isAttack = true;
           SetAnimator(Define.MonsterState.Walk);
           break;
-        case (int)Define.MonsterSkill.ShootFireballs:
+        case (int)Define.SkillType.ShootFireballs:
           isShootFireballs = true;
           SetAnimator(Define.MonsterState.ShootFireballs);
           break;
@@ -572,12 +572,12 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     }
     else {
       switch (monsterReference.MonsterType) {
-        case (int)Define.MonsterType.Boss:
+        case (int)Define.MonsterType.SmallDragon:
           if (monsterState != Define.MonsterState.Fly) {
             SetAnimator(Define.MonsterState.Fly);
           }
           break;
-        case (int)Define.MonsterType.TeamBoss:
+        case (int)Define.MonsterType.Dragon:
           if (monsterState != Define.MonsterState.Walk) {
             SetAnimator(Define.MonsterState.Walk);
           }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ServerBase.Config;
-using ServerBase.Model;
 using DG.Tweening;
 using UnityEngine.Events;
 using Com.ObjectPool.Pool;

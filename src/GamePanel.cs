@@ -1,6 +1,4 @@
 using DG.Tweening;
-using Joypac;
-using Joypac.GameLogic;
 using ServerBase.Config;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -83,7 +81,7 @@ public class GamePanel : UIPanelBehaviour
         if (PlayerSystem.IsOneArtifact == 1)
         {
             Btn_Artifact.gameObject.SetActive(true);
-            JoypacManager.Instance.ImpressionLogEventByJoypac("Legend");
+            GarvotroManager.Instance.ImpressionLogEventByGarvotro("Legend");
         }
 
         SetLanguage();
@@ -116,7 +114,7 @@ public class GamePanel : UIPanelBehaviour
         // via SetUpdate(true), so it keeps moving even while Time.timeScale is 0. OnClickArtifact
         // sets timeScale back to 1 on this path.
         Btn_Artifact.gameObject.SetActive(true);
-        JoypacManager.Instance.ImpressionLogEventByJoypac("Legend");
+        GarvotroManager.Instance.ImpressionLogEventByGarvotro("Legend");
         Artifact_Panel.SetActive(true);
         Txt_Artifact_Title.gameObject.SetActive(true);
         Img_Finger.gameObject.SetActive(true);
@@ -380,7 +378,7 @@ public class GamePanel : UIPanelBehaviour
                 PlayerSystem.ArtifactTime = 0;
                 Player.Instance.SwitchArtifactEnd();
                 Btn_Artifact.gameObject.SetActive(true);
-                JoypacManager.Instance.ImpressionLogEventByJoypac("Legend");
+                GarvotroManager.Instance.ImpressionLogEventByGarvotro("Legend");
                 Img_ArtifactTime.transform.parent.gameObject.SetActive(false);
                 Player.Instance.SetAnimator(Define.PlayerState.Idle);
                 PlayerSystem.OnRefreshJudgePlayerState();
@@ -435,7 +433,7 @@ public class GamePanel : UIPanelBehaviour
         }
         else
         {
-            JoypacManager.Instance.PlayRewardAd("Legend", OnWatchArtifact);
+            GarvotroManager.Instance.PlayRewardAd("Legend", OnWatchArtifact);
         }
     }
 

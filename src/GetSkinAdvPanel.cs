@@ -1,6 +1,4 @@
 using DG.Tweening;
-using Joypac;
-using Joypac.GameLogic;
 using ServerBase.Config;
 using System.Collections.Generic;
 using System.Text;
@@ -58,7 +56,7 @@ public class GetSkinAdvPanel : UIPanelBehaviour
 
     protected override void OnShow(params object[] args)
     {
-        JoypacManager.Instance.ImpressionLogEventByJoypac("Levelskin");
+        GarvotroManager.Instance.ImpressionLogEventByGarvotro("Levelskin");
         PlayerSystem.IsSkinUI = true;
         SetLanguage();
         SetContent();
@@ -141,7 +139,7 @@ public class GetSkinAdvPanel : UIPanelBehaviour
     private void OnClickAdv()
     {
         //观看视频
-        JoypacManager.Instance.PlayRewardAd("Levelskin", OnWatchVideoFinished);
+        GarvotroManager.Instance.PlayRewardAd("Levelskin", OnWatchVideoFinished);
     }
 
     /// <summary>
@@ -149,7 +147,7 @@ public class GetSkinAdvPanel : UIPanelBehaviour
     /// </summary>
     private void OnWatchVideoFinished()
     {
-        JoypacAnalyticsManager.Instance.LogEventToken("");
+        GarvotroAnalyticsManager.Instance.LogEventToken("");
         // The skin is granted, refreshed and selected before the panel closes. RefreshGetSkin runs
         // last and still reads this panel's skinId.
         PlayerSystem.SetSkin(skinId, true);

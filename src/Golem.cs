@@ -3,6 +3,7 @@ using DG.Tweening;
 using ServerBase.Config;
 using System.Collections;
 using UnityEngine;
+using static Define;
 
 /// <summary>
 /// Enemy driven by timed skills drawn from its config by remaining HP percent. The pool reclaims it
@@ -49,7 +50,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     case "Attack":
                         AddAnimationEvent(animationClip.name, "OnAttack", animationClip.length * 0.6f);
                         AddAnimationEvent(animationClip.name, "SkillEndToIdel", animationClip.length);
-                        if (monsterReference.MonsterType == (int)MonsterType.Boss)
+                        if (monsterReference.MonsterType == (int)MonsterType.Golem)
                         {
                             // The Attack clip is shared, so this event, once added, fires for
                             // every golem using the clip.
@@ -166,7 +167,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (monster.monsterReference.MonsterType == (int)MonsterType.Normal)
+            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
             {
                 // Knockback is only flagged here. FixedUpdate applies it, and only to normal
                 // golems that have not started dying.
@@ -177,7 +178,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     SetAnimator(Define.MonsterState.Idle);
                 }
             }
-            if (player.playerReference.PlayerType == (int)PlayerTypes.Player)
+            if (player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 int _attack = attack;
                 // While an artifact is active, _attack is the number shown and attack is what is
@@ -188,7 +189,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         _attack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)MonsterType.Normal)
+                        if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
                         {
                             attack *= 6;
                         }
@@ -213,12 +214,12 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(position);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.Boss)
+            if (monster.monsterReference.MonsterType == (int)MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.Normal && player.playerReference.PlayerType == (int)PlayerTypes.Player)
+            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 if (currentHp <= 0)
-                    PlayerSystem.SetDailyMission((int)DailyMissionType.KillMonster);
+                    PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
             }
 
             // Each hit starts its own flash, so overlapping hits can run several flash coroutines
@@ -236,7 +237,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)PlayerTypes.Player)
+            if (player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 int _attack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -244,7 +245,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         _attack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)MonsterType.Normal)
+                        if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
                         {
                             attack *= 6;
                         }
@@ -268,12 +269,12 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
-            if (monsterReference.MonsterType == (int)MonsterType.Boss)
+            if (monsterReference.MonsterType == (int)MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.Normal && player.playerReference.PlayerType == (int)PlayerTypes.Player)
+            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 if (currentHp <= 0)
-                    PlayerSystem.SetDailyMission((int)DailyMissionType.KillMonster);
+                    PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
             }
 
             StartCoroutine(ChangeMeshColor());
@@ -319,7 +320,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         {
             // A pooled normal golem may still be faded from its last death, so it is made opaque
             // again at full alpha.
-            case (int)MonsterType.Normal:
+            case (int)MonsterType.SmallGolem:
                 for (int i = 0; i < skinnedMeshRenderer.materials.Length; i++)
                 {
                     Material material = skinnedMeshRenderer.materials[i];
@@ -362,9 +363,9 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         // Inside FixedUpdate, Unity's Time.deltaTime returns the fixed step.
         time += Time.deltaTime;
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
-        if (player != null && player.playerReference.PlayerType == (int)PlayerTypes.Player)
+        if (player != null && player.playerReference.PlayerType == (int)PlayerType.Player)
         {
-            if (monsterReference.MonsterType == (int)MonsterType.Normal)
+            if (monsterReference.MonsterType == (int)MonsterType.SmallGolem)
             {
                 // Knockback pushes the golem 2 units along the attacker's facing over
                 // Define.MonsterRepelTime. It uses up this step, so no skill logic runs.
@@ -398,13 +399,13 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (int)MonsterType.Normal:
+                    case (int)MonsterType.SmallGolem:
                         // Fade starts at 0.5 s and the sink at 1 s, so the body is half faded when
                         // it starts going down.
                         Invoke("Disappear", 1f);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (int)MonsterType.Boss:
+                    case (int)MonsterType.Golem:
                         AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
                         break;
                 }
@@ -456,7 +457,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
 
                 switch (skillReference.SkillType)
                 {
-                    case (int)SkillType.ClosePlayer:
+                    case (int)SkillType.Attack:
                         targetPlayer = PlayerSystem.GetRandomPlayer();
                         if (targetPlayer != null)
                         {
@@ -473,7 +474,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         break;
-                    case (int)SkillType.NearestDistancePlayer:
+                    case (int)SkillType.PursueTarget:
                         targetPlayer = PlayerSystem.GetPlayer();
                         targetPosition = targetPlayer.transform.position;
                         isRotateToTargetDirection = true;
@@ -555,11 +556,11 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             time = 0f;
             switch (skillReference.SkillType)
             {
-                case (int)SkillType.NearestDistancePlayer:
+                case (int)SkillType.PursueTarget:
                     isPursueTarget = true;
                     SetAnimator(Define.MonsterState.Walk);
                     break;
-                case (int)SkillType.ClosePlayer:
+                case (int)SkillType.Attack:
                     isAttack = true;
                     SetAnimator(Define.MonsterState.Walk);
                     break;
@@ -775,7 +776,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2f);
-        if (monsterReference.MonsterType == (int)MonsterType.Boss)
+        if (monsterReference.MonsterType == (int)MonsterType.Golem)
             PlayerSystem.OnShakeCamera();
         AttackPlayers(transform.position);
 

@@ -967,7 +967,7 @@ public class MainPanel : UIPanelBehaviour
     /// </summary>
     private void LightgameChannal_adCallBack(ADEventArgs au)
     {
-        if (au.type == ADState.RewardedVideo && au.code == ADCode.CloseWithSucceed)
+        if (au.type == ADType.Video && au.code == ADCode.CloseWithSucceed)
         {
             switch (PlayerSystem.RewardType)
             {

@@ -98,7 +98,7 @@ public class NewSkinPanel : UIPanelBehaviour
     {
         // Continue only for a video ad that closed successfully and only when the pending reward
         // belongs to this panel.
-        if (au.type != AdType.AD_TYPE_VIDEO || au.code != ADCode.CloseWithSucceed)
+        if (au.type != ADType.Video || au.code != ADCode.CloseWithSucceed)
         {
             return;
         }

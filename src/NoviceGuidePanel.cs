@@ -230,11 +230,11 @@ public class NoviceGuidePanel : UIPanelBehaviour
                     upgradeButton.gameObject.SetActive(false);
                     upgradeConsume.gameObject.SetActive(false);
                     changeWeaponButton.gameObject.SetActive(false);
-                    weapons.SetSprite("Main", "Frame1", true);
+                    Global.SetSprite(weapons, "Main", "Frame1", true);
                     weaponsText.transform.localPosition = new Vector3(-240, weaponsPositionY, 0);
                     weaponsText.color = new Color(1, 1, 1, 1);
                     weaponsText.transform.localPosition = new Vector3(0, 44, 0);
-                    weaponsImage.SetSprite("Main", "WeaponsDepot", true);
+                    Global.SetSprite(weaponsImage, "Main", "WeaponsDepot", true);
                     weaponsImage.transform.localPosition = new Vector3(0, -16, 0);
                     SystemLanguage language = PlayerSystem.Language;
                     if (language == SystemLanguage.ChineseSimplified || language == SystemLanguage.ChineseTraditional)

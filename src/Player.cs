@@ -204,7 +204,7 @@ public class Player : BasePlayer
     void DartAttackShow() {
         // dartShowHide is assigned only for weapon ID 3, so DartAttackHide below also needs that
         // weapon.
-        if (weaponReference.WeaponType == (int)WeaponType.限定暗器) {
+        if (weaponReference.WeaponType == (int)WeaponType.Dart) {
             dartShowHide.SetActive(true);
         }
 
@@ -511,19 +511,19 @@ public class Player : BasePlayer
         BuffAttackSpeedTime = 0;
         for (int i = 0; i < PlayerSystem.SelectBuffItems.Count; i++) {
             var item = PlayerSystem.SelectBuffItems[i];
-            switch ((BuffType)item.Reference.BuffType) {
-                case BuffType.加速击打:
+            switch (item.Reference.BuffType) {
+                case BuffType.AttackSpeed:
                     // This counts stacked attack-speed buffs. The attack selection handles 0, 1
                     // and 2, and any other value leaves the current animation unchanged.
                     BuffAttackSpeedTime++;
                     break;
-                case BuffType.全物理暴击:
+                case BuffType.Critical:
                     BuffCritical = item.Reference.BuffValue;
                     break;
-                case BuffType.移动速度:
+                case BuffType.Motility:
                     BuffMotility = item.Reference.BuffValue;
                     break;
-                case BuffType.生命恢复:
+                case BuffType.Recover:
                     ServerBase.Config.LevelReference levelReference = GlobalConfig.GetLevelReference(PlayerSystem.EnergyLevel);
                     // Regen per tick is BuffValue thousandths of the energy level's Energy. For
                     // example, 2000 * 5 / 1000 = 10 extra HP on every 0.1 s tick in FixedUpdate.
@@ -1063,7 +1063,7 @@ public class Player : BasePlayer
 
         GameObject effect = null;
         switch (skillReference.SkillType) {
-            case (int)SkillType.弓箭攻击:
+            case (int)SkillType.ArrowRain:
                 if (playerState != PlayerState.BowSkill) {
                     // 设置角色动画状态
                     SetAnimator(PlayerState.BowSkill);
@@ -1071,7 +1071,7 @@ public class Player : BasePlayer
                 AudioManager.GetInstance().SoundPlay("PlayerBowSkill");
                 PlayerSystem.SetDailyMission(6);
                 break;
-            case (int)SkillType.暗器扇形攻击:
+            case (int)SkillType.Dart:
                 if (playerState != PlayerState.DartSkillAttack) {
                     // 设置角色动画状态
                     SetAnimator(PlayerState.DartSkillAttack);
@@ -1079,7 +1079,7 @@ public class Player : BasePlayer
                 AudioManager.GetInstance().SoundPlay("PlayerDartSkill");
                 PlayerSystem.SetDailyMission(6);
                 break;
-            case (int)SkillType.爆炸攻击:
+            case (int)SkillType.Staff:
                 // Normal attacks in FixedUpdate stay blocked until the animation's end event sets
                 // isReleaseSkillComplete again.
                 isReleaseSkillComplete = false;
@@ -1103,7 +1103,7 @@ public class Player : BasePlayer
                 PlayerSkill skill1 = effect.AddComponent<PlayerSkill>();
                 skill1.SetWeaponReference(this, weaponReference, weaponGradeReference, skillReference, true);
                 break;
-            case (int)SkillType.重斧攻击:
+            case (int)SkillType.Axe:
                 isReleaseSkillComplete = false;
                 PlayerSystem.IsChangeRun = false; // 防止其他地方中断idle动画
                 if (playerState != PlayerState.AxeAttackSkill) {
@@ -1115,7 +1115,7 @@ public class Player : BasePlayer
 
                 PlayerSystem.SetDailyMission(5);
                 break;
-            case (int)SkillType.矛突袭斩击:
+            case (int)SkillType.Spear:
                 // Joystick input is ignored until OnSpareSkillEndRun or OnStaffSkillEnd clears
                 // isStopRun.
                 isStopRun = true;
@@ -1131,7 +1131,7 @@ public class Player : BasePlayer
 
                 PlayerSystem.SetDailyMission(5);
                 break;
-            case (int)SkillType.剑光:
+            case (int)SkillType.Whirlwind:
                 isReleaseSkillComplete = false;
                 // IsRotate makes FixedUpdate spin the hero and blocks joystick turning and damage
                 // until the skill-complete event clears it.
@@ -2033,7 +2033,7 @@ public class Player : BasePlayer
                 float add = 0f;
                 for (int j = 0; j < PlayerSystem.SelectBuffItems.Count; j++) {
                     var item = PlayerSystem.SelectBuffItems[j];
-                    if (item.Reference.BuffType == (int)BuffType.加强近战) {
+                    if (item.Reference.BuffType == (int)BuffType.Attack) {
                         // Each melee buff adds BuffValue thousandths of the unbuffed attack, and
                         // buffs stack additively. For example, attack 100 with two buffs of 200
                         // gives add 40 and attack 140.
@@ -2108,7 +2108,7 @@ public class Player : BasePlayer
                 float add = 0f;
                 for (int j = 0; j < PlayerSystem.SelectBuffItems.Count; j++) {
                     var item = PlayerSystem.SelectBuffItems[j];
-                    if (item.Reference.BuffType == (int)BuffType.加强近战) {
+                    if (item.Reference.BuffType == (int)BuffType.Attack) {
                         add += attack * item.Reference.BuffValue / 1000f;
                     }
                 }
@@ -2174,7 +2174,7 @@ public class Player : BasePlayer
                 float add = 0f;
                 for (int j = 0; j < PlayerSystem.SelectBuffItems.Count; j++) {
                     var item = PlayerSystem.SelectBuffItems[j];
-                    if (item.Reference.BuffType == (int)BuffType.加强近战) {
+                    if (item.Reference.BuffType == (int)BuffType.Attack) {
                         add += attack * item.Reference.BuffValue / 1000f;
                     }
                 }
@@ -2232,7 +2232,7 @@ public class Player : BasePlayer
                 float add = 0f;
                 for (int j = 0; j < PlayerSystem.SelectBuffItems.Count; j++) {
                     var item = PlayerSystem.SelectBuffItems[j];
-                    if (item.Reference.BuffType == (int)BuffType.加强近战) {
+                    if (item.Reference.BuffType == (int)BuffType.Attack) {
                         add += attack * item.Reference.BuffValue / 1000f;
                     }
                 }
@@ -2284,7 +2284,7 @@ public class Player : BasePlayer
                 float add = 0f;
                 for (int j = 0; j < PlayerSystem.SelectBuffItems.Count; j++) {
                     var item = PlayerSystem.SelectBuffItems[j];
-                    if (item.Reference.BuffType == (int)BuffType.加强近战) {
+                    if (item.Reference.BuffType == (int)BuffType.Attack) {
                         add += attack * item.Reference.BuffValue / 1000f;
                     }
                 }

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Garvotro.GameLogic;
+using ServerBase.Config;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -39,7 +40,7 @@ public class ResurgencePanel : UIPanelBehaviour
 
         GarvotroAnalyticsManager.Instance.LogEventToken("");
         GarvotroManager.Instance.ImpressionLogEventByGarvotro("Revive");//出示Revive广告时播放 
-        GarvotroAnalyticsManager.Instance.LogEventByGarvotro(Define.Stage, "fail_level", PlayerSystem.Stage.ToString(), "");//玩家在主线关卡失败结算页面触发
+        GarvotroAnalyticsManager.Instance.LogEventByGarvotro("Stage", "fail_level", PlayerSystem.Stage.ToString(), "");//玩家在主线关卡失败结算页面触发
         GarvotroAnalyticsManager.Instance.LogEventToken("");
         SDKManager.GetInstance().SetAnalytics("fail_level");
         // These keys combine stage, wave and weapon. For example, stage 3, wave 2 produces

@@ -146,7 +146,7 @@ public class Robot : BasePlayer
 
     /// <summary>
     /// Damage is skipped while invincible, spinning in the sword skill, dead, or playing the
-    /// knockdown. HP is clamped at 0, and only PlayerType You pushes the new HP to the UI.
+    /// knockdown. HP is clamped at 0, and only PlayerType Player pushes the new HP to the UI.
     /// </summary>
     void PlayerSystem_EventPlayerAttacked(BasePlayer player, SkillReference monsterSkillReference, int attack)
     {
@@ -169,10 +169,10 @@ public class Robot : BasePlayer
                                 if (currentHp <= 0)
                                     currentHp = 0;
 
-                                if (playerReference.PlayerType == (int)Define.PlayerType.You)
+                                if (playerReference.PlayerType == (int)Define.PlayerType.Player)
                                 {
-                                    // HP is refreshed only for PlayerType You, against the level's
-                                    // Energy as the maximum.
+                                    // HP is refreshed only for PlayerType Player, against the
+                                    // level's Energy as the maximum.
                                     PlayerSystem.OnRefreshHp(currentHp, levelReference.Energy);
                                 }
                                 isDown = monsterSkillReference.IsKnockDown == 1 ? true : false;
@@ -222,7 +222,7 @@ public class Robot : BasePlayer
                             if (currentHp <= 0)
                                 currentHp = 0;
 
-                            if (playerReference.PlayerType == (int)Define.PlayerType.You)
+                            if (playerReference.PlayerType == (int)Define.PlayerType.Player)
                             {
                                 PlayerSystem.OnRefreshHp(currentHp, levelReference.Energy);
                             }
@@ -420,7 +420,7 @@ public class Robot : BasePlayer
                 break;
         }
         // Sets the layer on the root only; the weapon children keep their own layers.
-        gameObject.layer = (int)Define.PhysicsLayerType.PlayerLayer;
+        gameObject.layer = Define.Layer.Player;
     }
 
     public override void SetAnimator(Define.PlayerState state)
@@ -461,7 +461,7 @@ public class Robot : BasePlayer
         GameObject obj = null;
         switch (skillReference.SkillType)
         {
-            case (int)Define.SkillType.BowSkill:
+            case (int)Define.SkillType.ArrowRain:
                 // Clearing the flag blocks movement and normal attacks until ReleaseSkillComplete
                 // or a skill-end handler sets it again.
                 isReleaseSkillComplete = false;
@@ -472,7 +472,7 @@ public class Robot : BasePlayer
                 // The circle takes a diameter, hence Radius times 2.
                 whiteCircle = WhiteCircleFactory.Instance.CreateWhiteCircle(skillTrans.position, skillReference.Radius * 2, skillReference.SustainTime);
                 break;
-            case (int)Define.SkillType.SwordSkill:
+            case (int)Define.SkillType.Whirlwind:
                 isReleaseSkillComplete = false;
                 // While isRotate is set, FixedUpdate spins the robot and incoming damage is
                 // ignored.
@@ -482,7 +482,7 @@ public class Robot : BasePlayer
                     SetAnimator(Define.PlayerState.SwordSkill);
                 }
                 break;
-            case (int)Define.SkillType.DartSkill:
+            case (int)Define.SkillType.Dart:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.DartSkillAttack)
                 {
@@ -490,14 +490,14 @@ public class Robot : BasePlayer
                 }
                 break;
 
-            case (int)Define.SkillType.StaffSkill:
+            case (int)Define.SkillType.Staff:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.StaffSkill)
                 {
                     SetAnimator(Define.PlayerState.StaffSkill);
                 }
                 break;
-            case (int)Define.SkillType.AxeSkill:
+            case (int)Define.SkillType.Axe:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.AxeAttackSkill)
                 {
@@ -505,7 +505,7 @@ public class Robot : BasePlayer
                 }
                 break;
 
-            case (int)Define.SkillType.SpearSkill:
+            case (int)Define.SkillType.Spear:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.SpearSkill)
                 {
@@ -513,7 +513,7 @@ public class Robot : BasePlayer
                 }
                 break;
         }
-        // The effect is spawned whatever the SkillType. Follow parents it to the robot; NotFollow
+        // The effect is spawned whatever the SkillType. IsFollow 1 parents it to the robot; 0
         // leaves it at the spawn point's position at this moment.
         obj = Resources.Load<GameObject>("Prefabs/Effects/" + skillReference.Effect);
         obj = GameObject.Instantiate(obj);
@@ -522,10 +522,10 @@ public class Robot : BasePlayer
         obj.AddComponent<RobotSkill>().SetWeaponReference(this, weaponReference, weaponGradeReference, skillReference);
         switch (skillReference.IsFollow)
         {
-            case (int)Define.SkillFollow.NotFollow:
+            case 0:
                 obj.transform.position = skillTrans.position;
                 break;
-            case (int)Define.SkillFollow.Follow:
+            case 1:
                 obj.transform.parent = gameObject.transform;
                 break;
         }
@@ -1333,10 +1333,10 @@ public class Robot : BasePlayer
         skill.transform.position = skillTrans.position;
         switch (skillReference.IsFollow)
         {
-            case (int)Define.SkillFollow.NotFollow:
+            case 0:
                 skill.transform.position = skillTrans.position;
                 break;
-            case (int)Define.SkillFollow.Follow:
+            case 1:
                 skill.transform.parent = gameObject.transform;
                 break;
         }
@@ -1449,10 +1449,10 @@ public class Robot : BasePlayer
         skill.transform.position = skillTrans.position;
         switch (skillReference.IsFollow)
         {
-            case (int)Define.SkillFollow.NotFollow:
+            case 0:
                 skill.transform.position = skillTrans.position;
                 break;
-            case (int)Define.SkillFollow.Follow:
+            case 1:
                 skill.transform.parent = gameObject.transform;
                 break;
         }

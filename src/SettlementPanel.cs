@@ -102,7 +102,7 @@ public class SettlementPanel : UIPanelBehaviour
             }
 
             // This runs before the stage is incremented, so it reports the stage just cleared.
-            GarvotroAnalyticsManager.Instance.LogEventByGarvotro(Define.Stage, "pass_level", PlayerSystem.Stage.ToString(), "");//玩家在主线任意节点 触发passed  
+            GarvotroAnalyticsManager.Instance.LogEventByGarvotro("Stage", "pass_level", PlayerSystem.Stage.ToString(), "");//玩家在主线任意节点 触发passed  
             if (PlayerSystem.Stage == 10)
             {
                 GarvotroAnalyticsManager.Instance.LogEventToken("");
@@ -295,7 +295,7 @@ public class SettlementPanel : UIPanelBehaviour
     private void ShowWeaponPanel()
     {
         SDKManager.GetInstance().SetAnalytics("click_Getweapon_" + weaponItemID);
-        GarvotroAnalyticsManager.Instance.LogEventByGarvotro(Define.Stage, "click", string.Format("Getweapon_{0}", weaponItemID), "");
+        GarvotroAnalyticsManager.Instance.LogEventByGarvotro("Stage", "click", string.Format("Getweapon_{0}", weaponItemID), "");
         UIManager.ShowPanel<NewWeaponPanel>(weaponItemID);
         UIManager.ClosePanel<SettlementPanel>();
     }

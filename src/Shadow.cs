@@ -8,7 +8,7 @@ using Com.ObjectPool.Pool;
 
 
 /// <summary>
-/// Runs both Shadow and TurtleShell monsters, branching on monsterReference.MonsterType. Restore
+/// Runs both SmallShadow and Shadow monsters, branching on monsterReference.MonsterType. Restore
 /// marks an instance as finished.
 /// </summary>
 public class Shadow : BaseMonster, IAutoRestoreChecker
@@ -169,11 +169,11 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     break;
 			}
 
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Host)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 // The artifact bonus applies only to the host's hits. blooseAttack is the number
                 // shown and attack is the HP actually removed. With Monster_HP and an attack of
-                // 100, both types show 600, a Shadow loses 600 and other types lose 200. Without
+                // 100, both types show 600, a SmallShadow loses 600 and others lose 200. Without
                 // Monster_HP, both values become 1000. Hits from other players are not multiplied
                 // and show no number.
                 int blooseAttack = attack;
@@ -182,7 +182,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         blooseAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
                         }
@@ -212,7 +212,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             BleedFactory.Instance.CreateBleed(position);
 
-			if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+			if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -240,7 +240,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                 }
             }
 
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Shadow && player.playerReference.PlayerType == (int)Define.PlayerType.Host)
+            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -259,7 +259,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         {
             this.player = player;
 
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Host)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 int blooseAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -267,7 +267,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         blooseAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
                         }
@@ -298,7 +298,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             // pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
 
-			if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+			if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
 			{
 				turtleShellHp.CurrentHp = currentHp;
 
@@ -321,7 +321,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 				}
 			}
 
-			if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Shadow && player.playerReference.PlayerType == (int)Define.PlayerType.Host)
+			if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -437,7 +437,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
         else
         {
-            if (PlayerSystem.WaveControl != (int)Define.WaveControlState.BossStage)
+            if (PlayerSystem.WaveControl != 5)
             {
                 // Outside the boss stage, the spawn point is drawn from _waveControlRange, which
                 // must not be empty.
@@ -479,9 +479,9 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         time += Time.deltaTime;
         // Only yaw is kept, which flattens any pitch or roll left by LookAt or RotateTowards.
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Host)
+        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
         {
-            if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+            if (monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
             {
                 // Knockback is applied once per flagged hit and only when the last attacker is the
                 // host. A unit forward vector doubled pushes the monster 2 units on x/z over
@@ -524,7 +524,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (int)Define.MonsterType.Shadow:
+                    case (int)Define.MonsterType.SmallShadow:
                         if (monsterState != Define.MonsterState.Death)
                         {
                             SetAnimator(Define.MonsterState.Death);
@@ -532,8 +532,8 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                         Invoke("Disappear", 1);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (int)Define.MonsterType.TurtleShell:
-                        // A TurtleShell with splitTime 0 or 1 splits instead of dying. It spawns
+                    case (int)Define.MonsterType.Shadow:
+                        // A Shadow with splitTime 0 or 1 splits instead of dying. It spawns
                         // two pieces carrying splitTime + 1 and sets Restore at once. Only a piece
                         // with splitTime 2 plays the death animation. The increment must come
                         // before the pieces are created so they inherit the next level.
@@ -596,11 +596,11 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                                 //死亡播放
                                 switch (monsterReference.MonsterType)
                                 {
-                                    case (int)Define.MonsterType.Shadow:
+                                    case (int)Define.MonsterType.SmallShadow:
                                         Invoke("Disappear", 1);
                                         Invoke("Transparent", 0.5f);
                                         break;
-                                    case (int)Define.MonsterType.TurtleShell:
+                                    case (int)Define.MonsterType.Shadow:
                                         AudioManager.GetInstance().SoundPlay("TrutleShellDeath");
                                         break;
                                 }
@@ -667,7 +667,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             switch (skillReference.SkillType)
             {
                 //睡眠
-                case (int)Define.SkillType.Sleeping:
+                case (int)Define.SkillType.ThrowStone:
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)
                     {
@@ -686,7 +686,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     }
                     break;
                 //召唤陨石
-                case (int)Define.SkillType.Meteorites:
+                case (int)Define.SkillType.SummonMeteorites:
                     isCanCountdown = true;
                     SetAnimator(Define.MonsterState.SummonMeteorites);
 
@@ -839,7 +839,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             time = 0;
             switch (skillReference.SkillType)
             {
-                case (int)Define.SkillType.Storm:
+                case (int)Define.SkillType.PursueTarget:
                     //向玩家发射火球
                     isPursueTarget = true;
                     SetAnimator(Define.MonsterState.PursueTarget);
@@ -848,7 +848,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     isStrike = true;
                     SetAnimator(Define.MonsterState.Idle);
                     break;
-                case (int)Define.SkillType.Sleeping:
+                case (int)Define.SkillType.ThrowStone:
                     isAttack = true;
                     SetAnimator(Define.MonsterState.PursueTarget);
                     break;
@@ -1078,10 +1078,10 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.Shadow:
+                case (int)Define.MonsterType.SmallShadow:
                     SetAnimator(Define.MonsterState.Attack);
                     break;
-                case (int)Define.MonsterType.TurtleShell:
+                case (int)Define.MonsterType.Shadow:
                     SetAnimator(Define.MonsterState.Strike);
                     break;
             }
@@ -1185,7 +1185,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, (float)skillReference.Radius * 2);
-        if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+        if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
         {
             PlayerSystem.OnShakeCamera();
         }
@@ -1232,7 +1232,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         }
     }
     /// <summary>
-    /// Set true when a TurtleShell splits or after the death sink ends. Init clears it.
+    /// Set true when a Shadow splits or after the death sink ends. Init clears it.
     /// </summary>
     public bool Restore { get; private set; }
 }

@@ -111,7 +111,7 @@ public class StaffAttack : BaseSkill, IAutoRestoreChecker
 
         if (other.gameObject.layer == 9 || other.gameObject.layer == 12)
         {
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Self)
+            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 AudioManager.GetInstance().SoundPlay("PlayerStaffHit");
                 SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
@@ -172,11 +172,11 @@ public class StaffAttack : BaseSkill, IAutoRestoreChecker
             MonsterSystem.OnAttacked(monster, player, damage, point, type);
             switch (playerReference.PlayerType)
             {
-                case (int)Define.PlayerType.Self:
+                case (int)Define.PlayerType.Player:
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
                     break;
-                case (int)Define.PlayerType.Friend:
+                case (int)Define.PlayerType.Robot:
 
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);

@@ -122,7 +122,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.TurtleShell:
+                case (int)Define.MonsterType.SmallTurtleShell:
                     if (!isPlayedDead)
                     {
                         isAttacked = true;
@@ -130,7 +130,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimator(Define.MonsterState.Idle);
                     }
                     break;
-                case (int)Define.MonsterType.TurtleShell_Castle_Boss:
+                case (int)Define.MonsterType.TurtleShell:
 
                         // The boss piece's HP entry is synced here before damage and again after
                         // the damage below.
@@ -151,7 +151,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         totalAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
                         }
@@ -182,7 +182,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             BleedFactory.Instance.CreateBleed(position);
 
-            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell_Castle_Boss)
+            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -210,11 +210,11 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
 
             // This counts only for a small shell whose HP reaches 0 from a Player-type hitter.
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell
+            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell
                 && player.playerReference.PlayerType == (int)Define.PlayerType.Player 
                 && currentHp <= 0)
             {
-                PlayerSystem.SetDailyMission((int)Define.DailyMissionType.ClearSmallTurtleShell);
+                PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
             }
 
             StartCoroutine(ChangeMeshColor());
@@ -241,7 +241,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         totalAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
                         }
@@ -270,7 +270,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             // pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
 
-            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell_Castle_Boss)
+            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -292,11 +292,11 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 }
             }
 
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell
+            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell
                 && player.playerReference.PlayerType == (int)Define.PlayerType.Player
                 && currentHp <= 0)
             {
-                PlayerSystem.SetDailyMission((int)Define.DailyMissionType.ClearSmallTurtleShell);
+                PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
             }
 
             StartCoroutine(ChangeMeshColor());
@@ -460,7 +460,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         // The nested if has no braces. Knockback runs only for a small shell hit by a Player-type
         // hitter, and its return skips death and skill handling for that step.
         if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
-            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell && isAttacked)
+            if (monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell && isAttacked)
             {
                 isAttacked = false;
                 SetAnimatorState(Define.MonsterState.Idle);
@@ -614,11 +614,11 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             bool isRandomSkillExecution = true; // 是否可以执行随机技能
             // 需要检查玩家的情况
             targetPlayer = null;
-            switch ((Define.MonsterSkillType)skillReference.SkillType)
+            switch (skillReference.SkillType)
             {
-                case Define.MonsterSkillType.TurtleShell_Attack:
+                case (int)Define.SkillType.Stomp:
                     targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
-                    // The attack skill is used only when the nearest player is within Radius plus
+                    // The Stomp skill is used only when the nearest player is within Radius plus
                     // the collider radius scaled by the shell's X scale. Otherwise the rest of
                     // this step is skipped.
                     if (Vector3.Distance(targetPlayer.transform.position, transform.position) > skillReference.Radius + GetComponent<SphereCollider>().radius * transform.localScale.x)
@@ -632,15 +632,15 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 return;
             }
 
-            switch ((Define.MonsterSkillType)skillReference.SkillType)
+            switch (skillReference.SkillType)
             {
-                case Define.MonsterSkillType.TurtleShell_Chase:  // 追击
+                case (int)Define.SkillType.PursueTarget:  // 追击
                     targetPlayer = PlayerSystem.GetPlayer();
                     targetPosition = targetPlayer.transform.position;
                     isRotateToTargetDirection = true;
                     SetAnimatorState(Define.MonsterState.Walk);
                     break;
-                case Define.MonsterSkillType.TurtleShell_Strike:  // 释放 横扫 消耗玩家血量
+                case (int)Define.SkillType.Strike:  // 释放 横扫 消耗玩家血量
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, (float)skillReference.Range);
                     if (targetPlayer != null)
                     {
@@ -657,7 +657,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
-                case Define.MonsterSkillType.TurtleShell_Assault:  // 冲锋 
+                case (int)Define.SkillType.Attack:  // 冲锋 
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)
                     {
@@ -776,17 +776,17 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 isCanCountdown = true;
                 time = 0;
 
-                switch ((Define.MonsterSkillType)skillReference.SkillType)
+                switch (skillReference.SkillType)
                 {
-                    case Define.MonsterSkillType.TurtleShell_Chase:
+                    case (int)Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
-                    case Define.MonsterSkillType.TurtleShell_Strike:
+                    case (int)Define.SkillType.Strike:
                         isStrike = true;
                         SetAnimator(Define.MonsterState.Idle);
                         break;
-                    case Define.MonsterSkillType.TurtleShell_Assault:
+                    case (int)Define.SkillType.Attack:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
@@ -1019,10 +1019,10 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.TurtleShell:
+                case (int)Define.MonsterType.SmallTurtleShell:
                     SetAnimator(Define.MonsterState.Attack);
                     break;
-                case (int)Define.MonsterType.TurtleShell_Castle_Boss:
+                case (int)Define.MonsterType.TurtleShell:
                     SetAnimator(Define.MonsterState.Strike);
                     break;
             }

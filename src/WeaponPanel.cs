@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ServerBase;
 using ServerBase.Config;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using GameAnalyticsSDK.Events;
 using UnityEngine;
 
 namespace GameAnalyticsSDK.Net

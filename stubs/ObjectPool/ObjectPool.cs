@@ -1,0 +1,143 @@
+// Stand-in for the outside object-pool library (namespaces Com.ObjectPool.Pool and
+// Com.ObjectPool.Pool.U3D): only the members the game calls.
+//
+// U3DAutoRestoreObjectPool is a component on each pool prefab (Prefabs/ObjectPools/*). Its inspector
+// fields, as a layout sets them:
+//   U3DAutoRestoreObjectPool.prefab=@Prefabs/...   the object to clone (required)
+//   U3DAutoRestoreObjectPool.parent=#<path>        where clones go; unset: the pool's own transform
+//   U3DAutoRestoreObjectPool.initNum=N             clones made in Awake, idle (default 0)
+//   U3DAutoRestoreObjectPool.maxNum=N              idle clones kept; more are destroyed (default 50)
+// Take hands out an ACTIVE object (an idle one, else a new clone; maxNum never refuses), because the
+// factories AddComponent and Init before their own SetActive(true), and Init reads what Awake set.
+// Every Update, a taken object whose checker says Restore is deactivated and made idle again.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Com.ObjectPool.Pool
+{
+    /// <summary>Says when a pooled object may go back to its pool.</summary>
+    public interface IAutoRestoreChecker
+    {
+        /// <summary>True once the object is done and may be reused.</summary>
+        bool Restore { get; }
+    }
+
+    /// <summary>A pooled object handed out by Take.</summary>
+    public interface IAutoRestoreObject<T>
+    {
+        /// <summary>The pooled object.</summary>
+        T Get();
+
+        /// <summary>The checker the pool polls to take the object back.</summary>
+        IAutoRestoreChecker Restore { get; set; }
+    }
+}
+
+namespace Com.ObjectPool.Pool.U3D
+{
+    /// <summary>A pool of clones of prefab that takes each one back when its checker says Restore.</summary>
+    public class U3DAutoRestoreObjectPool : MonoBehaviour
+    {
+        /// <summary>The object to clone.</summary>
+        public GameObject prefab;
+
+        /// <summary>Parent of the clones; null: this pool's transform.</summary>
+        public Transform parent;
+
+        /// <summary>Clones made idle in Awake.</summary>
+        public int initNum;
+
+        /// <summary>Most idle clones kept.</summary>
+        public int maxNum = 50;
+
+        private readonly Stack<GameObject> idle = new Stack<GameObject>();
+        private readonly List<Handle> taken = new List<Handle>();
+
+        private sealed class Handle : IAutoRestoreObject<GameObject>
+        {
+            internal GameObject obj;
+
+            public IAutoRestoreChecker Restore { get; set; }
+
+            public GameObject Get()
+            {
+                return obj;
+            }
+        }
+
+        private void Awake()
+        {
+            for (int i = 0; i < initNum; i++)
+            {
+                GameObject go = Instantiate(prefab, parent != null ? parent : transform);
+                go.SetActive(false);
+                idle.Push(go);
+            }
+        }
+
+        /// <summary>Hands out an active object: an idle one, else a new clone.</summary>
+        public IAutoRestoreObject<GameObject> Take()
+        {
+            GameObject go = null;
+            while (go == null && idle.Count > 0)
+            {
+                go = idle.Pop();
+            }
+            if (go == null)
+            {
+                go = Instantiate(prefab, parent != null ? parent : transform);
+            }
+            go.SetActive(true);
+            Handle h = new Handle { obj = go };
+            taken.Add(h);
+            return h;
+        }
+
+        /// <summary>Destroys every idle and taken object.</summary>
+        public void Clear()
+        {
+            foreach (GameObject go in idle)
+            {
+                if (go != null)
+                {
+                    Destroy(go);
+                }
+            }
+            foreach (Handle h in taken)
+            {
+                if (h.obj != null)
+                {
+                    Destroy(h.obj);
+                }
+            }
+            idle.Clear();
+            taken.Clear();
+        }
+
+        private void Update()
+        {
+            for (int i = 0; i < taken.Count; i++)
+            {
+                Handle h = taken[i];
+                if (h.obj != null && (h.Restore == null || !h.Restore.Restore))
+                {
+                    continue;
+                }
+                taken.RemoveAt(i--);
+                if (h.obj == null)
+                {
+                    continue;
+                }
+                h.obj.SetActive(false);
+                if (idle.Count < maxNum)
+                {
+                    idle.Push(h.obj);
+                }
+                else
+                {
+                    Destroy(h.obj);
+                }
+            }
+        }
+    }
+}
