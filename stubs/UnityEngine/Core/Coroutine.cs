@@ -59,6 +59,9 @@ namespace UnityEngine
 
         private object waitFor;
 
+        /// <summary>The coroutine waiting for this one to end; it resumes at once when this ends.</summary>
+        private Coroutine waiting;
+
         private int waitFrame;
 
         private double waitUntil;
@@ -104,6 +107,10 @@ namespace UnityEngine
                 {
                     stack.RemoveAt(stack.Count - 1);
                     done = stack.Count == 0;
+                    if (done && waiting != null && !waiting.done)
+                    {
+                        waiting.Resume();
+                    }
                     continue;
                 }
                 object current = top.Current;
@@ -113,6 +120,10 @@ namespace UnityEngine
                     continue;
                 }
                 waitFor = current;
+                if (current is Coroutine other)
+                {
+                    other.waiting = this;
+                }
                 waitFrame = Time.frameCount;
                 waitUntil = Time.timeAsDouble + (current is WaitForSeconds w ? w.seconds : 0);
                 return;
