@@ -34,19 +34,41 @@ public static class Program
         EngineHost.Reset();
         EngineHost.RegisterScene("Main", ComposeMain);
         // Later issues register the Barbecue and stage scenes here, and create the boot objects.
+        // The first scene's objects; they keep themselves across loads (GarvotroCross in its
+        // Start, so the first scene runs one frame before Main).
+        new GameObject("MarReceive").AddComponent<MarReceive>();
+        new GameObject("GarvotroCross").AddComponent<GarvotroCross>();
+        EngineHost.Step();
         EngineHost.LoadSceneNow("Main");
     }
 
-    /// <summary>The Main scene: the camera, the event system and the Canvas with the UIManager.</summary>
+    /// <summary>
+    /// The Main scene: the stage roots Scene1..Scene5 (MainPanel's Awake finds them), the camera,
+    /// the event system and the Canvas with the UIManager and MainPanel.
+    /// </summary>
     public static void ComposeMain()
     {
+        for (int i = 1; i <= 5; i++)
+        {
+            new GameObject("Scene" + i);
+        }
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        new GameObject("EventSystem");
+        camera.transform.localPosition = new Vector3(0f, 1.14f, 8f);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.AddComponent<UIManager>();
-        // Later issues add Canvas/MainPanel with MainPanel and the Scene1..SceneN objects here.
+        Place("Prefabs/UI/MainPanel", canvas.transform);
+    }
+
+    /// <summary>Instantiates the layout at path under parent, named as the layout.</summary>
+    private static GameObject Place(string path, Transform parent)
+    {
+        GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
+        go.name = path.Substring(path.LastIndexOf('/') + 1);
+        go.transform.SetParent(parent);
+        return go;
     }
 
     /// <summary>Runs one typed command, writing its output; false after `quit`.</summary>

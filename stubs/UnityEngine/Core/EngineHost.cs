@@ -84,7 +84,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: scene load, Start, FixedUpdate and physics (unless paused), Update, invokes and
-        /// coroutines, LateUpdate, end of input, destruction.
+        /// coroutines, LateUpdate, OnGUI, end of input, destruction.
         /// </summary>
         public static void Step()
         {
@@ -120,6 +120,7 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             Broadcast("LateUpdate");
+            Broadcast("OnGUI");
             Input.EndFrame();
             while (pendingDestroy.Count > 0)
             {

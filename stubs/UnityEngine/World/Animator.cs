@@ -1,8 +1,9 @@
 // Stand-in for Unity's UnityEngine.Animator, RuntimeAnimatorController, AnimationClip and
 // AnimationEvent. A controller is a text file, Resources/AnimatorControllers/<Name>.txt, one
-// line a clip: "<clipName> <lengthSeconds> <trigger or -> [loop]" ('#' starts a comment line).
+// line a clip: "<clipName> <lengthSeconds> <trigger or -> [loop]" ('#' starts a comment line);
+// the trigger field may name several triggers, comma-separated.
 // The first clip is where the animator starts and where a clip that doesn't loop returns when
-// it ends. SetTrigger(t) plays the first clip whose trigger is t from its start, at the
+// it ends. SetTrigger(t) plays the first clip with trigger t from its start, at the
 // animator's next Update. Clip events fire when play time crosses their time (time 0 included
 // on a clip's first advance), by name on the animator's GameObject.
 using System;
@@ -160,7 +161,7 @@ namespace UnityEngine
             AnimationClip[] clips = playing.animationClips;
             for (int t = triggers.Count - 1; t >= 0; t--)
             {
-                int index = Array.FindIndex(clips, c => c.trigger == triggers[t]);
+                int index = Array.FindIndex(clips, c => c.trigger != null && Array.IndexOf(c.trigger.Split(','), triggers[t]) >= 0);
                 if (index >= 0)
                 {
                     triggers.Clear();
