@@ -33,6 +33,7 @@ public static class Program
     {
         EngineHost.Reset();
         EngineHost.RegisterScene("Main", ComposeMain);
+        EngineHost.RegisterScene("Barbecue", ComposeBarbecue);
         // Later issues register the Barbecue and stage scenes here, and create the boot objects.
         // The first scene's objects; they keep themselves across loads (GarvotroCross in its
         // Start, so the first scene runs one frame before Main).
@@ -60,6 +61,23 @@ public static class Program
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.AddComponent<UIManager>();
         Place("Prefabs/UI/MainPanel", canvas.transform);
+    }
+
+    /// <summary>
+    /// The Barbecue scene: the cameras, grills and players from their layouts, the event system,
+    /// the Canvas (BarbecueManager adds the UIManager) and, last, the BarbecueManager, whose Awake
+    /// finds the players.
+    /// </summary>
+    public static void ComposeBarbecue()
+    {
+        foreach (string name in new[] { "Main Camera", "UICamera", "Barbecue1", "Barbecue2", "Barbecue3",
+            "Barbecue4", "Player1", "Player2", "Player3", "Player4", "Player5", "Player6" })
+        {
+            Place("Prefabs/Scenes/Barbecue/" + name, null);
+        }
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("Canvas", typeof(RectTransform));
+        new GameObject("BarbecueManager").AddComponent<BarbecueManager>();
     }
 
     /// <summary>Instantiates the layout at path under parent, named as the layout.</summary>

@@ -93,7 +93,13 @@ public class ConfigTests
     [Fact]
     public void NicknamesKeepFileOrderFirstMatchAndNullWhenMissing()
     {
-        Conf.InitConfSettings();
+        // Tap to start draws a different nickname of the table for each robot.
+        Play.Start();
+        Play.Run("tap Canvas/MainPanel/TaptoStartButton");
+        int[] drawn = GlobalConfig.GetRobotList().Select(r => PlayerSystem.GetNickName(r.ID)).ToArray();
+        Assert.Equal(drawn.Length, drawn.Distinct().Count());
+        Assert.All(drawn, id => Assert.NotNull(GlobalConfig.GetNickNameReference(id)));
+
         Assert.Equal(Enumerable.Range(1, Conf.NickNameReference.Count), GlobalConfig.GetNickNameList().Select(n => n.ID));
         Assert.Equal("Windwalker", GlobalConfig.GetNickNameReference(3).EnglishNickName);
         // A robot with no nickname drawn reads 0, which names no row.

@@ -41,7 +41,7 @@ namespace UnityEngine.EventSystems
 
         /// <summary>
         /// Holds a pointer on go and moves it by delta (reached after 0.1 s), running the frames of
-        /// seconds with EngineHost.Step(), then lets go.
+        /// seconds with EngineHost.Step(), then lets go; touch 0 follows the pointer meanwhile.
         /// </summary>
         public static void Drag(GameObject go, Vector2 delta, float seconds)
         {
@@ -58,12 +58,15 @@ namespace UnityEngine.EventSystems
                 Vector2 position = new Vector2(start.x + delta.x * k, start.y + delta.y * k);
                 data.delta = new Vector2(position.x - data.position.x, position.y - data.position.y);
                 data.position = position;
-                if (data.delta.x != 0 || data.delta.y != 0)
+                bool moved = data.delta.x != 0 || data.delta.y != 0;
+                if (moved)
                 {
                     Send<IDragHandler>(go, h => h.OnDrag(data));
                 }
+                Input.SetTouch(new Touch { position = position, deltaPosition = data.delta, phase = moved ? TouchPhase.Moved : TouchPhase.Stationary });
                 EngineHost.Step();
             }
+            Input.ClearTouches();
             data.delta = new Vector2(0, 0);
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
