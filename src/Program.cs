@@ -34,7 +34,10 @@ public static class Program
         EngineHost.Reset();
         EngineHost.RegisterScene("Main", ComposeMain);
         EngineHost.RegisterScene("Barbecue", ComposeBarbecue);
-        // Later issues register the Barbecue and stage scenes here, and create the boot objects.
+        for (int i = 1; i <= 5; i++)
+        {
+            EngineHost.RegisterScene(i.ToString(), ComposeStage);
+        }
         // The first scene's objects; they keep themselves across loads (GarvotroCross in its
         // Start, so the first scene runs one frame before Main).
         new GameObject("MarReceive").AddComponent<MarReceive>();
@@ -78,6 +81,24 @@ public static class Program
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("Canvas", typeof(RectTransform));
         new GameObject("BarbecueManager").AddComponent<BarbecueManager>();
+    }
+
+    /// <summary>
+    /// A stage scene ("1".."5"): the camera named Camera, the Canvas with the joystick, the
+    /// canvas for names, the event system and the GameManager, which builds the rest.
+    /// </summary>
+    public static void ComposeStage()
+    {
+        GameObject camera = new GameObject("Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        GameObject joystick = new GameObject("Joystick", typeof(RectTransform));
+        joystick.transform.SetParent(canvas.transform);
+        joystick.AddComponent<zFrame.UI.Joystick>();
+        new GameObject("NameCanvas", typeof(RectTransform));
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("GameManager").AddComponent<GameManager>();
     }
 
     /// <summary>Instantiates the layout at path under parent, named as the layout.</summary>

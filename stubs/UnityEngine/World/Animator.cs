@@ -2,9 +2,9 @@
 // AnimationEvent. A controller is a text file, Resources/AnimatorControllers/<Name>.txt, one
 // line a clip: "<clipName> <lengthSeconds> <trigger or -> [loop]" ('#' starts a comment line);
 // the trigger field may name several triggers, comma-separated.
-// The first clip is where the animator starts and where a clip that doesn't loop returns when
-// it ends. SetTrigger(t) plays the first clip with trigger t from its start, at the
-// animator's next Update. Clip events fire when play time crosses their time (time 0 included
+// The first clip is where the animator starts. SetTrigger(t) plays the first clip with trigger t
+// from its start: at the animator's next Update while a looping clip plays, else when the clip
+// that doesn't loop ends; with no trigger set by then, that clip returns to the first clip. Clip events fire when play time crosses their time (time 0 included
 // on a clip's first advance), by name on the animator's GameObject.
 using System;
 using System.Collections.Generic;
@@ -159,14 +159,15 @@ namespace UnityEngine
                 return;
             }
             AnimationClip[] clips = playing.animationClips;
-            for (int t = triggers.Count - 1; t >= 0; t--)
+            // A looping clip hands over at once to another triggered clip (its own trigger doesn't
+            // restart it); a clip that doesn't loop plays to its end first.
+            int index = Triggered(clips);
+            if (index >= 0 && clips[clipIndex].isLooping)
             {
-                int index = Array.FindIndex(clips, c => c.trigger != null && Array.IndexOf(c.trigger.Split(','), triggers[t]) >= 0);
-                if (index >= 0)
+                triggers.Clear();
+                if (index != clipIndex)
                 {
-                    triggers.Clear();
                     Play(index);
-                    break;
                 }
             }
             float delta = Time.deltaTime * speed;
@@ -176,9 +177,23 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The clip of the latest trigger set that has one, or -1.</summary>
+        private int Triggered(AnimationClip[] clips)
+        {
+            for (int t = triggers.Count - 1; t >= 0; t--)
+            {
+                int index = Array.FindIndex(clips, c => c.trigger != null && Array.IndexOf(c.trigger.Split(','), triggers[t]) >= 0);
+                if (index >= 0)
+                {
+                    return index;
+                }
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Moves play time on by delta, firing the events crossed; a clip that ends loops or
-        /// hands over to the first clip.
+        /// hands over to the clip of a trigger set meanwhile, else the first clip.
         /// </summary>
         private void Advance(AnimationClip[] clips, float delta)
         {
@@ -208,7 +223,9 @@ namespace UnityEngine
                 }
                 if (!clip.isLooping)
                 {
-                    Play(0);
+                    int next = Triggered(clips);
+                    triggers.Clear();
+                    Play(Math.Max(next, 0));
                     return;
                 }
                 if (clip.length <= 0f)
