@@ -120,7 +120,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void TabsSwitchPanelsAndHookAsksForTheBarbecue()
+    public void TabsSwitchPanelsAndHookOpensTheBarbecue()
     {
         Launch();
         Play.Run("tap " + Menu + "WeaponsButton");
@@ -133,12 +133,12 @@ public class MenuTests
         Assert.Equal("Lv.1", Play.Screen(Menu + "DamageButton/Level"));
         // Back on GameLand the hero faces the front again.
         Assert.Equal(180f, GameObject.Find("Player").transform.eulerAngles.y, 2);
-        Play.NoErrors();
 
-        string log = Logged("tap " + Menu + "HookButton", "wait 0.1");
+        Play.Run("tap " + Menu + "HookButton", "wait 0.1");
         Assert.Equal(Define.ButtonType.Hook, PlayerSystem.ButtonType);
-        bool loaded = UnityEngine.EngineHost.FindAll<BarbecueManager>().Any();
-        Assert.True(loaded || log.Contains("Scene 'Barbecue' couldn't be loaded"), log);
+        Assert.Null(GameObject.Find("Canvas/MainPanel"));
+        Assert.NotNull(GameObject.Find("BarbecueManager"));
+        Play.NoErrors();
     }
 
     [Fact]

@@ -36,15 +36,11 @@ public class PanelTests
     private const string Days = "Canvas/SignPanel/ScrollRect/Viewport/Grid/";
 
     private static int Saved(string key) => PlayerPrefs.GetInt(key);
-
     private static bool Shown(string path) => GameObject.Find(path) != null;
 
-    /// <summary>The name of the weapon model in the menu hero's right hand, or null.</summary>
-    private static string RightHand()
-    {
-        Transform hand = GameObject.Find("Player").GetComponentsInChildren<Transform>().First(t => t.name == "RightHandPivot");
-        return hand.childCount > 0 ? hand.GetChild(0).name : null;
-    }
+    /// <summary>The name of the weapon model in the menu hero's right hand.</summary>
+    private static string RightHand() =>
+        GameObject.Find("Player").GetComponentsInChildren<Transform>().First(t => t.name == "RightHandPivot").GetChild(0).name;
 
     [Fact]
     public void SkinsUnlockWithDiamondsOrVideoSelectAndClose()
@@ -191,6 +187,8 @@ public class PanelTests
         Assert.Equal(1, Saved("IsGetDailyMissionReward1"));
         Assert.False(Shown(Missions + "0/GetButton"));
         Assert.True(Shown(Missions + "0/Completed"));
+        Play.Run("wait 0.2");
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", Play.Screen("Canvas/DailyMissionPanel/CountDown"));
         Play.Run("tap Canvas/DailyMissionPanel/BackButton");
         Assert.False(Shown("Canvas/DailyMissionPanel"));
 
