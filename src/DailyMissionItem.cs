@@ -81,7 +81,7 @@ public class DailyMissionItem : UIPanelBehaviour
         var reference = GlobalConfig.GetDailyMissionReference(this.dailyMissionID);
         // Pays, then marks the mission claimed, then redraws so the button disappears in the same
         // click.
-        PlayerSystem.SetGold(reference.GoldReward);
+        PlayerSystem.SetGold(PlayerSystem.Gold + reference.GoldReward);
         PlayerSystem.SetIsGetDailyMissionReward(dailyMissionID, true);
         SetContent(dailyMissionID);
     }

@@ -6,27 +6,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Barbecue scene's jobs, entered from Main's Hook tab as a player does.</summary>
-public class BarbecueTests : IDisposable
+public class BarbecueTests
 {
     private const string Panel = "Canvas/BarbecuePanel/";
 
-    /// <summary>Leaves the tab a fresh process starts on, for the tests that follow.</summary>
-    public void Dispose()
-    {
-        PlayerSystem.ButtonType = Define.ButtonType.GameLand;
-    }
-
-    /// <summary>
-    /// A fresh start, saved changes, then the Hook tab. PlayerSystem loads its statics once a
-    /// process, so the barbecue ones get a fresh install's values here first.
-    /// </summary>
+    /// <summary>A fresh start, saved changes, then the Hook tab.</summary>
     private static void Enter(Action saved = null)
     {
-        PlayerSystem.Gold = PlayerSystem.Meat = PlayerSystem.GrillExp = PlayerSystem.BarbecueGold = 0;
-        PlayerSystem.IsHaveBarbecue = PlayerSystem.IsSpeedUp = false;
-        PlayerSystem.GrillStageLevel = 1;
-        PlayerSystem.LastBarbecueTime = new DateTime(1970, 1, 1);
-        PlayerSystem.ButtonType = Define.ButtonType.GameLand;
         Play.Start();
         saved?.Invoke();
         Play.Run("tap Canvas/MainPanel/HookButton", "wait 0.5");

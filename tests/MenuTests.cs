@@ -12,28 +12,16 @@ public class MenuTests
     private const string Menu = "Canvas/MainPanel/";
     private const string Setup = Menu + "SetupButton/SetupMask/Move/";
 
-    /// <summary>
-    /// Play.Start as a new process would: the game loads its saved values and sprite atlases once a
-    /// process and remembers the tab, so those are put back first.
-    /// </summary>
     private static void Launch(params string[] prefs)
     {
-        NewProcess();
         Play.Start(prefs);
         Play.Run("wait 0.1");
-    }
-
-    private static void NewProcess()
-    {
-        PlayerSystem.IsInitGameData = false;
-        Global.spriteAtlases.Clear();
-        PlayerSystem.ButtonType = Define.ButtonType.GameLand;
     }
 
     /// <summary>Opens the game again on the same saved data.</summary>
     private static void Reopen()
     {
-        NewProcess();
+        Play.NewProcess();
         Program.Boot();
         Play.Run("wait 0.1");
     }

@@ -21,13 +21,9 @@ public class PanelTests
         "PlayerName=Hero", "DailyMissionIDs=1,3,9", "LastRandomDailyMissionsTime=" + DateTime.Now,
     };
 
-    /// <summary>Starts as a new process (the game loads its statics once a process) on the launched data plus prefs.</summary>
+    /// <summary>Starts on the launched data plus prefs.</summary>
     private static void Launch(params string[] prefs)
     {
-        PlayerSystem.IsInitGameData = false;
-        Global.spriteAtlases.Clear();
-        PlayerSystem.ButtonType = Define.ButtonType.GameLand;
-        PlayerSystem.SelectBuffItems.Clear();
         Play.Start(Launched.Concat(prefs).ToArray());
     }
 
@@ -182,8 +178,8 @@ public class PanelTests
         Assert.Equal("2/5", Play.Screen(Missions + "1/Schedule/Text"));
         Assert.False(Shown(Missions + "1/GetButton"));
         Play.Run("tap " + Missions + "0/GetButton");
-        // The reward becomes the gold balance (the code sets it rather than adding it).
-        Assert.Equal(100, Saved("Gold"));
+        // The reward is added to the gold.
+        Assert.Equal(140, Saved("Gold"));
         Assert.Equal(1, Saved("IsGetDailyMissionReward1"));
         Assert.False(Shown(Missions + "0/GetButton"));
         Assert.True(Shown(Missions + "0/Completed"));

@@ -14,6 +14,7 @@ public static class Play
     /// <summary>A fresh data folder, optional saved PlayerPrefs lines (`key=value`), then the start.</summary>
     public static void Start(params string[] prefs)
     {
+        NewProcess();
         string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("PROGRAM_DATA", folder);
@@ -32,6 +33,18 @@ public static class Play
         }
         Program.Boot();
         EngineHost.Step();
+    }
+
+    /// <summary>
+    /// Puts back what the game keeps once a process (its saved values and sprite atlases are loaded
+    /// once, the tab and the picked buffs are remembered), so the next start is a new process's.
+    /// </summary>
+    public static void NewProcess()
+    {
+        PlayerSystem.IsInitGameData = false;
+        Global.spriteAtlases.Clear();
+        PlayerSystem.ButtonType = Define.ButtonType.GameLand;
+        PlayerSystem.SelectBuffItems.Clear();
     }
 
     /// <summary>Runs typed commands, one a line, and returns what they printed.</summary>
