@@ -637,7 +637,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   private void Disappear() {
     // The body sinks to y -2.5 over 1 s.
     transform.DOMove(new Vector3(transform.position.x, -2.5f, transform.position.z), 1f).OnComplete(() => {
-      
+      Restore = true;
     });
   }
   private void Transparent() {

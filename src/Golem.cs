@@ -50,7 +50,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     case "Attack":
                         AddAnimationEvent(animationClip.name, "OnAttack", animationClip.length * 0.6f);
                         AddAnimationEvent(animationClip.name, "SkillEndToIdel", animationClip.length);
-                        if (monsterReference.MonsterType == (int)MonsterType.Golem)
+                        if (monsterReference?.MonsterType == (int)MonsterType.Golem)
                         {
                             // The Attack clip is shared, so this event, once added, fires for
                             // every golem using the clip.

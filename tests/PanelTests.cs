@@ -11,28 +11,9 @@ using Xunit;
 /// </summary>
 public class PanelTests
 {
-    /// <summary>What a launched game has saved (the first launch's defaults), missions rolled today.</summary>
-    private static readonly string[] Launched =
-    {
-        "IsInitGameData=1", "IsSecondInitGameData=1", "WeaponID=1", "Weapon1=1", "Stage=1", "GrillStageLevel=1",
-        "LastBarbecueTime=" + new DateTime(1970, 1, 1), "EnergyLevel=1", "DamageLevel=1", "OfflineLevel=1",
-        "ApplicationQuitTime=" + DateTime.Now, "Skin101=1", "SelectSkin=101", "IsAudio=1", "IsVibrate=1",
-        "IsCompleteNoviceGuideStage=1", "IsCompleteNoviceGuideUpgradeWeapon=1", "IsCompleteNoviceGuideChangeWeapon=1",
-        "PlayerName=Hero", "DailyMissionIDs=1,3,9", "LastRandomDailyMissionsTime=" + DateTime.Now,
-    };
-
-    /// <summary>Starts on the launched data plus prefs.</summary>
-    private static void Launch(params string[] prefs)
-    {
-        Play.Start(Launched.Concat(prefs).ToArray());
-    }
-
     private const string Skins = "Canvas/SkinPanel/ScrollView/Viewport/Content/";
     private const string Missions = "Canvas/DailyMissionPanel/Missions/";
     private const string Days = "Canvas/SignPanel/ScrollRect/Viewport/Grid/";
-
-    private static int Saved(string key) => PlayerPrefs.GetInt(key);
-    private static bool Shown(string path) => GameObject.Find(path) != null;
 
     /// <summary>The name of the weapon model in the menu hero's right hand.</summary>
     private static string RightHand() =>
@@ -41,40 +22,40 @@ public class PanelTests
     [Fact]
     public void SkinsUnlockWithDiamondsOrVideoSelectAndClose()
     {
-        Launch("Diamond=150");
+        Play.Launch("Diamond=150");
         GameObject hero = GameObject.Find("Player");
         Play.Run("tap Canvas/MainPanel/SkinButton", "wait 1");
         Assert.Equal("150", Play.Screen("Canvas/SkinPanel/Diamond/Text"));
         Assert.Equal("100", Play.Screen("Canvas/SkinPanel/UnlockButton/Diamond"));
 
         Play.Run("tap Canvas/SkinPanel/UnlockButton");
-        int bought = Saved("SelectSkin");
+        int bought = Play.Saved("SelectSkin");
         Assert.NotEqual(101, bought);
-        Assert.Equal(1, Saved("Skin" + bought));
-        Assert.Equal(50, Saved("Diamond"));
+        Assert.Equal(1, Play.Saved("Skin" + bought));
+        Assert.Equal(50, Play.Saved("Diamond"));
         Assert.DoesNotContain(bought.ToString(), PlayerPrefs.GetString("GetSkinIndex").Split(','));
         Assert.Equal("200", Play.Screen("Canvas/SkinPanel/UnlockButton/Diamond"));
-        Assert.True(hero == null && Shown("Player"));
-        Assert.True(Shown(Skins + bought + "/Select"));
+        Assert.True(hero == null && Play.Shown("Player"));
+        Assert.True(Play.Shown(Skins + bought + "/Select"));
 
         // Too few diamonds for the next one: nothing changes.
         Play.Run("tap Canvas/SkinPanel/UnlockButton");
-        Assert.Equal(50, Saved("Diamond"));
-        Assert.Equal(bought, Saved("SelectSkin"));
+        Assert.Equal(50, Play.Saved("Diamond"));
+        Assert.Equal(bought, Play.Saved("SelectSkin"));
 
         // The video unlocks another for free.
         Play.Run("tap Canvas/SkinPanel/VideoUnlockButton");
-        int watched = Saved("SelectSkin");
+        int watched = Play.Saved("SelectSkin");
         Assert.NotEqual(bought, watched);
-        Assert.Equal(1, Saved("Skin" + watched));
+        Assert.Equal(1, Play.Saved("Skin" + watched));
         Assert.Equal("300", Play.Screen("Canvas/SkinPanel/UnlockButton/Diamond"));
 
         Play.Run("tap " + Skins + "101");
-        Assert.Equal(101, Saved("SelectSkin"));
-        Assert.True(Shown(Skins + "101/Select"));
+        Assert.Equal(101, Play.Saved("SelectSkin"));
+        Assert.True(Play.Shown(Skins + "101/Select"));
 
         Play.Run("tap Canvas/SkinPanel/CloseButton", "wait 1");
-        Assert.False(Shown("Canvas/SkinPanel"));
+        Assert.False(Play.Shown("Canvas/SkinPanel"));
         Assert.Equal(new Vector3(0, 1.14f, 8), Camera.main.transform.localPosition);
         Play.NoErrors();
     }
@@ -83,42 +64,42 @@ public class PanelTests
     public void SkinShopSelectsOnlyOwnedSkinsAndSellsOutOnceAllAreOwned()
     {
         // The badge on the Skins button shows while the diamonds cover the next price.
-        Launch("Diamond=99");
-        Assert.False(Shown("Canvas/MainPanel/SkinButton/NewSkin"));
+        Play.Launch("Diamond=99");
+        Assert.False(Play.Shown("Canvas/MainPanel/SkinButton/NewSkin"));
         Play.Run("tap Canvas/MainPanel/SkinButton", "tap " + Skins + "102");
-        Assert.Equal(101, Saved("SelectSkin"));
+        Assert.Equal(101, Play.Saved("SelectSkin"));
 
-        Launch("Diamond=100");
-        Assert.True(Shown("Canvas/MainPanel/SkinButton/NewSkin"));
+        Play.Launch("Diamond=100");
+        Assert.True(Play.Shown("Canvas/MainPanel/SkinButton/NewSkin"));
 
-        Launch("Diamond=1000", "Skin102=1", "Skin103=1", "Skin104=1", "Skin105=1", "Skin106=1");
-        Assert.False(Shown("Canvas/MainPanel/SkinButton/NewSkin"));
+        Play.Launch("Diamond=1000", "Skin102=1", "Skin103=1", "Skin104=1", "Skin105=1", "Skin106=1");
+        Assert.False(Play.Shown("Canvas/MainPanel/SkinButton/NewSkin"));
         Play.Run("tap Canvas/MainPanel/SkinButton");
-        Assert.False(Shown("Canvas/SkinPanel/UnlockButton"));
-        Assert.False(Shown("Canvas/SkinPanel/VideoUnlockButton"));
+        Assert.False(Play.Shown("Canvas/SkinPanel/UnlockButton"));
+        Assert.False(Play.Shown("Canvas/SkinPanel/VideoUnlockButton"));
         Play.NoErrors();
     }
 
     [Fact]
     public void DialStartsByItselfForANewWeaponAndTheVideoSpinsToTheNext()
     {
-        Launch("Weapon2=1", "UnlockWeaponIds=1,2", "IsHaveNewWeaponUnlock=1");
-        Assert.True(Shown("Canvas/DialPanel"));
-        Assert.False(Shown("Canvas/MainPanel/Dial"));
+        Play.Launch("Weapon2=1", "UnlockWeaponIds=1,2", "IsHaveNewWeaponUnlock=1");
+        Assert.True(Play.Shown("Canvas/DialPanel"));
+        Assert.False(Play.Shown("Canvas/MainPanel/Dial"));
         Play.Run("wait 8");
-        Assert.Equal(2, Saved("WeaponID"));
-        Assert.Equal(0, Saved("IsHaveNewWeaponUnlock"));
+        Assert.Equal(2, Play.Saved("WeaponID"));
+        Assert.Equal(0, Play.Saved("IsHaveNewWeaponUnlock"));
         Assert.Equal("Sword", RightHand());
-        Assert.False(Shown("Canvas/DialPanel"));
-        Assert.True(Shown("Canvas/MainPanel/Dial"));
+        Assert.False(Play.Shown("Canvas/DialPanel"));
+        Assert.True(Play.Shown("Canvas/MainPanel/Dial"));
         // The dish stopped in the sword's slot (slot 1, at 300 degrees: 14.5 before to 25.5 after).
         float z = EngineHost.FindAll<DialPanel>().Single().transform.Find("Dial/Dish").eulerAngles.z;
         Assert.InRange((360f - z) % 360f, 300f - 15.5f, 300f + 26.5f);
 
         // The dial video spins on to the next owned weapon, wrapping to the first.
         Play.Run("tap Canvas/MainPanel/Dial/VideoButton", "wait 8");
-        Assert.Equal(1, Saved("WeaponID"));
-        Assert.Equal(0, Saved("WeaponIndex"));
+        Assert.Equal(1, Play.Saved("WeaponID"));
+        Assert.Equal(0, Play.Saved("WeaponIndex"));
         Assert.Equal("Arrow", RightHand());
         Play.NoErrors();
     }
@@ -126,7 +107,7 @@ public class PanelTests
     [Fact]
     public void ForgeRaisesTheGradeSpendsTheCostsAndSwapsTheModels()
     {
-        Launch("Diamond=25", "BowFragment=12");
+        Play.Launch("Diamond=25", "BowFragment=12");
         Play.Run("tap Canvas/MainPanel/WeaponsButton", "tap Canvas/MainPanel/WeaponPanel/ForgeButton");
         Assert.Equal("0", Play.Screen("Canvas/ForgePanel/Damage/Current"));
         Assert.Equal("5", Play.Screen("Canvas/ForgePanel/Damage/Next"));
@@ -134,14 +115,14 @@ public class PanelTests
         Assert.NotNull(GameObject.Find("NextWeapons/CurrentWeapon/Bow1"));
 
         Play.Run("tap Canvas/ForgePanel/CancelButton");
-        Assert.False(Shown("Canvas/ForgePanel"));
-        Assert.Equal(25, Saved("Diamond"));
+        Assert.False(Play.Shown("Canvas/ForgePanel"));
+        Assert.Equal(25, Play.Saved("Diamond"));
 
         Play.Run("tap Canvas/MainPanel/WeaponPanel/ForgeButton", "tap Canvas/ForgePanel/ConfirmButton");
-        Assert.False(Shown("Canvas/ForgePanel"));
-        Assert.Equal(1, Saved("WeaponGrade1"));
-        Assert.Equal(15, Saved("Diamond"));
-        Assert.Equal(7, Saved("BowFragment"));
+        Assert.False(Play.Shown("Canvas/ForgePanel"));
+        Assert.Equal(1, Play.Saved("WeaponGrade1"));
+        Assert.Equal(15, Play.Saved("Diamond"));
+        Assert.Equal(7, Play.Saved("BowFragment"));
         Assert.Equal("15", Play.Screen("Canvas/MainPanel/WeaponPanel/Diamond/Text"));
         Assert.NotNull(GameObject.Find("Weapons/Weapon/Bow1"));
         Assert.NotNull(GameObject.Find("CurrentWeapons/CurrentWeapon/Bow1"));
@@ -153,92 +134,92 @@ public class PanelTests
     public void OffersStayShutWithoutTheirConditions()
     {
         // One weapon: no dial. The forge's second cost is short (4 bow fragments of 5).
-        Launch("Diamond=10", "BowFragment=4");
-        Assert.False(Shown("Canvas/MainPanel/Dial"));
+        Play.Launch("Diamond=10", "BowFragment=4");
+        Assert.False(Play.Shown("Canvas/MainPanel/Dial"));
         Play.Run("tap Canvas/MainPanel/WeaponsButton", "tap Canvas/MainPanel/WeaponPanel/ForgeButton");
-        Assert.False(Shown("Canvas/ForgePanel"));
+        Assert.False(Play.Shown("Canvas/ForgePanel"));
 
         // At the top grade the forge doesn't open, whatever is owned.
-        Launch("Diamond=1000", "BowFragment=1000", "WeaponGrade1=4");
+        Play.Launch("Diamond=1000", "BowFragment=1000", "WeaponGrade1=4");
         Play.Run("tap Canvas/MainPanel/WeaponsButton", "tap Canvas/MainPanel/WeaponPanel/ForgeButton");
-        Assert.False(Shown("Canvas/ForgePanel"));
-        Assert.Equal(1000, Saved("Diamond"));
+        Assert.False(Play.Shown("Canvas/ForgePanel"));
+        Assert.Equal(1000, Play.Saved("Diamond"));
         Play.NoErrors();
     }
 
     [Fact]
     public void DailyMissionClaimsAFinishedMissionAndSignInTakesOneDay()
     {
-        Launch("DailyMission1=5", "DailyMission3=2", "Gold=40");
-        Assert.False(Shown("Canvas/MainPanel/DailyMissionButton"));
-        Assert.False(Shown("Canvas/MainPanel/SignButton"));
+        Play.Launch("DailyMission1=5", "DailyMission3=2", "Gold=40");
+        Assert.False(Play.Shown("Canvas/MainPanel/DailyMissionButton"));
+        Assert.False(Play.Shown("Canvas/MainPanel/SignButton"));
 
         UIManager.ShowPanel<DailyMissionPanel>();
         Assert.Equal("Defeat 5 waves of monsters", Play.Screen(Missions + "0/Description"));
         Assert.Equal("2/5", Play.Screen(Missions + "1/Schedule/Text"));
-        Assert.False(Shown(Missions + "1/GetButton"));
+        Assert.False(Play.Shown(Missions + "1/GetButton"));
         Play.Run("tap " + Missions + "0/GetButton");
         // The reward is added to the gold.
-        Assert.Equal(140, Saved("Gold"));
-        Assert.Equal(1, Saved("IsGetDailyMissionReward1"));
-        Assert.False(Shown(Missions + "0/GetButton"));
-        Assert.True(Shown(Missions + "0/Completed"));
+        Assert.Equal(140, Play.Saved("Gold"));
+        Assert.Equal(1, Play.Saved("IsGetDailyMissionReward1"));
+        Assert.False(Play.Shown(Missions + "0/GetButton"));
+        Assert.True(Play.Shown(Missions + "0/Completed"));
         Play.Run("wait 0.2");
         Assert.Matches(@"^\d\d:\d\d:\d\d$", Play.Screen("Canvas/DailyMissionPanel/CountDown"));
         Play.Run("tap Canvas/DailyMissionPanel/BackButton");
-        Assert.False(Shown("Canvas/DailyMissionPanel"));
+        Assert.False(Play.Shown("Canvas/DailyMissionPanel"));
 
         UIManager.ShowPanel<SignPanel>();
         Assert.Equal("Day 1", Play.Screen(Days + "0/Title"));
         Play.Run("tap Canvas/SignPanel/GetButton");
-        Assert.Equal(1, Saved("SignDays"));
+        Assert.Equal(1, Play.Saved("SignDays"));
         Assert.Equal(DateTime.Today, DateTime.Parse(PlayerPrefs.GetString("LastSignTime")).Date);
-        Assert.True(Shown(Days + "0/Received"));
-        Assert.False(Shown(Days + "1/Received"));
-        Assert.False(Shown("Canvas/SignPanel/GetButton"));
+        Assert.True(Play.Shown(Days + "0/Received"));
+        Assert.False(Play.Shown(Days + "1/Received"));
+        Assert.False(Play.Shown("Canvas/SignPanel/GetButton"));
         Play.Run("tap Canvas/SignPanel/CloseButton");
         UIManager.ShowPanel<SignPanel>();
-        Assert.False(Shown("Canvas/SignPanel/GetButton"));
+        Assert.False(Play.Shown("Canvas/SignPanel/GetButton"));
         Play.NoErrors();
     }
 
     [Fact]
     public void ClaimedMissionsStayClaimedAndSignInRestartsAfterTheLastDay()
     {
-        Launch("DailyMission9=7", "IsGetDailyMissionReward9=1", "SignDays=7", "LastSignTime=" + DateTime.Now.AddDays(-1));
+        Play.Launch("DailyMission9=7", "IsGetDailyMissionReward9=1", "SignDays=7", "LastSignTime=" + DateTime.Now.AddDays(-1));
         UIManager.ShowPanel<DailyMissionPanel>();
-        Assert.False(Shown(Missions + "2/GetButton"));
-        Assert.True(Shown(Missions + "2/Completed"));
+        Assert.False(Play.Shown(Missions + "2/GetButton"));
+        Assert.True(Play.Shown(Missions + "2/Completed"));
 
         UIManager.ShowPanel<SignPanel>();
-        Assert.Equal(0, Saved("SignDays"));
-        Assert.False(Shown(Days + "6/Received"));
+        Assert.Equal(0, Play.Saved("SignDays"));
+        Assert.False(Play.Shown(Days + "6/Received"));
         Play.Run("tap Canvas/SignPanel/GetButton");
-        Assert.Equal(1, Saved("SignDays"));
+        Assert.Equal(1, Play.Saved("SignDays"));
         Play.NoErrors();
     }
 
     [Fact]
     public void NoviceGuideWalksWeaponsUpgradeAndChangeWeapon()
     {
-        Launch("IsCompleteNoviceGuideUpgradeWeapon=0", "IsCompleteNoviceGuideChangeWeapon=0", "Gold=300", "BowFragment=5");
+        Play.Launch("IsCompleteNoviceGuideUpgradeWeapon=0", "IsCompleteNoviceGuideChangeWeapon=0", "Gold=300", "BowFragment=5");
         Assert.Equal("Open Weapons", Play.Screen("Canvas/NoviceGuidePanel/Title"));
         Play.Run("tap Canvas/NoviceGuidePanel/WeaponsButton");
-        Assert.True(Shown("Canvas/MainPanel/WeaponPanel"));
-        Assert.False(Shown("Canvas/MainPanel/WeaponPanel/UpgradeButton"));
+        Assert.True(Play.Shown("Canvas/MainPanel/WeaponPanel"));
+        Assert.False(Play.Shown("Canvas/MainPanel/WeaponPanel/UpgradeButton"));
         Assert.Equal("Upgrade your weapon", Play.Screen("Canvas/NoviceGuidePanel/Title"));
 
         Play.Run("tap Canvas/NoviceGuidePanel/UpgradeButton");
-        Assert.Equal(1, Saved("IsCompleteNoviceGuideUpgradeWeapon"));
-        Assert.Equal(2, Saved("DamageLevel"));
-        Assert.Equal(200, Saved("Gold"));
+        Assert.Equal(1, Play.Saved("IsCompleteNoviceGuideUpgradeWeapon"));
+        Assert.Equal(2, Play.Saved("DamageLevel"));
+        Assert.Equal(200, Play.Saved("Gold"));
         Play.Run("wait 1.2");
         Assert.Equal("Change weapon", Play.Screen("Canvas/NoviceGuidePanel/Title"));
 
         Play.Run("tap Canvas/NoviceGuidePanel/ChangeWeaponButton");
-        Assert.Equal(1, Saved("IsCompleteNoviceGuideChangeWeapon"));
-        Assert.Equal(2, Saved("WeaponID"));
-        Assert.False(Shown("Canvas/NoviceGuidePanel"));
+        Assert.Equal(1, Play.Saved("IsCompleteNoviceGuideChangeWeapon"));
+        Assert.Equal(2, Play.Saved("WeaponID"));
+        Assert.False(Play.Shown("Canvas/NoviceGuidePanel"));
         Assert.Equal("Sword", Play.Screen("Canvas/MainPanel/WeaponPanel/Name"));
         Assert.Equal("Upgrade", Play.Screen("Canvas/MainPanel/WeaponPanel/UpgradeButton/Text"));
         Play.NoErrors();
@@ -248,24 +229,24 @@ public class PanelTests
     public void NoviceGuideWaitsForTheBattlePartAndSkipsADoneUpgrade()
     {
         // Before the battle part: the menu shows only the logo, start and tabs; no guide yet.
-        Launch("IsCompleteNoviceGuideStage=0", "IsCompleteNoviceGuideUpgradeWeapon=0", "IsCompleteNoviceGuideChangeWeapon=0");
-        Assert.True(Shown("Canvas/MainPanel/Logo"));
-        Assert.False(Shown("Canvas/MainPanel/Gold"));
-        Assert.False(Shown("Canvas/MainPanel/SkinButton"));
-        Assert.False(Shown("Canvas/NoviceGuidePanel"));
+        Play.Launch("IsCompleteNoviceGuideStage=0", "IsCompleteNoviceGuideUpgradeWeapon=0", "IsCompleteNoviceGuideChangeWeapon=0");
+        Assert.True(Play.Shown("Canvas/MainPanel/Logo"));
+        Assert.False(Play.Shown("Canvas/MainPanel/Gold"));
+        Assert.False(Play.Shown("Canvas/MainPanel/SkinButton"));
+        Assert.False(Play.Shown("Canvas/NoviceGuidePanel"));
 
         // Upgrade done, weapon change not: Weapons leads straight to the change step.
-        Launch("IsCompleteNoviceGuideChangeWeapon=0");
+        Play.Launch("IsCompleteNoviceGuideChangeWeapon=0");
         Play.Run("tap Canvas/NoviceGuidePanel/WeaponsButton");
         Assert.Equal("Change weapon", Play.Screen("Canvas/NoviceGuidePanel/Title"));
-        Assert.Equal(1, Saved("DamageLevel"));
+        Assert.Equal(1, Play.Saved("DamageLevel"));
         Play.NoErrors();
     }
 
     [Fact]
     public void BuffReelsDrawThreeBuffsLetOnePickAndSkipPlaysIt()
     {
-        Launch();
+        Play.Launch();
         List<BuffItem> played = null;
         UnityAction<List<BuffItem>> player = items => played = items;
         PlayerSystem.EventPlayBuffEffects += player; // in battle the Player listens
@@ -282,9 +263,9 @@ public class PanelTests
 
         Play.Run("wait 6", "tap Canvas/BuffPanel/Mask1/0");
         Assert.Equal(new[] { chosen }, PlayerSystem.SelectBuffItems);
-        Assert.False(Shown("Canvas/BuffPanel/Mask1"));
-        Assert.True(Shown("Canvas/BuffPanel/GetAllButton"));
-        Assert.False(Shown("Canvas/BuffPanel/SkipButton"));
+        Assert.False(Play.Shown("Canvas/BuffPanel/Mask1"));
+        Assert.True(Play.Shown("Canvas/BuffPanel/GetAllButton"));
+        Assert.False(Play.Shown("Canvas/BuffPanel/SkipButton"));
 
         // Get All does nothing (its handler is empty); Skip shows 2 s after the pick.
         Play.Run("tap Canvas/BuffPanel/GetAllButton", "wait 2.1");
@@ -293,7 +274,7 @@ public class PanelTests
         PlayerSystem.EventPlayBuffEffects -= player;
         Assert.Equal(new[] { chosen }, played);
         Assert.True(PlayerSystem.IsSelectBuff && PlayerSystem.IsAddPower);
-        Assert.False(Shown("Canvas/BuffPanel"));
+        Assert.False(Play.Shown("Canvas/BuffPanel"));
         Play.NoErrors();
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,9 +12,23 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    /// <summary>A fresh data folder, optional saved PlayerPrefs lines (`key=value`), then the start.</summary>
+    /// <summary>What a launched game has saved (the first launch's defaults), missions rolled today.</summary>
+    public static readonly string[] Launched =
+    {
+        "IsInitGameData=1", "IsSecondInitGameData=1", "WeaponID=1", "Weapon1=1", "Stage=1", "GrillStageLevel=1",
+        "LastBarbecueTime=" + new DateTime(1970, 1, 1), "EnergyLevel=1", "DamageLevel=1", "OfflineLevel=1",
+        "ApplicationQuitTime=" + DateTime.Now, "Skin101=1", "SelectSkin=101", "IsAudio=1", "IsVibrate=1",
+        "IsCompleteNoviceGuideStage=1", "IsCompleteNoviceGuideUpgradeWeapon=1", "IsCompleteNoviceGuideChangeWeapon=1",
+        "PlayerName=Hero", "DailyMissionIDs=1,3,9", "LastRandomDailyMissionsTime=" + DateTime.Now,
+    };
+
+    /// <summary>
+    /// A fresh data folder, optional saved PlayerPrefs lines (`key=value`), then the start. A game
+    /// still running is ended first, while its own data folder is current.
+    /// </summary>
     public static void Start(params string[] prefs)
     {
+        EngineHost.Reset();
         NewProcess();
         string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
@@ -35,9 +50,15 @@ public static class Play
         EngineHost.Step();
     }
 
+    /// <summary>Starts on what a launched game has saved, plus prefs (later ones win).</summary>
+    public static void Launch(params string[] prefs)
+    {
+        Start(Launched.Concat(prefs).ToArray());
+    }
+
     /// <summary>
     /// Puts back what the game keeps once a process (its saved values and sprite atlases are loaded
-    /// once, the tab and the picked buffs are remembered), so the next start is a new process's.
+    /// once; the tab, the picked buffs, the artifact and skill states are remembered), so the next start is a new process's.
     /// </summary>
     public static void NewProcess()
     {
@@ -45,6 +66,11 @@ public static class Play
         Global.spriteAtlases.Clear();
         PlayerSystem.ButtonType = Define.ButtonType.GameLand;
         PlayerSystem.SelectBuffItems.Clear();
+        PlayerSystem.ArtifactTime = 0;
+        PlayerSystem.IsRotate = false;
+        PlayerSystem.IsAddPower = false;
+        PlayerSystem.IsUnlimitedEnergy = false;
+        MonsterSystem.TurtleShellHp.Clear();
     }
 
     /// <summary>Runs typed commands, one a line, and returns what they printed.</summary>
@@ -70,6 +96,12 @@ public static class Play
         }
         return null;
     }
+
+    /// <summary>Whether an active object stands at path.</summary>
+    public static bool Shown(string path) => GameObject.Find(path) != null;
+
+    /// <summary>The saved int at key.</summary>
+    public static int Saved(string key) => PlayerPrefs.GetInt(key);
 
     /// <summary>Fails the test when the game logged an error or an exception.</summary>
     public static void NoErrors()

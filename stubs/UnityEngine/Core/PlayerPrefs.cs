@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs: int and string values kept in the JSON file
-// prefs.txt under Application.persistentDataPath, read on first use and written on every change.
+// prefs.txt under Application.persistentDataPath, read on first use and written on every change
+// to the file they were read from.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -10,6 +11,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> values;
+        private static string readFrom;
 
         private static string FilePath
         {
@@ -64,7 +66,8 @@ namespace UnityEngine
         /// <summary>Writes the file.</summary>
         public static void Save()
         {
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+            string json = JsonConvert.SerializeObject(Values, Formatting.Indented);
+            File.WriteAllText(readFrom, json);
         }
 
         /// <summary>Forgets the values read, so the next use reads the file again.</summary>
@@ -79,8 +82,9 @@ namespace UnityEngine
             {
                 if (values == null)
                 {
-                    values = File.Exists(FilePath)
-                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
+                    readFrom = FilePath;
+                    values = File.Exists(readFrom)
+                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(readFrom), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
                         : new Dictionary<string, object>();
                 }
                 return values;

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Animator, RuntimeAnimatorController, AnimationClip and
 // AnimationEvent. A controller is a text file, Resources/AnimatorControllers/<Name>.txt, one
-// line a clip: "<clipName> <lengthSeconds> <trigger or -> [loop]" ('#' starts a comment line);
-// the trigger field may name several triggers, comma-separated.
+// line a clip: "<clipName> <lengthSeconds> <trigger or -> [now] [loop]" ('#' starts a comment
+// line); the trigger field may name several triggers, comma-separated; `now` marks a clip that its
+// trigger starts at once, whatever plays (a transition without exit time).
 // The first clip is where the animator starts. SetTrigger(t) plays the first clip with trigger t
 // from its start: at the animator's next Update while a looping clip plays, else when the clip
 // that doesn't loop ends; with no trigger set by then, that clip returns to the first clip. Clip events fire when play time crosses their time (time 0 included
@@ -35,6 +36,8 @@ namespace UnityEngine
         public bool isLooping;
         /// <summary>The trigger that plays the clip, or null.</summary>
         internal string trigger;
+        /// <summary>Whether the trigger starts the clip at once, whatever plays.</summary>
+        internal bool atOnce;
         /// <summary>Events in time order.</summary>
         internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
 
@@ -80,10 +83,15 @@ namespace UnityEngine
                 {
                     parts.RemoveAt(parts.Count - 1);
                 }
+                bool atOnce = parts[parts.Count - 1] == "now";
+                if (atOnce)
+                {
+                    parts.RemoveAt(parts.Count - 1);
+                }
                 string trigger = parts[parts.Count - 1];
                 float length = float.Parse(parts[parts.Count - 2], CultureInfo.InvariantCulture);
                 string name = string.Join(" ", parts.GetRange(0, parts.Count - 2));
-                list.Add(new AnimationClip { name = name, length = length, isLooping = loop, trigger = trigger == "-" ? null : trigger });
+                list.Add(new AnimationClip { name = name, length = length, isLooping = loop, atOnce = atOnce, trigger = trigger == "-" ? null : trigger });
             }
             clips = list.ToArray();
         }
@@ -109,12 +117,22 @@ namespace UnityEngine
         private readonly List<string> triggers = new List<string>();
 
         /// <summary>
-        /// Sets trigger name; the animator's next Update plays its clip.
+        /// Sets trigger name; the animator's next Update plays its clip, or at once a clip marked
+        /// to start at once.
         /// </summary>
         public void SetTrigger(string name)
         {
             triggers.Remove(name);
             triggers.Add(name);
+            int index = playing != null ? Triggered(playing.animationClips) : -1;
+            if (index >= 0 && playing.animationClips[index].atOnce)
+            {
+                triggers.Clear();
+                if (index != clipIndex)
+                {
+                    Play(index);
+                }
+            }
         }
 
         /// <summary>
