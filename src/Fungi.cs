@@ -66,7 +66,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             {
                 int pushCameraAttack = attack;
                 // The artifact multipliers apply only to hits from the local player. In boss-bar
-                // mode the floating number is 6x, but a non-Snake takes only 2x; for example,
+                // mode the floating number is 6x, but a non-SmallFungi takes only 2x; for example,
                 // attack 50 shows 300 and removes 100. Otherwise both the number and the damage
                 // are 10x.
                 if (PlayerSystem.ArtifactTime > 0)
@@ -323,8 +323,8 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 {
                     Material mat = skinnedMeshRenderer.materials[i];
                     Global.SetMaterialRenderingMode(mat, Define.RenderingMode.Opaque);
-                    // Transparent leaves a Snake faded in Fade mode. This resets it to opaque with
-                    // full alpha before it is reused.
+                    // Transparent leaves a SmallFungi faded in Fade mode. This resets it to opaque
+                    // with full alpha before it is reused.
                     mat.color = new Color(mat.color.r, mat.color.g, mat.color.b, 1);
                 }
                 break;
@@ -443,7 +443,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         //固定X、Z轴，使得旋转不会改变
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
 
-        // A hit from the local player on a Snake knocks it back twice the attacker's forward
+        // A hit from the local player on a SmallFungi knocks it back twice the attacker's forward
         // vector in x and z. The return skips skills and movement for this step.
         if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi && isAttacked == true)
         {
@@ -962,11 +962,11 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     }
 
     /// <summary>
-    /// 怪物Snake消失的方法
+    /// 怪物SmallFungi消失的方法
     /// </summary>
     private void Disappear()
     {
-        // The Snake sinks below ground over 1 s and is marked for restore only when the move
+        // The SmallFungi sinks below ground over 1 s and is marked for restore only when the move
         // completes. The fade starts at 0.5 s, so both end together.
         transform.DOMove(new Vector3(transform.position.x, -2.5f, transform.position.z), 1f).OnComplete(()=>
         {
@@ -975,7 +975,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     }
 
     /// <summary>
-    /// 怪物Snake则是透明度动画
+    /// 怪物SmallFungi则是透明度动画
     /// </summary>
     private void Transparent()
     {

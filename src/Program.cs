@@ -102,12 +102,11 @@ public static class Program
     }
 
     /// <summary>Instantiates the layout at path under parent, named as the layout.</summary>
-    private static GameObject Place(string path, Transform parent)
+    private static void Place(string path, Transform parent)
     {
         GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
         go.name = path.Substring(path.LastIndexOf('/') + 1);
         go.transform.SetParent(parent);
-        return go;
     }
 
     /// <summary>Runs one typed command, writing its output; false after `quit`.</summary>

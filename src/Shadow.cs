@@ -439,7 +439,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         {
             if (PlayerSystem.WaveControl != 5)
             {
-                // Outside the boss stage, the spawn point is drawn from _waveControlRange, which
+                // Unless WaveControl is 5, the spawn point is drawn from _waveControlRange, which
                 // must not be empty.
                 Vector2 tempPosition = GameManager.Instance._waveControlRange[UnityEngine.Random.Range(0, GameManager.Instance._waveControlRange.Count)];
                 transform.position = new Vector3(tempPosition.x, 0, tempPosition.y);

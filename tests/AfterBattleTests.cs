@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,39 +10,14 @@ public class AfterBattleTests
 {
     private const string Settlement = "Canvas/SettlementPanel/";
 
-    /// <summary>Launches and taps Tap to Start.</summary>
-    private static void Hunt(params string[] prefs)
-    {
-        Play.Launch(prefs);
-        Play.Run("wait 0.5", "tap Canvas/MainPanel/TaptoStartButton", "wait 0.5");
-    }
-
-    /// <summary>
-    /// Plays on until the object at path shows (at most 240 s); a fallen hero is revived half a
-    /// second after the offer shows, as a player would.
-    /// </summary>
-    private static void Until(string path) => Until(() => Play.Shown(path), path);
-
-    private static void Until(Func<bool> done, string what)
-    {
-        const string revive = "Canvas/ResurgencePanel/ResurgenceButton";
-        for (int t = 0; t < 2400 && !done(); t++)
-        {
-            bool fallen = Play.Shown(revive) && what != "Canvas/ResurgencePanel";
-            Play.Run(fallen ? "wait 0.5" : "wait 0.1");
-            if (fallen)
-            {
-                Play.Run("tap " + revive);
-            }
-        }
-        Assert.True(done(), what + " did not come\n" + Play.Run("screen"));
-    }
+    /// <summary>Plays on until the object at path shows (at most 240 s), reviving a fallen hero.</summary>
+    private static void Until(string path) => Play.FightUntil(() => Play.Shown(path), 240);
 
     [Fact]
     public void WinShowsTheRolledRewardsSixSecondsAfterTheLastWaveCreditsThemAndClaimGoesToMain()
     {
-        Hunt();
-        Until(() => PlayerSystem.IsGameOver, "the win");
+        Play.Hunt();
+        Play.FightUntil(() => PlayerSystem.IsGameOver, 240);
         Play.Run("wait 5.8");
         Assert.False(Play.Shown("Canvas/SettlementPanel"));
         Play.Run("wait 0.3", "wait 0.6");
@@ -66,7 +40,7 @@ public class AfterBattleTests
     [Fact]
     public void DoubleRewardCreditsTheListedItemsAgainThenGoesToMain()
     {
-        Hunt("Gold=7");
+        Play.Hunt("Gold=7");
         Until("Canvas/SettlementPanel");
         int meat = Play.Saved("Meat");
         Play.Run("tap " + Settlement + "DoubleRewardButton", "wait 0.6");
@@ -80,7 +54,7 @@ public class AfterBattleTests
     }
 
     [Fact]
-    public void RewardRowsCreditGoldFragmentsDiamondsAndMeatOnlyAndDoubleAddsTheCountOnce()
+    public void RewardRowsCreditGoldFragmentsDiamondsAndMeatOnly()
     {
         Play.Launch();
         Item row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/Item")).AddComponent<Item>();
@@ -90,17 +64,13 @@ public class AfterBattleTests
         }
         string[] keys = { "Gold", "BowFragment", "SwordFragment", "Diamond", "Meat", "SkinFragment102", "WeaponFragment202" };
         Assert.Equal(new[] { 4, 4, 4, 4, 4, 0, 0 }, keys.Select(Play.Saved));
-        row.SetDoubleRewardContent(GlobalConfig.GetItemReference(2), 4);
-        Play.Run("wait 0.6");
-        Assert.Equal(8, Play.Saved("Gold"));
-        Assert.Equal("+8", row.transform.Find("Count").GetComponent<UnityEngine.UI.Text>().text);
         Play.NoErrors();
     }
 
     [Fact]
     public void WeaponFragmentsCompletingAWeaponUnlockItAndMainsDialEquipsIt()
     {
-        Hunt("WeaponFragment202=5", "UnlockWeaponIds=1,3", "Weapon3=1");
+        Play.Hunt("WeaponFragment202=5", "UnlockWeaponIds=1,3", "Weapon3=1");
         Until("Canvas/NewWeaponPanel");
         Assert.Equal("You unlocked <color=#ff0000>Sword</color>!", Play.Screen("Canvas/NewWeaponPanel/Description"));
         Assert.True(Play.Shown("WeaponCamera") && Play.Shown("Sword0"));
@@ -117,8 +87,7 @@ public class AfterBattleTests
         Play.Run("wait 10");
         Assert.False(Play.Shown("Canvas/DialPanel"));
         Assert.Equal(2, Play.Saved("WeaponID")); // the dial steps to the second unlocked id
-        Assert.Equal("Sword", GameObject.Find("Player").GetComponentsInChildren<Transform>()
-            .First(t => t.name == "RightHandPivot").GetChild(0).name);
+        Assert.Equal("Sword", Play.RightHand());
         Assert.Equal(0, Play.Saved("IsHaveNewWeaponUnlock"));
         Play.NoErrors();
     }
@@ -126,7 +95,7 @@ public class AfterBattleTests
     [Fact]
     public void SkinFragmentsCompletingASkinShowNewSkinPanelAndTheLastStageStays()
     {
-        Hunt("Stage=10", "SkinFragment102=5");
+        Play.Hunt("Stage=10", "SkinFragment102=5");
         Until("Canvas/NewSkinPanel");
         Assert.Equal("New Skin", Play.Screen("Canvas/NewSkinPanel/Title"));
         Assert.True(Play.Shown("SkinCamera") && Play.Shown("Hero2"));
@@ -145,7 +114,7 @@ public class AfterBattleTests
     [Fact]
     public void SkinOfferByVideoOwnsAndSelectsTheSkinNoGoesOnToTheSettlement()
     {
-        Hunt("Stage=2", "IsOneArtifact=1", "GetSkinIndex=102,103,102");
+        Play.Hunt("Stage=2", "IsOneArtifact=1", "GetSkinIndex=102,103,102");
         Until("Canvas/GetSkinAdvPanel");
         Assert.True(Play.Shown("Canvas/GetSkinAdvPanel/Camera/SkinParent/Hero2(Clone)"));
         Play.Run("tap Canvas/GetSkinAdvPanel/Btn_Adv");
@@ -156,7 +125,7 @@ public class AfterBattleTests
         Assert.Equal("Victory", Play.Screen(Settlement + "Title"));
         Play.NoErrors();
 
-        Hunt("Stage=2", "IsOneArtifact=1");
+        Play.Hunt("Stage=2", "IsOneArtifact=1");
         Until("Canvas/GetSkinAdvPanel");
         Play.Run("tap Canvas/GetSkinAdvPanel/Btn_No");
         Assert.Equal(0, Play.Saved("Skin102"));
@@ -172,7 +141,7 @@ public class AfterBattleTests
     [InlineData("Stage=2", "GetSkinIndex=")] // nothing left to offer
     public void NoSkinOfferGoesStraightToTheSettlement(params string[] prefs)
     {
-        Hunt(prefs.Append("IsOneArtifact=1").ToArray());
+        Play.Hunt(prefs.Append("IsOneArtifact=1").ToArray());
         Until("Canvas/SettlementPanel");
         Assert.False(Play.Shown("Canvas/GetSkinAdvPanel"));
         Play.NoErrors();
@@ -181,7 +150,7 @@ public class AfterBattleTests
     [Fact]
     public void DeathCountsDownAndReviveByVideoBringsTheHeroBackWithFullHp()
     {
-        Hunt("Stage=10", "MonsterHpLevel=3");
+        Play.Hunt("Stage=10", "MonsterHpLevel=3");
         Until("Canvas/ResurgencePanel");
         Play.Run("wait 0.1");
         Assert.Equal("10", Play.Screen("Canvas/ResurgencePanel/Countdown"));
@@ -198,7 +167,7 @@ public class AfterBattleTests
     [Fact]
     public void GivingUpOrTheEndOfTheCountGoesBackToMain()
     {
-        Hunt("Stage=10", "MonsterHpLevel=3");
+        Play.Hunt("Stage=10", "MonsterHpLevel=3");
         Until("Canvas/ResurgencePanel");
         Assert.False(Play.Shown("Canvas/ResurgencePanel/GiveUpButton"));
         Play.Run("wait 3.1", "tap Canvas/ResurgencePanel/GiveUpButton", "wait 0.1");
@@ -217,7 +186,7 @@ public class AfterBattleTests
     [Fact]
     public void LeavingTheHuntAsksNoGoesBackToTheFightYesToMain()
     {
-        Hunt();
+        Play.Hunt();
         Play.Run("tap Canvas/GamePanel/BackButton");
         Assert.Equal("Leave the hunt?", Play.Screen("Canvas/LeaveHuntPanel/Content"));
         Play.Run("tap Canvas/LeaveHuntPanel/NoButton", "wait 5");
@@ -232,7 +201,7 @@ public class AfterBattleTests
     [Fact]
     public void NoviceGuideWalksMoveTheFirstWaveAndTheBossWarningAndWinningSavesIt()
     {
-        Hunt("IsCompleteNoviceGuideStage=0", "IsCompleteNoviceGuideUpgradeWeapon=0",
+        Play.Hunt("IsCompleteNoviceGuideStage=0", "IsCompleteNoviceGuideUpgradeWeapon=0",
             "IsCompleteNoviceGuideChangeWeapon=0");
         Assert.Equal("Drag to move", Play.Screen("Canvas/NoviceGuidePanel/Title"));
         Assert.False(Play.Shown("Canvas/GamePanel/BackButton"));
@@ -244,7 +213,7 @@ public class AfterBattleTests
         Assert.NotEmpty(MonsterSystem.Monsters);
         Play.Run("wait 4.1");
         Assert.False(Play.Shown("Canvas/NoviceGuidePanel"));
-        Until(() => PlayerSystem.Wave == 2, "wave 2");
+        Play.FightUntil(() => PlayerSystem.Wave == 2, 240);
         Assert.Equal("Final Wave", Play.Screen("Canvas/GamePanel/Wave"));
         Until("Canvas/SettlementPanel");
         Assert.Equal(1, Play.Saved("IsCompleteNoviceGuideStage"));

@@ -30,11 +30,6 @@ public class BarbecueTests
         return (int)TimeSpan.ParseExact(Play.Screen(Panel + "CountdownSlider/Countdown"), @"hh\:mm\:ss", CultureInfo.InvariantCulture).TotalSeconds;
     }
 
-    private static bool Active(string path)
-    {
-        return GameObject.Find(path) != null;
-    }
-
     /// <summary>The clip each barbecue player's animator plays.</summary>
     private static string[] Clips()
     {
@@ -56,17 +51,17 @@ public class BarbecueTests
     {
         Enter();
         Assert.Equal("x0", Play.Screen(Panel + "MeatCount"));
-        Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => Active("Barbecue" + i)));
-        Assert.False(Active("Barbecue1/Fire"));
-        Assert.True(Active(Panel + "GetMeatButton") && !Active(Panel + "SpeedUpButton"));
+        Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => Play.Shown("Barbecue" + i)));
+        Assert.False(Play.Shown("Barbecue1/Fire"));
+        Assert.True(Play.Shown(Panel + "GetMeatButton") && !Play.Shown(Panel + "SpeedUpButton"));
         Assert.All(Clips(), c => Assert.StartsWith("PlayerSad", c));
 
         // Stage 3 with 5 meat: three grills, a batch of 3 meat starts at once, the players dance.
         Enter(() => { PlayerSystem.SetGrillStageLevel(3); PlayerSystem.SetMeat(5); });
         Assert.Equal("x2", Play.Screen(Panel + "MeatCount"));
-        Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(1, 4).Select(i => Active("Barbecue" + i)));
-        Assert.True(Active("Barbecue3/Fire") && Active("Barbecue3/Barbecue/Meat3"));
-        Assert.True(Active(Panel + "SpeedUpButton") && !Active(Panel + "GetMeatButton"));
+        Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(1, 4).Select(i => Play.Shown("Barbecue" + i)));
+        Assert.True(Play.Shown("Barbecue3/Fire") && Play.Shown("Barbecue3/Barbecue/Meat3"));
+        Assert.True(Play.Shown(Panel + "SpeedUpButton") && !Play.Shown(Panel + "GetMeatButton"));
         Assert.All(Clips(), c => Assert.StartsWith("PlayerDance", c));
         Play.NoErrors();
     }
@@ -81,7 +76,7 @@ public class BarbecueTests
         Assert.Equal(1, PlayerPrefs.GetInt("IsHaveBarbecue"));
         Assert.InRange(Remaining(), 59, 60);
         Assert.All(Clips(), c => Assert.StartsWith("PlayerDance", c));
-        Assert.True(Active(Panel + "SpeedUpButton") && !Active(Panel + "GetMeatButton"));
+        Assert.True(Play.Shown(Panel + "SpeedUpButton") && !Play.Shown(Panel + "GetMeatButton"));
 
         Later(20);
         Assert.InRange(Remaining(), 39, 40);
@@ -125,7 +120,7 @@ public class BarbecueTests
         Later(90);
         Assert.Equal(200, PlayerPrefs.GetInt("BarbecueGold"));
         Assert.Equal(6, Coins().Length);
-        Assert.True(Active(Panel + "GetMeatButton"));
+        Assert.True(Play.Shown(Panel + "GetMeatButton"));
         Play.Run("wait 0.1");
         Assert.All(Clips(), c => Assert.StartsWith("PlayerSad", c));
         Play.NoErrors();
@@ -151,7 +146,7 @@ public class BarbecueTests
         Play.Run("wait 4");
         Assert.Empty(Coins());
         Assert.Equal("50", Play.Screen(Panel + "Gold/Text"));
-        Assert.False(Active(Panel + "HookButton/RedPoint"));
+        Assert.False(Play.Shown(Panel + "HookButton/RedPoint"));
         // Four cheers, then idle.
         Assert.All(Clips(), c => Assert.Equal("PlayerIdle", c));
         Play.NoErrors();
@@ -176,7 +171,7 @@ public class BarbecueTests
 
         Play.Run("tap " + Panel + "NextStageButton", "tap " + Panel + "NextStageButton", "tap " + Panel + "NextStageButton");
         Assert.Equal(4, PlayerPrefs.GetInt("GrillStageLevel"));
-        Assert.All(Enumerable.Range(1, 4), i => Assert.True(Active("Barbecue" + i)));
+        Assert.All(Enumerable.Range(1, 4), i => Assert.True(Play.Shown("Barbecue" + i)));
         // No row has the last stage as its Level: the button is gone and the exp bar is back.
         Assert.StartsWith("error: no active object", Play.Run("tap " + Panel + "NextStageButton"));
         Assert.Equal("0/10", Play.Screen(Panel + "ExpSlider/Exp"));
@@ -188,13 +183,13 @@ public class BarbecueTests
     {
         Enter();
         Play.Run("tap " + Panel + "WeaponsButton", "wait 0.5");
-        Assert.False(Active("Canvas/BarbecuePanel") || Active("Barbecue1"));
-        Assert.True(Active("Canvas/MainPanel/WeaponPanel"));
-        Assert.False(Active("Canvas/MainPanel/DamageButton"));
+        Assert.False(Play.Shown("Canvas/BarbecuePanel") || Play.Shown("Barbecue1"));
+        Assert.True(Play.Shown("Canvas/MainPanel/WeaponPanel"));
+        Assert.False(Play.Shown("Canvas/MainPanel/DamageButton"));
 
         Play.Run("tap Canvas/MainPanel/HookButton", "wait 0.5", "tap " + Panel + "GameLandButton", "wait 0.5");
-        Assert.False(Active("Canvas/MainPanel/WeaponPanel"));
-        Assert.True(Active("Canvas/MainPanel/DamageButton"));
+        Assert.False(Play.Shown("Canvas/MainPanel/WeaponPanel"));
+        Assert.True(Play.Shown("Canvas/MainPanel/DamageButton"));
         Play.NoErrors();
     }
 
@@ -203,11 +198,10 @@ public class BarbecueTests
     {
         Enter(() => PlayerSystem.SetMeat(1));
         Play.Run("tap " + Panel + "GameLandButton", "wait 0.5");
-        Assert.False(Active("Canvas/MainPanel/HookButton/RedPoint"));
+        Assert.False(Play.Shown("Canvas/MainPanel/HookButton/RedPoint"));
         Later(60);
-        Assert.Equal(50, PlayerPrefs.GetInt("BarbecueGold"));
-        Assert.Equal(5, PlayerPrefs.GetInt("GrillExp"));
-        Assert.True(Active("Canvas/MainPanel/HookButton/RedPoint"));
+        Assert.Equal(new[] { 5, 50, 0, 1 }, new[] { "GrillExp", "BarbecueGold", "IsHaveBarbecue", "DailyMission3" }.Select(k => PlayerPrefs.GetInt(k)));
+        Assert.True(Play.Shown("Canvas/MainPanel/HookButton/RedPoint"));
 
         Play.Run("tap Canvas/MainPanel/HookButton", "wait 0.5");
         Assert.Equal(6, Coins().Length);

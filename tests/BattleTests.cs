@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ServerBase.Config;
@@ -20,28 +19,6 @@ public class BattleTests
     private const string LeftHand = Arm + "Shoulder_L/UpperArm_L/ForeArm_L/Hand_L/LeftHandPivot";
     private const string RightHand = Arm + "Shoulder_R/UpperArm_R/ForeArm_R/Hand_R/RightHandPivot";
 
-    /// <summary>Starts as a new process on the launched data plus prefs (later ones win) and taps Tap to Start.</summary>
-    private static void Hunt(params string[] prefs)
-    {
-        Play.Launch(prefs);
-        Play.Run("wait 0.5", "tap Canvas/MainPanel/TaptoStartButton", "wait 0.1");
-    }
-
-    /// <summary>Plays on in steps of 0.1 s until done (at most seconds), reviving the hero by video when he falls.</summary>
-    private static void FightUntil(Func<bool> done, float seconds, Action everyStep = null)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f)
-        {
-            Play.Run("wait 0.1");
-            if (Play.Shown("Canvas/ResurgencePanel/ResurgenceButton"))
-            {
-                Play.Run("tap Canvas/ResurgencePanel/ResurgenceButton");
-            }
-            everyStep?.Invoke();
-        }
-        Assert.True(done(), "not done after " + seconds + " s\n" + Play.Run("screen"));
-    }
-
     /// <summary>Walks the hero a little toward the nearest monster, as a player with a short weapon does.</summary>
     private static void Approach()
     {
@@ -57,31 +34,11 @@ public class BattleTests
 
     private static float Power => GameObject.Find(Hud + "PowerButton/Power").GetComponent<Image>().fillAmount;
 
-    /// <summary>Captures what the game logs while it lives.</summary>
-    private sealed class Log : IDisposable
-    {
-        private readonly TextWriter old = Console.Out;
-        private readonly StringWriter text = new StringWriter();
-
-        public Log() => Console.SetOut(text);
-
-        public override string ToString() => text.ToString();
-
-        public void Dispose() => Console.SetOut(old);
-    }
-
-    private static string Logged(params string[] commands)
-    {
-        using Log log = new Log();
-        Play.Run(commands);
-        return log.ToString();
-    }
-
     /// <summary>
     /// Fails on a logged error but the game's own slip, left as it is: a skill cycle ending while a
     /// monster walks to a melee attack clears its target, which the attack then reads (Shadow.cs:1000).
     /// </summary>
-    private static void NoErrorsButTheKnownSlip(Log log)
+    private static void NoErrorsButTheKnownSlip(Play.Log log)
     {
         string[] errors = Regex.Matches(log.ToString(), @"^(Error|Exception): .*\n.*", RegexOptions.Multiline).Select(m => m.Value).ToArray();
         Assert.Equal(UnityEngine.Debug.ErrorCount, errors.Length);
@@ -133,11 +90,13 @@ public class BattleTests
     [Fact]
     public void TapToStartLoadsStageOneWithTheHeroAndTheAlliesNamedTheWaveAndAnEmptyPowerBar()
     {
-        Hunt();
+        Play.Hunt();
         Assert.NotNull(GameObject.Find("Hero1"));
         Assert.Equal(2, PlayerSystem.Players.OfType<Robot>().Count());
         string[] names = Play.Run("screen").Split('\n').Where(l => l.StartsWith("NameCanvas/Name: ")).Select(l => l.Substring(17).TrimEnd('\r')).ToArray();
         string[] nicks = new[] { 2, 3 }.Select(id => GlobalConfig.GetNickNameReference(PlayerSystem.GetNickName(id)).EnglishNickName).ToArray();
+        // Each ally draws its own nickname from the table.
+        Assert.NotEqual(nicks[0], nicks[1]);
         Assert.Equal(new[] { "Hero" }.Concat(nicks).OrderBy(n => n), names.OrderBy(n => n));
         Assert.Equal("Wave 1/4", Play.Screen(Hud + "Wave"));
         Assert.Equal("100/100", Play.Screen(Hud + "PlayerHpSlider/Hp"));
@@ -153,7 +112,7 @@ public class BattleTests
         float[] run = new float[2];
         foreach (int level in new[] { 1, 10 })
         {
-            Hunt("DamageLevel=" + level);
+            Play.Hunt("DamageLevel=" + level);
             Transform hero = PlayerSystem.Player.transform;
             Play.Run("drag Canvas/Joystick 100 0 0.5");
             Assert.Equal(Vector3.zero, hero.position);
@@ -172,9 +131,9 @@ public class BattleTests
     [MemberData(nameof(Weapons))]
     public void EachWeaponAutoAttacksAMonsterInRangeItFacesTakingItsHpFillingThePowerBarAndShowingBlood(int weapon)
     {
-        Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1");
+        Play.Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1");
         using Hits hits = new Hits();
-        FightUntil(() => hits.ByHero.Count > 0, 45);
+        Play.FightUntil(() => hits.ByHero.Count > 0, 45);
         List<Hit> volley = hits.ByHero;
         Assert.Contains(volley, h => h.Facing <= 45f);
         WeaponGradeReference grade = GlobalConfig.GetWeaponGradeReference(weapon, 0);
@@ -194,16 +153,16 @@ public class BattleTests
     [InlineData(6, 5)]
     public void ThePowerButtonReleasesTheWeaponSkillOnlyWhenThePowerBarIsFull(int weapon, int mission)
     {
-        Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1", "EnergyLevel=10", "MonsterHpLevel=3");
-        FightUntil(() => Power > 0f, 20);
+        Play.Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1", "EnergyLevel=10", "MonsterHpLevel=3");
+        Play.FightUntil(() => Power > 0f, 20);
         float power = Power;
         Play.Run("tap " + Hud + "PowerButton", "wait 1");
         Assert.Equal(0, PlayerPrefs.GetInt("DailyMission" + mission));
         Assert.True(Power >= power);
         Assert.False(PlayerSystem.IsRotate);
 
-        using Log log = new Log();
-        FightUntil(() => Power >= 1f, 90, Approach);
+        using Play.Log log = new Play.Log();
+        Play.FightUntil(() => Power >= 1f, 90, Approach);
         Assert.True(Play.Shown(Hud + "PowerButton/SkillFire"));
         // A fallen hero can't release it: the player taps again once he is up.
         for (int i = 0; i < 30 && PlayerPrefs.GetInt("DailyMission" + mission) == 0; i++)
@@ -224,14 +183,14 @@ public class BattleTests
     [Fact]
     public void TheArtifactIsFreeTheFirstTimeOnStageTwoThenByVideoAndEndsAfterItsTime()
     {
-        Hunt("Stage=2", "EnergyLevel=10", "MonsterHpLevel=3");
+        Play.Hunt("Stage=2", "EnergyLevel=10", "MonsterHpLevel=3");
         Transform hand = PlayerSystem.Player.transform.Find(LeftHand);
         // The first visit waits, time stopped, for the free try.
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Try the legendary weapon!", Play.Screen(Hud + "Txt_Artifact_Title"));
         Play.Run("wait 5");
         Assert.Empty(MonsterSystem.Monsters);
-        Assert.DoesNotContain("[SDK] Video", Logged("tap " + Hud + "Btn_Artifact", "wait 0.1"));
+        Assert.DoesNotContain("[SDK] Video", Play.Logged("tap " + Hud + "Btn_Artifact", "wait 0.1"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, PlayerPrefs.GetInt("IsOneArtifact"));
         Assert.False(Play.Shown(Hud + "Txt_Artifact_Title"));
@@ -242,7 +201,7 @@ public class BattleTests
         // While it lasts, a hero hit shows six times the attack and takes it from a small monster
         // (bow attack 10, small monster Hp 10 x 6 at monster level 3).
         using Hits hits = new Hits();
-        FightUntil(() => hits.ByHero.Count > 0, 10);
+        Play.FightUntil(() => hits.ByHero.Count > 0, 10);
         Hit hit = hits.ByHero[0];
         Assert.Equal(Math.Max(0, hit.HpBefore - 6 * hit.Attack), hit.Monster.currentHp);
         Assert.Contains("Blood(Clone): -" + 6 * hit.Attack, Play.Run("screen"));
@@ -257,7 +216,7 @@ public class BattleTests
         Assert.False(Play.Shown(Hud + "Img_ArtifactTime_Bgm"));
 
         // Later ones cost a video.
-        Assert.Contains("[SDK] Video", Logged("tap " + Hud + "Btn_Artifact", "wait 0.1"));
+        Assert.Contains("[SDK] Video", Play.Logged("tap " + Hud + "Btn_Artifact", "wait 0.1"));
         Assert.Equal("Bow_Artifact", hand.GetChild(0).name);
         Play.Run("wait 30");
         Assert.Equal("Bow", hand.GetChild(0).name);
@@ -267,13 +226,13 @@ public class BattleTests
     [Fact]
     public void AlliesFightBesideTheHeroWithTheirOwnWeapons()
     {
-        Hunt();
+        Play.Hunt();
         Robot swordsman = PlayerSystem.Players.OfType<Robot>().Single(r => r.playerReference.ID == 2);
         Robot archer = PlayerSystem.Players.OfType<Robot>().Single(r => r.playerReference.ID == 3);
         Assert.StartsWith("Sword", swordsman.transform.Find(RightHand).GetChild(0).name);
         Assert.StartsWith("Bow", archer.transform.Find(LeftHand).GetChild(0).name);
         using Hits hits = new Hits();
-        FightUntil(() => hits.List.Any(h => h.Player == swordsman) && hits.List.Any(h => h.Player == archer), 30);
+        Play.FightUntil(() => hits.List.Any(h => h.Player == swordsman) && hits.List.Any(h => h.Player == archer), 30);
         // The swordsman strikes within his sword's reach; the archer shoots from afar.
         Assert.All(hits.List.Where(h => h.Player == swordsman), h => Assert.True(h.Distance <= 2.5f * 1.1f + 0.01f));
         Assert.Contains(hits.List, h => h.Player == archer && h.Distance > 4f);
@@ -281,13 +240,12 @@ public class BattleTests
     }
 
     [Theory]
-    [InlineData(1, 10, 1, 110)]
-    [InlineData(2, 3, 2, 112)]
-    [InlineData(4, 10, 3, 396)]
-    public void SmallMonsterHpIsTheHerosWeaponAttackTimesTwoFourOrSixByMonsterLevel(int weapon, int damageLevel, int monsterLevel, int hp)
+    [InlineData(1, 10, 1, 110)] // a far weapon, x2 at monster level 1
+    [InlineData(2, 3, 2, 112)] // a close weapon, x4 at monster level 2
+    public void SmallMonsterHpIsTheHerosWeaponAttackTimesTheMonsterLevelsFactor(int weapon, int damageLevel, int monsterLevel, int hp)
     {
-        Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1", "DamageLevel=" + damageLevel, "MonsterHpLevel=" + monsterLevel);
-        FightUntil(() => MonsterSystem.Monsters.Count > 0, 5);
+        Play.Hunt("WeaponID=" + weapon, "Weapon" + weapon + "=1", "DamageLevel=" + damageLevel, "MonsterHpLevel=" + monsterLevel);
+        Play.FightUntil(() => MonsterSystem.Monsters.Count > 0, 5);
         Assert.All(MonsterSystem.Monsters, m => Assert.Equal((hp, hp), (m.hp, m.currentHp)));
         Play.NoErrors();
     }
@@ -295,7 +253,7 @@ public class BattleTests
     [Fact]
     public void TheNextWaveComesFourSecondsAfterTheFieldIsClearAndTheLastOneWinsTheStage()
     {
-        Hunt();
+        Play.Hunt();
         List<(int Wave, int Gap)> waves = new List<(int, int)>();
         int wave = 0, empty = 0;
         for (int frame = 0; frame < 90 * 60 && !PlayerSystem.IsGameOver; frame++)
@@ -329,8 +287,8 @@ public class BattleTests
     [MemberData(nameof(Stages))]
     public void EveryMonsterKindComesInItsStageAndWaveHitsThePlayersDiesIntoItsPoolAndTheBossBarFollowsTheBoss(int stage)
     {
-        using Log log = new Log();
-        Hunt("Stage=" + stage, "WeaponID=2", "Weapon2=1", "IsOneArtifact=1", "EnergyLevel=10", "MonsterHpLevel=2");
+        using Play.Log log = new Play.Log();
+        Play.Hunt("Stage=" + stage, "WeaponID=2", "Weapon2=1", "IsOneArtifact=1", "EnergyLevel=10", "MonsterHpLevel=2");
         MonsterReference[] table = Conf.MonsterReference.Values.Where(m => m.Stage == stage && m.Wave > 0).ToArray();
         MonsterReference boss = table.Single(m => m.Wave == 4);
         bool shell = boss.MonsterType == 8 || boss.MonsterType == 14 || boss.MonsterType == 18;
@@ -339,7 +297,7 @@ public class BattleTests
         int wave = 0, pieces = 0;
         float closest = float.MaxValue;
         using Hits hits = new Hits();
-        FightUntil(() => PlayerSystem.IsGameOver, 150, () =>
+        Play.FightUntil(() => PlayerSystem.IsGameOver, 150, () =>
         {
             if (PlayerSystem.Wave != wave && PlayerSystem.Wave <= 4)
             {

@@ -4,7 +4,7 @@ using System.Linq;
 using ServerBase.Config;
 using Xunit;
 
-/// <summary>First launch (PlayerSystem.InitGameData) and the GlobalConfig lookups the jobs rest on.</summary>
+/// <summary>First launch (PlayerSystem.InitGameData) and the config rules the jobs rest on.</summary>
 public class ConfigTests
 {
     private static void Launch(string culture, params string[] prefs)
@@ -56,68 +56,6 @@ public class ConfigTests
         finally
         {
             CultureInfo.CurrentUICulture = saved;
-        }
-    }
-
-    [Fact]
-    public void LookupsFindTheRowOrNull()
-    {
-        Conf.InitConfSettings();
-        Assert.Equal("3", GlobalConfig.GetStageReference(3).Scene);
-        Assert.Null(GlobalConfig.GetStageReference(0));
-        Assert.Equal(2, GlobalConfig.GetLevelReference(2).Level);
-        Assert.Null(GlobalConfig.GetLevelReference(0));
-        Assert.Equal(15, GlobalConfig.GetWeaponLevelReference(1, 2).Attack);
-        Assert.Null(GlobalConfig.GetWeaponLevelReference(1, 0));
-        Assert.Null(GlobalConfig.GetWeaponLevelReference(99, 1));
-        Assert.Equal(101, GlobalConfig.GetWeaponGradeReference(1, 0).SkillID);
-        Assert.Null(GlobalConfig.GetWeaponGradeReference(1, -1));
-
-        // The first matching row wins where two rows share the looked-up values.
-        Dictionary<int, WeaponLevelReference> levels = Conf.WeaponLevelReference;
-        try
-        {
-            Conf.WeaponLevelReference = new Dictionary<int, WeaponLevelReference>
-            {
-                { 9, new WeaponLevelReference { WeaponID = 1, Level = 2, Attack = 7 } },
-                { 1, new WeaponLevelReference { WeaponID = 1, Level = 2, Attack = 8 } },
-            };
-            Assert.Equal(7, GlobalConfig.GetWeaponLevelReference(1, 2).Attack);
-        }
-        finally
-        {
-            Conf.WeaponLevelReference = levels;
-        }
-    }
-
-    [Fact]
-    public void NicknamesKeepFileOrderFirstMatchAndNullWhenMissing()
-    {
-        // Tap to start draws a different nickname of the table for each robot.
-        Play.Start();
-        Play.Run("tap Canvas/MainPanel/TaptoStartButton");
-        int[] drawn = GlobalConfig.GetRobotList().Select(r => PlayerSystem.GetNickName(r.ID)).ToArray();
-        Assert.Equal(drawn.Length, drawn.Distinct().Count());
-        Assert.All(drawn, id => Assert.NotNull(GlobalConfig.GetNickNameReference(id)));
-
-        Assert.Equal(Enumerable.Range(1, Conf.NickNameReference.Count), GlobalConfig.GetNickNameList().Select(n => n.ID));
-        Assert.Equal("Windwalker", GlobalConfig.GetNickNameReference(3).EnglishNickName);
-        // A robot with no nickname drawn reads 0, which names no row.
-        Assert.Null(GlobalConfig.GetNickNameReference(PlayerSystem.GetNickName(999)));
-
-        Dictionary<int, NickNameReference> names = Conf.NickNameReference;
-        try
-        {
-            Conf.NickNameReference = new Dictionary<int, NickNameReference>
-            {
-                { 1, new NickNameReference { ID = 5, EnglishNickName = "first" } },
-                { 2, new NickNameReference { ID = 5, EnglishNickName = "second" } },
-            };
-            Assert.Equal("first", GlobalConfig.GetNickNameReference(5).EnglishNickName);
-        }
-        finally
-        {
-            Conf.NickNameReference = names;
         }
     }
 

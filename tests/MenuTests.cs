@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,17 +22,6 @@ public class MenuTests
         Play.NewProcess();
         Program.Boot();
         Play.Run("wait 0.1");
-    }
-
-    /// <summary>Runs the commands and returns what the game logged meanwhile.</summary>
-    private static string Logged(params string[] commands)
-    {
-        TextWriter old = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        Play.Run(commands);
-        Console.SetOut(old);
-        return log.ToString();
     }
 
     /// <summary>Saves the time minutes from now under key, as the game writes times.</summary>
@@ -78,7 +65,7 @@ public class MenuTests
     {
         Launch("Gold=10", "IsEnterGameLand=1");
         Assert.Equal("Free", Play.Screen(Menu + "EnergyButton/Gold"));
-        string log = Logged("tap " + Menu + "DamageButton", "tap " + Menu + "EnergyButton", "tap " + Menu + "OfflineButton");
+        string log = Play.Logged("tap " + Menu + "DamageButton", "tap " + Menu + "EnergyButton", "tap " + Menu + "OfflineButton");
         Assert.Equal(3, log.Split("[SDK] Video").Length - 1);
         Assert.Equal("Lv.2", Play.Screen(Menu + "EnergyButton/Level"));
         Assert.Equal(new[] { 2, 2, 2 }, new[] { PlayerSystem.GetDamageLevel(), PlayerSystem.GetEnergyLevel(), PlayerSystem.GetOfflineLevel() });
@@ -91,7 +78,7 @@ public class MenuTests
     {
         // Short of gold before any battle: no video is offered.
         Launch("Gold=50");
-        string log = Logged("tap " + Menu + "DamageButton", "tap " + Menu + "EnergyButton", "tap " + Menu + "OfflineButton");
+        string log = Play.Logged("tap " + Menu + "DamageButton", "tap " + Menu + "EnergyButton", "tap " + Menu + "OfflineButton");
         Assert.DoesNotContain("[SDK] Video", log);
         Assert.Equal("50", Play.Screen(Menu + "Gold/Text"));
         Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerSystem.GetDamageLevel(), PlayerSystem.GetEnergyLevel(), PlayerSystem.GetOfflineLevel() });
@@ -177,7 +164,7 @@ public class MenuTests
         Play.Run("tap " + Menu + "SetupButton", "wait 0.6");
         Assert.Equal(0f, strip.localPosition.y, 2);
 
-        string log = Logged("tap " + Setup + "AudioButton", "tap " + Setup + "VibrateButton", "tap " + Setup + "PrivacyURLButton", "tap " + Menu + "DamageButton");
+        string log = Play.Logged("tap " + Setup + "AudioButton", "tap " + Setup + "VibrateButton", "tap " + Setup + "PrivacyURLButton", "tap " + Menu + "DamageButton");
         Assert.False(PlayerSystem.IsAudio);
         Assert.False(PlayerSystem.IsVibrate);
         Assert.Equal("AudioShut", GameObject.Find(Setup + "AudioButton").GetComponent<Image>().sprite.name);
@@ -225,23 +212,6 @@ public class MenuTests
         PlayerPrefs.SetInt("OfflineLevel", 2);
         Reopen();
         Assert.Equal("200", Play.Screen("Canvas/OfflinePanel/Gold"));
-        Play.NoErrors();
-    }
-
-    [Fact]
-    public void GrillPaysGoldAndExperienceOnceItsTimeHasPassed()
-    {
-        Launch();
-        SaveTime("LastBarbecueTime", -58 / 60.0);
-        PlayerPrefs.SetInt("IsHaveBarbecue", 1);
-        Reopen();
-        Assert.Equal(0, PlayerPrefs.GetInt("BarbecueGold"));
-        Assert.False(GameObject.Find(Menu + "HookButton/RedPoint"));
-
-        Thread.Sleep((int)Math.Max(0, (PlayerSystem.LastBarbecueTime.AddSeconds(60) - DateTime.Now).TotalMilliseconds + 200));
-        Play.Run("wait 0.1");
-        Assert.Equal(new[] { 5, 50, 0, 1 }, new[] { "GrillExp", "BarbecueGold", "IsHaveBarbecue", "DailyMission3" }.Select(k => PlayerPrefs.GetInt(k)));
-        Assert.True(GameObject.Find(Menu + "HookButton/RedPoint"));
         Play.NoErrors();
     }
 

@@ -15,10 +15,6 @@ public class PanelTests
     private const string Missions = "Canvas/DailyMissionPanel/Missions/";
     private const string Days = "Canvas/SignPanel/ScrollRect/Viewport/Grid/";
 
-    /// <summary>The name of the weapon model in the menu hero's right hand.</summary>
-    private static string RightHand() =>
-        GameObject.Find("Player").GetComponentsInChildren<Transform>().First(t => t.name == "RightHandPivot").GetChild(0).name;
-
     [Fact]
     public void SkinsUnlockWithDiamondsOrVideoSelectAndClose()
     {
@@ -89,7 +85,7 @@ public class PanelTests
         Play.Run("wait 8");
         Assert.Equal(2, Play.Saved("WeaponID"));
         Assert.Equal(0, Play.Saved("IsHaveNewWeaponUnlock"));
-        Assert.Equal("Sword", RightHand());
+        Assert.Equal("Sword", Play.RightHand());
         Assert.False(Play.Shown("Canvas/DialPanel"));
         Assert.True(Play.Shown("Canvas/MainPanel/Dial"));
         // The dish stopped in the sword's slot (slot 1, at 300 degrees: 14.5 before to 25.5 after).
@@ -100,7 +96,7 @@ public class PanelTests
         Play.Run("tap Canvas/MainPanel/Dial/VideoButton", "wait 8");
         Assert.Equal(1, Play.Saved("WeaponID"));
         Assert.Equal(0, Play.Saved("WeaponIndex"));
-        Assert.Equal("Arrow", RightHand());
+        Assert.Equal("Arrow", Play.RightHand());
         Play.NoErrors();
     }
 

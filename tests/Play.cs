@@ -30,6 +30,7 @@ public static class Play
     {
         EngineHost.Reset();
         NewProcess();
+        UnityEngine.Random.InitState(1);
         string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("PROGRAM_DATA", folder);
@@ -83,6 +84,63 @@ public static class Play
         }
         return output.ToString();
     }
+
+    /// <summary>Launches on the launched data plus prefs (later ones win) and taps Tap to Start.</summary>
+    public static void Hunt(params string[] prefs)
+    {
+        Launch(prefs);
+        Run("wait 0.5", "tap Canvas/MainPanel/TaptoStartButton", "wait 0.1");
+    }
+
+    /// <summary>
+    /// Plays on in steps of 0.1 s until done (at most seconds), reviving the hero by video when he
+    /// falls before it is done.
+    /// </summary>
+    public static void FightUntil(Func<bool> done, float seconds, Action everyStep = null)
+    {
+        const string revive = "Canvas/ResurgencePanel/ResurgenceButton";
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+        {
+            Run("wait 0.1");
+            if (!done() && Shown(revive))
+            {
+                Run("tap " + revive);
+            }
+            everyStep?.Invoke();
+        }
+        Assert.True(done(), "not done after " + seconds + " s\n" + Run("screen"));
+    }
+
+    /// <summary>Captures what the game logs while it lives.</summary>
+    public sealed class Log : IDisposable
+    {
+        private readonly TextWriter old = Console.Out;
+        private readonly StringWriter text = new StringWriter();
+
+        /// <summary>Starts capturing.</summary>
+        public Log() => Console.SetOut(text);
+
+        /// <summary>What was logged so far.</summary>
+        public override string ToString() => text.ToString();
+
+        /// <summary>Stops capturing.</summary>
+        public void Dispose() => Console.SetOut(old);
+    }
+
+    /// <summary>Runs act and returns what the game logged meanwhile.</summary>
+    public static string Logged(Action act)
+    {
+        using Log log = new Log();
+        act();
+        return log.ToString();
+    }
+
+    /// <summary>Runs the commands and returns what the game logged meanwhile.</summary>
+    public static string Logged(params string[] commands) => Logged(() => Run(commands));
+
+    /// <summary>The name of the weapon model in the menu hero's right hand.</summary>
+    public static string RightHand() =>
+        GameObject.Find("Player").GetComponentsInChildren<Transform>().First(t => t.name == "RightHandPivot").GetChild(0).name;
 
     /// <summary>The text of the active Text at PATH, as the `screen` command shows it.</summary>
     public static string Screen(string path)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -46,16 +45,6 @@ public class SdkTests
         return "send MarReceive recieveMessageFromAndroid {\"type\":" + type + ",\"msg\":\"" + msg.Replace("\"", "\\\"") + "\"}";
     }
 
-    private static string Logged(Action act)
-    {
-        TextWriter old = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        act();
-        Console.SetOut(old);
-        return log.ToString();
-    }
-
     private static int Count(string log, string token)
     {
         return log.Split("token '" + token + "'").Length - 1;
@@ -63,7 +52,7 @@ public class SdkTests
 
     private static string Shows(int videos, int interstitials)
     {
-        return Logged(() =>
+        return Play.Logged(() =>
         {
             for (int i = 0; i < videos; i++)
             {
@@ -110,16 +99,16 @@ public class SdkTests
     public void MessagesWithNoListenerOrBadFieldsDoWhatTheCodeDoes()
     {
         Play.Start();
-        string log = Logged(() => Play.Run(Send(1, ""), Send(4, ""), Send(9, "")));
+        string log = Play.Logged(Send(1, ""), Send(4, ""), Send(9, ""));
         Assert.Contains("Unity InitSDKFail", log);
         Play.NoErrors();
 
-        log = Logged(() => Play.Run(Send(7, "closed")));
+        log = Play.Logged(Send(7, "closed"));
         Assert.Contains("NullReferenceException", log);
 
         RegisterListeners();
-        log = Logged(() => Play.Run(Send(6, "{\"propNumber\":\"3\",\"propType\":\"gold\",\"msg\":\"\"}"),
-            "send MarReceive recieveMessageFromAndroid {\"msg\":\"no type\"}"));
+        log = Play.Logged(Send(6, "{\"propNumber\":\"3\",\"propType\":\"gold\",\"msg\":\"\"}"),
+            "send MarReceive recieveMessageFromAndroid {\"msg\":\"no type\"}");
         Assert.Contains("InvalidCastException", log);
         Assert.Contains("KeyNotFoundException", log);
         Assert.Equal(3, UnityEngine.Debug.ErrorCount);
@@ -130,7 +119,7 @@ public class SdkTests
     public void MessagesToAndroidPassCodeAndTextAndAdsWaitForTheirFlag()
     {
         Play.Start();
-        string log = Logged(() =>
+        string log = Play.Logged(() =>
         {
             Play.Run("send MarReceive Login", "send MarReceive Gift task1");
             MarReceive.GetInstance().Pay(600, "noads", "No ads", "Removes ads");
@@ -207,7 +196,7 @@ public class SdkTests
     {
         Play.Start();
         RemoveAdsPopupView.Show("inter", null);
-        string log = Logged(() => Play.Run("tap RemoveAdsPopupView(Clone)/BuyAdsButton"));
+        string log = Play.Logged("tap RemoveAdsPopupView(Clone)/BuyAdsButton");
         Assert.Contains("购买失败", log);
         Assert.DoesNotContain("suuccess", log);
         Assert.True(RemoveAdsPopupView.IsOpening());
@@ -223,7 +212,7 @@ public class SdkTests
     {
         Play.Start();
         int shown = OrangeLogicManager.Instance.noadsShowTimesCount;
-        string log = Logged(() =>
+        string log = Play.Logged(() =>
         {
             RemoveAdsPopupView.Show("inter", null);
             RemoveAdsPopupView.Show("again", null);
@@ -235,7 +224,7 @@ public class SdkTests
         Assert.Equal(shown + 2, PlayerPrefs.GetInt("RemoveAdsPopupAllReadyShowCount"));
 
         LoadingView.SetPaidForTests(true);
-        log = Logged(() => Play.Run("tap RemoveAdsPopupView(Clone)/BuyAdsButton"));
+        log = Play.Logged("tap RemoveAdsPopupView(Clone)/BuyAdsButton");
         LoadingView.SetPaidForTests(false);
         Assert.Contains("NoADS2/suuccess2", log);
         Assert.False(RemoveAdsPopupView.IsOpening());
@@ -268,7 +257,7 @@ public class SdkTests
     {
         Play.Start();
         new GameObject("Entry").AddComponent<Entry>();
-        string log = Logged(() => Play.Run("click 400 1770", "wait 0.1", "click 400 1570", "wait 0.1", "click 400 1370", "wait 0.1", "click 100 1770", "wait 0.1"));
+        string log = Play.Logged("click 400 1770", "wait 0.1", "click 400 1570", "wait 0.1", "click 400 1370", "wait 0.1", "click 100 1770", "wait 0.1");
         foreach (string scene in new[] { "AnalyticsEntry", "PushDemo", "SocialDemo" })
         {
             Assert.Contains("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings", log);

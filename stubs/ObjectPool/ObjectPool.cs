@@ -1,14 +1,11 @@
 // Stand-in for the outside object-pool library (namespaces Com.ObjectPool.Pool and
 // Com.ObjectPool.Pool.U3D): only the members the game calls.
 //
-// U3DAutoRestoreObjectPool is a component on each pool prefab (Prefabs/ObjectPools/*). Its inspector
-// fields, as a layout sets them:
-//   U3DAutoRestoreObjectPool.prefab=@Prefabs/...   the object to clone (required)
-//   U3DAutoRestoreObjectPool.parent=#<path>        where clones go; unset: the pool's own transform
-//   U3DAutoRestoreObjectPool.initNum=N             clones made in Awake, idle (default 0)
-//   U3DAutoRestoreObjectPool.maxNum=N              idle clones kept; more are destroyed (default 50)
-// Take hands out an ACTIVE object (an idle one, else a new clone; maxNum never refuses), because the
-// factories AddComponent and Init before their own SetActive(true), and Init reads what Awake set.
+// U3DAutoRestoreObjectPool is a component on each pool prefab (Prefabs/ObjectPools/*); its layout
+// sets U3DAutoRestoreObjectPool.prefab=@Prefabs/..., the object to clone. Clones go under the pool;
+// at most 50 idle ones are kept, more are destroyed. Take hands out an ACTIVE object (an idle one,
+// else a new clone; it never refuses), because the factories AddComponent and Init before their
+// own SetActive(true), and Init reads what Awake set.
 // Every Update, a taken object whose checker says Restore is deactivated and made idle again.
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,14 +38,7 @@ namespace Com.ObjectPool.Pool.U3D
         /// <summary>The object to clone.</summary>
         public GameObject prefab;
 
-        /// <summary>Parent of the clones; null: this pool's transform.</summary>
-        public Transform parent;
-
-        /// <summary>Clones made idle in Awake.</summary>
-        public int initNum;
-
-        /// <summary>Most idle clones kept.</summary>
-        public int maxNum = 50;
+        private const int MaxIdle = 50;
 
         private readonly Stack<GameObject> idle = new Stack<GameObject>();
         private readonly List<Handle> taken = new List<Handle>();
@@ -65,16 +55,6 @@ namespace Com.ObjectPool.Pool.U3D
             }
         }
 
-        private void Awake()
-        {
-            for (int i = 0; i < initNum; i++)
-            {
-                GameObject go = Instantiate(prefab, parent != null ? parent : transform);
-                go.SetActive(false);
-                idle.Push(go);
-            }
-        }
-
         /// <summary>Hands out an active object: an idle one, else a new clone.</summary>
         public IAutoRestoreObject<GameObject> Take()
         {
@@ -85,7 +65,7 @@ namespace Com.ObjectPool.Pool.U3D
             }
             if (go == null)
             {
-                go = Instantiate(prefab, parent != null ? parent : transform);
+                go = Instantiate(prefab, transform);
             }
             go.SetActive(true);
             Handle h = new Handle { obj = go };
@@ -129,7 +109,7 @@ namespace Com.ObjectPool.Pool.U3D
                     continue;
                 }
                 h.obj.SetActive(false);
-                if (idle.Count < maxNum)
+                if (idle.Count < MaxIdle)
                 {
                     idle.Push(h.obj);
                 }

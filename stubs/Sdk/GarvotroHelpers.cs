@@ -75,14 +75,9 @@ public static class GarvotroUtils
         return "";
     }
 
-    /// <summary>The online value of p as an int, else its default value.</summary>
+    /// <summary>The online value of p as an int: its default value, as none is delivered here.</summary>
     public static int OnlineParametersIntByGarvotroSDK(GarvotroOnlineParam p)
     {
-        int value;
-        if (int.TryParse(OnlineStringParam(p.Key), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-        {
-            return value;
-        }
         return int.Parse(p.DefaultValue, CultureInfo.InvariantCulture);
     }
 

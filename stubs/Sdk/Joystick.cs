@@ -1,5 +1,5 @@
 // Stand-in for the zFrame.UI on-screen joystick: while a pointer holds it, it reports every frame
-// the push (the drag from where the pointer went down, over maxRadius pixels, at most length 1);
+// the push (the drag from where the pointer went down, over 100 pixels, at most length 1);
 // on release it reports zero once.
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,7 +11,7 @@ namespace zFrame.UI
     public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
         /// <summary>Pixels of drag that make a full push.</summary>
-        public float maxRadius = 100f;
+        private const float MaxRadius = 100f;
 
         /// <summary>The push, each frame while held and zero on release.</summary>
         public UnityEvent<Vector2> OnValueChanged = new UnityEvent<Vector2>();
@@ -29,7 +29,7 @@ namespace zFrame.UI
         /// <summary>The pointer moved: the push follows it.</summary>
         public void OnDrag(PointerEventData eventData)
         {
-            Vector2 offset = (eventData.position - eventData.pressPosition) / maxRadius;
+            Vector2 offset = (eventData.position - eventData.pressPosition) / MaxRadius;
             push = offset.magnitude > 1f ? offset / offset.magnitude : offset;
         }
 

@@ -6,8 +6,6 @@ using UnityEngine;
 /// <summary>The ad bridge.</summary>
 public class SDK
 {
-    private bool contact;
-
     /// <summary>The one bridge.</summary>
     public static SDK Instance { get; } = new SDK();
 
@@ -16,8 +14,8 @@ public class SDK
     {
         get
         {
-            Debug.Log("[SDK] Contact asked: " + contact);
-            return contact;
+            Debug.Log("[SDK] Contact asked: False");
+            return false;
         }
     }
 

@@ -30,9 +30,6 @@ namespace UnityGame.Ads
     {
         private static bool paidForTests;
 
-        /// <summary>True while the overlay is shown.</summary>
-        public static bool IsShowing { get; private set; }
-
         /// <summary>Test hook: makes the store answer purchases as paid (true) or unpaid (false).</summary>
         public static void SetPaidForTests(bool paid)
         {
@@ -42,7 +39,6 @@ namespace UnityGame.Ads
         /// <summary>Shows the overlay for a purchase, then delivers the store's answer.</summary>
         public static void Show()
         {
-            IsShowing = true;
             string answer = paidForTests ? "_purchase_succ" : "_purchase_fail";
             Debug.Log("[LoadingView] Show: purchase answered " + (paidForTests ? "paid" : "unpaid"));
             foreach (GameObject root in new System.Collections.Generic.List<GameObject>(EngineHost.Roots))
@@ -54,10 +50,9 @@ namespace UnityGame.Ads
             }
         }
 
-        /// <summary>Hides the overlay.</summary>
+        /// <summary>Hides the overlay (logs only).</summary>
         public static void Hide()
         {
-            IsShowing = false;
             Debug.Log("[LoadingView] Hide");
         }
     }

@@ -144,12 +144,7 @@ namespace ServerBase.Config
             {
                 sorted.Add(key(rows[i], i + 1), rows[i]);
             }
-            Dictionary<int, T> result = new Dictionary<int, T>();
-            foreach (KeyValuePair<int, T> row in sorted)
-            {
-                result.Add(row.Key, row.Value);
-            }
-            return result;
+            return new Dictionary<int, T>(sorted);
         }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour: a part of a GameObject,
 // and a part that can be enabled (OnEnable/OnDisable) and gets the engine's messages.
-using System;
-
 namespace UnityEngine
 {
     /// <summary>A part of a GameObject.</summary>
@@ -34,22 +32,16 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        /// <summary>The first component of the given type on the same GameObject, or null.</summary>
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
         /// <summary>The components of type T on the GameObject and its descendants.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
 
-        /// <summary>The components of type T on the GameObject and its ancestors.</summary>
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        /// <summary>The components of type T on the GameObject and its active ancestors.</summary>
+        public T[] GetComponentsInParent<T>()
         {
-            return gameObjectValue.GetComponentsInParent<T>(includeInactive);
+            return gameObjectValue.GetComponentsInParent<T>();
         }
     }
 

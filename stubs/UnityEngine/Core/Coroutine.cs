@@ -1,6 +1,6 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds (scaled time)
-// and CustomYieldInstruction. A coroutine is a stack of enumerators: yielding an IEnumerator runs
-// it nested at once, yielding a Coroutine waits for it to end, anything else waits one frame.
+// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine and WaitForSeconds (scaled
+// time). A coroutine is a stack of enumerators: yielding an IEnumerator runs it nested at once,
+// yielding a Coroutine waits for it to end, a WaitForSeconds its seconds, anything else one frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,30 +21,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds)
         {
             this.seconds = seconds;
-        }
-    }
-
-    /// <summary>A yield that waits while keepWaiting is true, checked once a frame.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        /// <summary>True while the coroutine should wait.</summary>
-        public abstract bool keepWaiting { get; }
-
-        /// <summary>Null: the coroutine waits a frame.</summary>
-        public object Current
-        {
-            get { return null; }
-        }
-
-        /// <summary>Whether to go on waiting.</summary>
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        /// <summary>Does nothing.</summary>
-        public void Reset()
-        {
         }
     }
 

@@ -104,7 +104,7 @@ namespace UnityEngine
             if (Time.timeScale > 0f)
             {
                 Broadcast("FixedUpdate");
-                Physics.Simulate(Time.fixedDeltaTime);
+                Physics.Simulate(Time.FrameSeconds);
             }
             Broadcast("Update");
             if (Time.timeScale > 0f)

@@ -22,11 +22,6 @@ namespace UnityEngine
 
         private readonly Transform transformValue;
 
-        /// <summary>A new scene object named "New Game Object".</summary>
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>A new scene object at the root.</summary>
         public GameObject(string name) : this(name, false, true)
         {
@@ -161,13 +156,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>The components of type T on this object and its ancestors.</summary>
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        /// <summary>The components of type T on this object and its active ancestors.</summary>
+        public T[] GetComponentsInParent<T>()
         {
             List<T> found = new List<T>();
             for (Transform t = transformValue; t != null; t = t.parent)
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (t.gameObject.activeInHierarchy)
                 {
                     Collect(t.gameObject, found);
                 }
@@ -186,7 +181,7 @@ namespace UnityEngine
             {
                 roots.Add(root.transform);
             }
-            return name.Contains('/') ? FindPath(roots, name.TrimStart('/').Split('/'), 0) : FindName(roots, name);
+            return name.Contains('/') ? FindPath(roots, name.Split('/'), 0) : FindName(roots, name);
         }
 
         internal void Register()

@@ -6,11 +6,11 @@
 //     <path> | <Type> <Type> ... | <setting> | <setting> ...
 // - path: `.` is the root (named after the file), `A`, `A/B` its descendants (names may hold
 //   spaces). The root line may be left out.
-// - types: component types by simple or full name, space separated; `RectTransform` makes the
+// - types: component types by simple name, space separated; `RectTransform` makes the
 //   object's transform a RectTransform. May be empty.
 // - settings: `active=false`, `layer=N`, `tag=T`, or `Type.member=value`, which sets a field or
-//   property (public or not) of the component Type on the object (`GameObject.name`,
-//   `Transform.localPosition` likewise). Settings are applied after every object exists.
+//   property (public or not) of the component Type on the object (`Transform.localPosition`).
+//   Settings are applied after every object exists.
 // - values: true/false; numbers (invariant culture); enum members by name; `(x,y)`, `(x,y,z)`,
 //   `(x,y,z,w)` for vectors and colours (a Quaternion takes Euler angles x,y,z); `@<path>` the
 //   asset Resources.Load gives for the member's type; `#<path>` an object of this layout (the
@@ -131,7 +131,7 @@ namespace UnityEngine
             int dot = key.LastIndexOf('.');
             string typeName = key.Substring(0, dot);
             string memberName = key.Substring(dot + 1);
-            object target = typeName == "GameObject" ? go : go.GetComponent(FindType(typeName) ?? throw new Exception("no component type " + typeName));
+            Component target = go.GetComponent(FindType(typeName) ?? throw new Exception("no component type " + typeName));
             if (target == null)
             {
                 throw new Exception("no " + typeName + " on " + go.name);
@@ -207,8 +207,8 @@ namespace UnityEngine
             return objects.TryGetValue(path, out GameObject go) ? go : throw new Exception("no object " + path + " in the layout");
         }
 
-        /// <summary>The component type with this simple or full name.</summary>
-        internal static Type FindType(string name)
+        /// <summary>The component type with this simple name.</summary>
+        private static Type FindType(string name)
         {
             if (componentTypes == null)
             {
@@ -218,7 +218,6 @@ namespace UnityEngine
                     if (typeof(Component).IsAssignableFrom(type))
                     {
                         componentTypes.TryAdd(type.Name, type);
-                        componentTypes[type.FullName] = type;
                     }
                 }
             }

@@ -40,12 +40,6 @@ namespace UnityEngine
             EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
         }
 
-        /// <summary>Cancels every pending invoke on this behaviour.</summary>
-        public void CancelInvoke()
-        {
-            EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-        }
-
         /// <summary>Logs message, as Debug.Log.</summary>
         public static void print(object message)
         {

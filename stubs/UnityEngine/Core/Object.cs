@@ -96,12 +96,6 @@ namespace UnityEngine
             return (T)Clone(original, parent);
         }
 
-        /// <summary>Copies original.</summary>
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null);
-        }
-
         /// <summary>Destroys obj at the end of the frame (a GameObject with its children).</summary>
         public static void Destroy(Object obj)
         {
@@ -127,14 +121,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object asset = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, asset, new Dictionary<Object, Object>(), 0);
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, map);
             foreach (KeyValuePair<Object, Object> pair in map)

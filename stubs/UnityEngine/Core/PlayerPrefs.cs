@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs: int and string values kept in the JSON file
-// prefs.txt under Application.persistentDataPath, read on first use and written on every change
-// to the file they were read from.
+// prefs.txt under Application.persistentDataPath, read on first use and written on every change.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -11,7 +10,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> values;
-        private static string readFrom;
 
         private static string FilePath
         {
@@ -66,8 +64,7 @@ namespace UnityEngine
         /// <summary>Writes the file.</summary>
         public static void Save()
         {
-            string json = JsonConvert.SerializeObject(Values, Formatting.Indented);
-            File.WriteAllText(readFrom, json);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
         }
 
         /// <summary>Forgets the values read, so the next use reads the file again.</summary>
@@ -82,9 +79,8 @@ namespace UnityEngine
             {
                 if (values == null)
                 {
-                    readFrom = FilePath;
-                    values = File.Exists(readFrom)
-                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(readFrom), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
+                    values = File.Exists(FilePath)
+                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
                         : new Dictionary<string, object>();
                 }
                 return values;

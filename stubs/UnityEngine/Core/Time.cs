@@ -29,28 +29,13 @@ namespace UnityEngine
             get { return FrameSeconds; }
         }
 
-        /// <summary>The fixed step handed to the physics.</summary>
-        public static float fixedDeltaTime { get; set; } = FrameSeconds;
-
         /// <summary>Scaled seconds since the start.</summary>
         public static double timeAsDouble { get; private set; }
-
-        /// <summary>Scaled seconds since the start.</summary>
-        public static float time
-        {
-            get { return (float)timeAsDouble; }
-        }
-
-        /// <summary>Unscaled seconds since the start.</summary>
-        public static float unscaledTime
-        {
-            get { return frameCount * FrameSeconds; }
-        }
 
         /// <summary>Unscaled seconds since the start (the host's frames, not the wall clock).</summary>
         public static float realtimeSinceStartup
         {
-            get { return unscaledTime; }
+            get { return frameCount * FrameSeconds; }
         }
 
         /// <summary>Frames run since the start.</summary>
@@ -67,7 +52,6 @@ namespace UnityEngine
             frameCount = 0;
             timeAsDouble = 0;
             scale = 1f;
-            fixedDeltaTime = FrameSeconds;
         }
     }
 }

@@ -114,12 +114,6 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        /// <summary>The world direction of local +y.</summary>
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         /// <summary>Sets the parent, keeping the world position, rotation and scale.</summary>
         public void SetParent(Transform p)
         {
@@ -150,13 +144,7 @@ namespace UnityEngine
         /// <summary>Moves by translation along the object's own axes.</summary>
         public void Translate(Vector3 translation)
         {
-            Translate(translation, Space.Self);
-        }
-
-        /// <summary>Moves by translation along the own axes (Self) or the world's.</summary>
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = position + (relativeTo == Space.Self ? rotation * translation : translation);
+            position = position + rotation * translation;
         }
 
         /// <summary>Turns by Euler angles about the own axes.</summary>
@@ -291,13 +279,6 @@ namespace UnityEngine
         {
             get { return anchorMaxValue; }
             set { anchorMaxValue = value; }
-        }
-
-        /// <summary>The point the rectangle turns and scales about, as a fraction of its size.</summary>
-        public Vector2 pivot
-        {
-            get { return pivotValue; }
-            set { pivotValue = value; }
         }
 
         /// <summary>The size beyond the distance between the anchors.</summary>

@@ -42,42 +42,14 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    /// <summary>The data passed with an event.</summary>
-    public class BaseEventData
-    {
-        /// <summary>Event data for the given event system.</summary>
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
     /// <summary>The data passed with a pointer event, in screen pixels.</summary>
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        /// <summary>Mouse buttons.</summary>
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         /// <summary>The pointer's current position.</summary>
         public Vector2 position;
 
-        /// <summary>The pointer's movement since the last event.</summary>
-        public Vector2 delta;
-
         /// <summary>Where the pointer went down.</summary>
         public Vector2 pressPosition;
-
-        /// <summary>The button that this event is for.</summary>
-        public InputButton button;
-
-        /// <summary>Pointer data for the given event system.</summary>
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 
     /// <summary>The base of all event handler interfaces.</summary>
@@ -106,13 +78,6 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    /// <summary>Receives pointer enter.</summary>
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        /// <summary>The pointer entered this object.</summary>
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
     /// <summary>Receives pointer exit.</summary>
     public interface IPointerExitHandler : IEventSystemHandler
     {
@@ -120,24 +85,10 @@ namespace UnityEngine.EventSystems
         void OnPointerExit(PointerEventData eventData);
     }
 
-    /// <summary>Receives the start of a drag.</summary>
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        /// <summary>A drag started on this object.</summary>
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
     /// <summary>Receives drag moves.</summary>
     public interface IDragHandler : IEventSystemHandler
     {
         /// <summary>The dragging pointer moved.</summary>
         void OnDrag(PointerEventData eventData);
-    }
-
-    /// <summary>Receives the end of a drag.</summary>
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        /// <summary>The drag ended.</summary>
-        void OnEndDrag(PointerEventData eventData);
     }
 }

@@ -23,8 +23,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>
-    /// A listener bound in a layout: the method, by name, of the component whose type has the
-    /// given simple name (or "GameObject" for the object itself) on the target.
+    /// A listener bound in a layout: the method, by name and without parameters, of the component
+    /// whose type has the given simple name on the target.
     /// </summary>
     [Serializable]
     public class PersistentCall
@@ -58,35 +58,23 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, componentType = componentType, method = method });
         }
 
-        /// <summary>Removes every runtime listener; persistent ones stay, as in Unity.</summary>
-        public void RemoveAllListeners()
-        {
-            runtimeCalls?.Clear();
-        }
-
         /// <summary>Adds a runtime listener.</summary>
         protected void AddCall(Delegate call)
         {
             (runtimeCalls ??= new List<Delegate>()).Add(call);
         }
 
-        /// <summary>Removes every runtime listener equal to call.</summary>
-        protected void RemoveCall(Delegate call)
-        {
-            runtimeCalls?.RemoveAll(d => d.Equals(call));
-        }
-
         /// <summary>
-        /// Calls the persistent listeners with args, then the runtime ones through invoke. A
-        /// listener whose target object was destroyed is skipped.
+        /// Calls the persistent listeners, then the runtime ones through invoke. A listener whose
+        /// target object was destroyed is skipped.
         /// </summary>
-        protected void InvokeCalls(object[] args, Action<Delegate> invoke)
+        protected void InvokeCalls(Action<Delegate> invoke)
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
                 try
                 {
-                    InvokePersistent(call, args);
+                    InvokePersistent(call);
                 }
                 catch (Exception e)
                 {
@@ -114,75 +102,34 @@ namespace UnityEngine.Events
             }
         }
 
-        private static void InvokePersistent(PersistentCall call, object[] args)
+        private static void InvokePersistent(PersistentCall call)
         {
             if (call.target == null)
             {
                 return;
             }
-            object receiver = call.componentType == "GameObject" ? call.target : FindComponent(call.target, call.componentType);
+            Component receiver = FindComponent(call.target, call.componentType);
             if (receiver == null)
             {
                 Debug.LogError($"Persistent listener: no {call.componentType} on {call.target.name}");
                 return;
             }
-            MethodInfo withArgs = null;
-            MethodInfo noArgs = null;
-            for (Type type = receiver.GetType(); type != null && withArgs == null; type = type.BaseType)
+            for (Type type = receiver.GetType(); type != null; type = type.BaseType)
             {
-                foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                MethodInfo m = type.GetMethod(call.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (m != null)
                 {
-                    if (m.Name != call.method)
-                    {
-                        continue;
-                    }
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0)
-                    {
-                        noArgs ??= m;
-                    }
-                    else if (ps.Length == args.Length && Accepts(ps, args))
-                    {
-                        withArgs = m;
-                        break;
-                    }
+                    m.Invoke(receiver, null);
+                    return;
                 }
             }
-            if (withArgs != null)
-            {
-                withArgs.Invoke(receiver, args);
-            }
-            else if (noArgs != null)
-            {
-                noArgs.Invoke(receiver, null);
-            }
-            else
-            {
-                Debug.LogError($"Persistent listener: no method {call.method} on {call.componentType} of {call.target.name}");
-            }
-        }
-
-        private static bool Accepts(ParameterInfo[] ps, object[] args)
-        {
-            for (int i = 0; i < ps.Length; i++)
-            {
-                Type p = ps[i].ParameterType;
-                if (args[i] == null ? p.IsValueType : !p.IsInstanceOfType(args[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
+            Debug.LogError($"Persistent listener: no method {call.method} on {call.componentType} of {call.target.name}");
         }
 
         private static Component FindComponent(GameObject target, string typeName)
         {
-            foreach (Component c in EngineHost.FindAll<Component>())
+            foreach (Component c in target.components)
             {
-                if (c.gameObject != target)
-                {
-                    continue;
-                }
                 for (Type type = c.GetType(); type != null; type = type.BaseType)
                 {
                     if (type.Name == typeName)
@@ -205,16 +152,10 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        /// <summary>Removes a runtime listener.</summary>
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         /// <summary>Calls every listener.</summary>
         public void Invoke()
         {
-            InvokeCalls(new object[0], d => ((UnityAction)d)());
+            InvokeCalls(d => ((UnityAction)d)());
         }
     }
 
@@ -228,16 +169,10 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        /// <summary>Removes a runtime listener.</summary>
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
-
         /// <summary>Calls every listener with arg0.</summary>
         public void Invoke(T0 arg0)
         {
-            InvokeCalls(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0));
+            InvokeCalls(d => ((UnityAction<T0>)d)(arg0));
         }
     }
 }

@@ -91,7 +91,5 @@ namespace UnityEngine.UI
     /// <summary>A UI image showing a texture.</summary>
     public class RawImage : MaskableGraphic
     {
-        /// <summary>The texture shown.</summary>
-        public Texture texture;
     }
 }

@@ -1,20 +1,13 @@
-// Stand-in for Unity's UnityEngine.UI mesh modifiers: IMeshModifier, BaseMeshEffect, VertexHelper
-// and UIVertex. No mesh is built here (nothing is drawn), so no graphic fills a VertexHelper or
-// calls ModifyMesh; the types are what mesh effects are written against.
+// Stand-in for Unity's UnityEngine.UI mesh modifiers: BaseMeshEffect, VertexHelper and UIVertex.
+// No mesh is built here (nothing is drawn), so no graphic fills a VertexHelper or calls
+// ModifyMesh; the types are what mesh effects are written against.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A component that changes a graphic's mesh before it is drawn.</summary>
-    public interface IMeshModifier
-    {
-        /// <summary>Changes the vertices of the graphic's mesh.</summary>
-        void ModifyMesh(VertexHelper verts);
-    }
-
     /// <summary>The base of mesh effects on a graphic's object.</summary>
-    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    public abstract class BaseMeshEffect : UIBehaviour
     {
         /// <summary>Changes the vertices of the graphic's mesh.</summary>
         public abstract void ModifyMesh(VertexHelper vh);

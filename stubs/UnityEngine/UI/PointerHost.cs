@@ -15,12 +15,11 @@ namespace UnityEngine.EventSystems
         private const float DragMoveSeconds = 0.1f;
 
         /// <summary>
-        /// A tap on go: pointer enter, down, up, click (Button.onClick, a Toggle's flip) and exit.
+        /// A tap on go: pointer down, up, click (Button.onClick, a Toggle's flip) and exit.
         /// </summary>
         public static void Tap(GameObject go)
         {
             PointerEventData data = NewPointer(go);
-            Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
@@ -31,7 +30,7 @@ namespace UnityEngine.EventSystems
         public static void Type(GameObject go, string text)
         {
             InputField field = go.GetComponent<InputField>() ?? throw new ArgumentException($"{go.name} has no InputField");
-            if (!field.IsActive() || !field.IsInteractable())
+            if (!field.IsActive() || !field.interactable)
             {
                 return;
             }
@@ -47,39 +46,34 @@ namespace UnityEngine.EventSystems
         {
             PointerEventData data = NewPointer(go);
             Vector2 start = data.position;
-            Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
             int frames = (int)Math.Round(seconds * 60);
             float moveFrames = Math.Max(1, Math.Min(frames, (int)Math.Round(DragMoveSeconds * 60)));
             for (int i = 1; i <= frames; i++)
             {
                 float k = Math.Min(1f, i / moveFrames);
                 Vector2 position = new Vector2(start.x + delta.x * k, start.y + delta.y * k);
-                data.delta = new Vector2(position.x - data.position.x, position.y - data.position.y);
+                Vector2 step = new Vector2(position.x - data.position.x, position.y - data.position.y);
                 data.position = position;
-                bool moved = data.delta.x != 0 || data.delta.y != 0;
+                bool moved = step.x != 0 || step.y != 0;
                 if (moved)
                 {
                     Send<IDragHandler>(go, h => h.OnDrag(data));
                 }
-                Input.SetTouch(new Touch { position = position, deltaPosition = data.delta, phase = moved ? TouchPhase.Moved : TouchPhase.Stationary });
+                Input.SetTouch(new Touch { position = position, deltaPosition = step, phase = moved ? TouchPhase.Moved : TouchPhase.Stationary });
                 EngineHost.Step();
             }
             Input.ClearTouches();
-            data.delta = new Vector2(0, 0);
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
-            Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
             Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
         }
 
         private static PointerEventData NewPointer(GameObject go)
         {
             Vector3 p = go.transform.position;
-            PointerEventData data = new PointerEventData(null);
+            PointerEventData data = new PointerEventData();
             data.position = new Vector2(p.x, p.y);
             data.pressPosition = data.position;
-            data.button = PointerEventData.InputButton.Left;
             return data;
         }
 
@@ -88,9 +82,9 @@ namespace UnityEngine.EventSystems
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 List<T> handlers = new List<T>();
-                foreach (Behaviour b in EngineHost.FindAll<Behaviour>())
+                foreach (Component c in t.gameObject.components)
                 {
-                    if (b.gameObject == t.gameObject && b is T handler && b.isActiveAndEnabled)
+                    if (c is T handler && c is Behaviour b && b.isActiveAndEnabled)
                     {
                         handlers.Add(handler);
                     }

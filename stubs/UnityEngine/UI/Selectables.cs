@@ -46,16 +46,10 @@ namespace UnityEngine.UI
             colorMultiplier = 1f
         };
 
-        /// <summary>Whether the control takes input now.</summary>
-        public virtual bool IsInteractable()
+        /// <summary>True for a click on an active, interactable control.</summary>
+        internal bool TakesClick()
         {
-            return interactable;
-        }
-
-        /// <summary>True for a left-button click on an active, interactable control.</summary>
-        internal bool TakesClick(PointerEventData eventData)
-        {
-            return eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable();
+            return IsActive() && interactable;
         }
     }
 
@@ -74,7 +68,7 @@ namespace UnityEngine.UI
         /// <summary>Raises onClick when the button is active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (TakesClick(eventData))
+            if (TakesClick())
             {
                 onClick.Invoke();
             }
@@ -117,14 +111,14 @@ namespace UnityEngine.UI
         /// <summary>Flips isOn when the toggle is active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (TakesClick(eventData))
+            if (TakesClick())
             {
                 isOn = !isOn;
             }
         }
     }
 
-    /// <summary>A text entry field; its text is shown by textComponent.</summary>
+    /// <summary>A text entry field.</summary>
     public class InputField : Selectable
     {
         /// <summary>The value event's type.</summary>
@@ -145,13 +139,10 @@ namespace UnityEngine.UI
         /// <summary>Raised with the text when an edit ends.</summary>
         public SubmitEvent onEndEdit = new SubmitEvent();
 
-        /// <summary>The Text that shows the entered text.</summary>
-        public Text textComponent;
-
         [SerializeField]
         private string content = "";
 
-        /// <summary>The entered text; setting a new value raises onValueChanged and updates textComponent.</summary>
+        /// <summary>The entered text; setting a new value raises onValueChanged.</summary>
         public string text
         {
             get
@@ -167,31 +158,21 @@ namespace UnityEngine.UI
                 }
                 content = value;
                 onValueChanged.Invoke(content);
-                if (textComponent != null)
-                {
-                    textComponent.text = content;
-                }
             }
         }
     }
 
-    /// <summary>A bar with a value between minValue and maxValue.</summary>
+    /// <summary>A bar with a value between 0 and 1 (Unity's default range, which the game keeps).</summary>
     public class Slider : Selectable
     {
-        /// <summary>The lowest value.</summary>
-        public float minValue = 0f;
-
-        /// <summary>The highest value.</summary>
-        public float maxValue = 1f;
-
         [SerializeField]
         private float current;
 
-        /// <summary>The value, kept between minValue and maxValue.</summary>
+        /// <summary>The value, kept between 0 and 1.</summary>
         public float value
         {
             get { return current; }
-            set { current = value < minValue ? minValue : value > maxValue ? maxValue : value; }
+            set { current = Math.Clamp(value, 0f, 1f); }
         }
     }
 }

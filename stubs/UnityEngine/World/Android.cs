@@ -14,9 +14,9 @@ namespace UnityEngine
         private readonly string className;
 
         /// <summary>
-        /// Makes an instance of Java class className.
+        /// Refers to a Java object of class className.
         /// </summary>
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
         }

@@ -5,8 +5,9 @@
 // trigger starts at once, whatever plays (a transition without exit time).
 // The first clip is where the animator starts. SetTrigger(t) plays the first clip with trigger t
 // from its start: at the animator's next Update while a looping clip plays, else when the clip
-// that doesn't loop ends; with no trigger set by then, that clip returns to the first clip. Clip events fire when play time crosses their time (time 0 included
-// on a clip's first advance), by name on the animator's GameObject.
+// that doesn't loop ends; with no trigger set by then, that clip returns to the first clip.
+// Clip events fire when play time crosses their time (time 0 included on a clip's first
+// advance), by name on the animator's GameObject.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,8 +34,8 @@ namespace UnityEngine
         /// <summary>Length in seconds.</summary>
         public float length;
         /// <summary>Whether the clip starts over when it ends.</summary>
-        public bool isLooping;
-        /// <summary>The trigger that plays the clip, or null.</summary>
+        internal bool isLooping;
+        /// <summary>The triggers that play the clip, comma-separated, or null.</summary>
         internal string trigger;
         /// <summary>Whether the trigger starts the clip at once, whatever plays.</summary>
         internal bool atOnce;

@@ -20,8 +20,6 @@ namespace UnityEngine
         public bool loop;
         /// <summary>Volume, 0..1.</summary>
         public float volume = 1f;
-        /// <summary>Whether the source is silenced.</summary>
-        public bool mute;
 
         private bool playing;
 

@@ -9,18 +9,14 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        private const float ScreenWidth = 1080f;
-        private const float ScreenHeight = 1920f;
-
-        /// <summary>
-        /// Vertical field of view in degrees.
-        /// </summary>
-        public float fieldOfView = 60f;
-
-        /// <summary>
-        /// Distance of the near clipping plane.
-        /// </summary>
-        public float nearClipPlane = 0.3f;
+        /// <summary>Screen width in pixels.</summary>
+        internal const float ScreenWidth = 1080f;
+        /// <summary>Screen height in pixels.</summary>
+        internal const float ScreenHeight = 1920f;
+        /// <summary>Distance of the near clipping plane.</summary>
+        private const float NearClipPlane = 0.3f;
+        /// <summary>Tangent of half the vertical field of view (60 degrees).</summary>
+        private static readonly float tanHalfFov = (float)Math.Tan(30f * Mathf.Deg2Rad);
 
         /// <summary>
         /// The first enabled camera on an active object tagged MainCamera, or null.
@@ -46,9 +42,8 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float nx = p.x / (p.z * tan * ScreenWidth / ScreenHeight);
-            float ny = p.y / (p.z * tan);
+            float nx = p.x / (p.z * tanHalfFov * ScreenWidth / ScreenHeight);
+            float ny = p.y / (p.z * tanHalfFov);
             return new Vector3((nx + 1f) * 0.5f * ScreenWidth, (ny + 1f) * 0.5f * ScreenHeight, p.z);
         }
 
@@ -57,12 +52,11 @@ namespace UnityEngine
         /// </summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float nx = pos.x / ScreenWidth * 2f - 1f;
             float ny = pos.y / ScreenHeight * 2f - 1f;
-            Vector3 local = new Vector3(nx * tan * ScreenWidth / ScreenHeight, ny * tan, 1f);
+            Vector3 local = new Vector3(nx * tanHalfFov * ScreenWidth / ScreenHeight, ny * tanHalfFov, 1f);
             Vector3 direction = transform.rotation * local;
-            return new Ray(transform.position + direction * nearClipPlane, direction);
+            return new Ray(transform.position + direction * NearClipPlane, direction);
         }
     }
 }

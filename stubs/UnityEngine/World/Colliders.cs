@@ -1,7 +1,7 @@
-// Stand-in for Unity's UnityEngine.Collider, BoxCollider, SphereCollider, CapsuleCollider,
-// CharacterController, CollisionFlags, Rigidbody, Collision and ContactPoint. Colliders are
-// approximated as world-space shapes: a sphere or capsule (a segment with a radius) scaled by the
-// largest component of the transform's lossy scale, or a box as the world-axis box around it.
+// Stand-in for Unity's UnityEngine.Collider, SphereCollider, CapsuleCollider,
+// CharacterController, Rigidbody, Collision and ContactPoint. Colliders are approximated as
+// world-space shapes: a sphere or an upright capsule (a segment with a radius) scaled by the
+// largest component of the transform's lossy scale.
 using System;
 
 namespace UnityEngine
@@ -9,18 +9,8 @@ namespace UnityEngine
     /// <summary>
     /// A collision shape on a GameObject.
     /// </summary>
-    public class Collider : Component
+    public abstract class Collider : Component
     {
-        /// <summary>
-        /// A disabled collider takes no part in physics.
-        /// </summary>
-        public bool enabled = true;
-
-        /// <summary>
-        /// A trigger collider raises no collisions and stops no character controller.
-        /// </summary>
-        public bool isTrigger;
-
         /// <summary>
         /// The Rigidbody on this object or the nearest parent that has one, or null.
         /// </summary>
@@ -41,14 +31,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// True when the collider is enabled on an active object.
+        /// True when the collider is on an active object.
         /// </summary>
-        internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
+        internal bool Live => this != null && gameObject.activeInHierarchy;
 
         /// <summary>
         /// The collider's world-space shape.
         /// </summary>
-        internal virtual Shape GetShape() => Shape.Capsule(transform.position, transform.position, 0f);
+        internal abstract Shape GetShape();
 
         /// <summary>
         /// The largest absolute component of the world scale.
@@ -60,39 +50,17 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A capsule of the given local center, radius and height along a local axis.
+        /// A capsule of the given local center, radius and height along the local y axis.
         /// </summary>
-        internal Shape CapsuleShape(Vector3 center, float radius, float height, Vector3 axis)
+        internal Shape CapsuleShape(Vector3 center, float radius, float height)
         {
             float r = radius * MaxScale();
             Vector3 c = transform.TransformPoint(center);
-            Vector3 along = transform.rotation * Vector3.Scale(transform.lossyScale, axis);
+            Vector3 along = transform.rotation * Vector3.Scale(transform.lossyScale, Vector3.up);
             float half = Math.Max(0f, height * 0.5f * along.magnitude - r);
             Vector3 offset = along.normalized * half;
             return Shape.Capsule(c - offset, c + offset, r);
         }
-    }
-
-    /// <summary>
-    /// A box collider.
-    /// </summary>
-    public class BoxCollider : Collider
-    {
-        /// <summary>Center in local space.</summary>
-        public Vector3 center;
-        /// <summary>Size in local space.</summary>
-        public Vector3 size = Vector3.one;
-
-        internal override Shape GetShape()
-        {
-            Vector3 h = Vector3.Scale(transform.lossyScale, size) * 0.5f;
-            Quaternion r = transform.rotation;
-            Vector3 e = Abs(r * new Vector3(h.x, 0f, 0f)) + Abs(r * new Vector3(0f, h.y, 0f)) + Abs(r * new Vector3(0f, 0f, h.z));
-            Vector3 c = transform.TransformPoint(center);
-            return Shape.Box(c - e, c + e);
-        }
-
-        private static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
     /// <summary>
@@ -113,7 +81,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A capsule collider.
+    /// A capsule collider, upright in local space.
     /// </summary>
     public class CapsuleCollider : Collider
     {
@@ -123,30 +91,8 @@ namespace UnityEngine
         public float radius = 0.5f;
         /// <summary>Height, end to end, in local space.</summary>
         public float height = 2f;
-        /// <summary>Local axis of the capsule: 0 x, 1 y, 2 z.</summary>
-        public int direction = 1;
 
-        internal override Shape GetShape()
-        {
-            Vector3 axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
-            return CapsuleShape(center, radius, height, axis);
-        }
-    }
-
-    /// <summary>
-    /// Which sides of a character controller touched something during Move.
-    /// </summary>
-    [Flags]
-    public enum CollisionFlags
-    {
-        /// <summary>Touched nothing.</summary>
-        None = 0,
-        /// <summary>Touched something at the sides.</summary>
-        Sides = 1,
-        /// <summary>Touched something above.</summary>
-        Above = 2,
-        /// <summary>Touched something below.</summary>
-        Below = 4
+        internal override Shape GetShape() => CapsuleShape(center, radius, height);
     }
 
     /// <summary>
@@ -161,29 +107,15 @@ namespace UnityEngine
         /// <summary>Height in local space.</summary>
         public float height = 2f;
 
-        internal override Shape GetShape() => CapsuleShape(center, radius, height, Vector3.up);
+        internal override Shape GetShape() => CapsuleShape(center, radius, height);
 
         /// <summary>
-        /// Moves the transform by motion and reports the sides on which the capsule then
-        /// touches other solid colliders outside its own hierarchy. Nothing blocks the move.
+        /// Moves the transform by motion; nothing blocks the move (the game reads no collision
+        /// flags).
         /// </summary>
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             transform.position += motion;
-            CollisionFlags flags = CollisionFlags.None;
-            Shape me = GetShape();
-            foreach (Collider other in EngineHost.FindAll<Collider>())
-            {
-                if (!other.Live || other.isTrigger || Physics.InHierarchy(other.transform, transform))
-                {
-                    continue;
-                }
-                if (Shape.Touch(me, other.GetShape(), out Vector3 normal, out Vector3 point))
-                {
-                    flags |= normal.y > 0.7f ? CollisionFlags.Below : normal.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
-                }
-            }
-            return flags;
         }
     }
 
@@ -234,30 +166,23 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A world-space collision shape: a segment a..b swollen by radius, or the box a..b.
+    /// A world-space collision shape: the segment a..b swollen by radius.
     /// </summary>
     internal struct Shape
     {
-        public bool box;
         public Vector3 a;
         public Vector3 b;
         public float radius;
 
         public static Shape Capsule(Vector3 a, Vector3 b, float radius) => new Shape { a = a, b = b, radius = radius };
 
-        public static Shape Box(Vector3 min, Vector3 max) => new Shape { box = true, a = min, b = max };
-
         public Vector3 Center => (a + b) * 0.5f;
 
         /// <summary>
-        /// The point of the segment or box nearest to p.
+        /// The point of the segment nearest to p.
         /// </summary>
         public Vector3 Closest(Vector3 p)
         {
-            if (box)
-            {
-                return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
-            }
             Vector3 ab = b - a;
             float len = ab.sqrMagnitude;
             return len < 1e-12f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Color (an RGBA colour of floats) and
-// UnityEngine.ColorUtility (parsing of HTML colour strings).
+// UnityEngine.ColorUtility (parsing of "#RRGGBB" colour strings).
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
     /// <summary>
     /// An RGBA colour, each channel nominally 0..1.
     /// </summary>
-    [Serializable]
     public struct Color
     {
         /// <summary>Red.</summary>
@@ -45,8 +43,6 @@ namespace UnityEngine
         public static Color red => new Color(1f, 0f, 0f, 1f);
         /// <summary>Unity's yellow (1, 0.92, 0.016).</summary>
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-        /// <summary>Transparent black.</summary>
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         /// <summary>
         /// Channel-wise product.
@@ -64,45 +60,18 @@ namespace UnityEngine
     /// </summary>
     public static class ColorUtility
     {
-        private static readonly Dictionary<string, string> names = new Dictionary<string, string>
-        {
-            { "red", "#FF0000" }, { "cyan", "#00FFFF" }, { "blue", "#0000FF" }, { "darkblue", "#0000A0" },
-            { "lightblue", "#ADD8E6" }, { "purple", "#800080" }, { "yellow", "#FFFF00" }, { "lime", "#00FF00" },
-            { "fuchsia", "#FF00FF" }, { "white", "#FFFFFF" }, { "silver", "#C0C0C0" }, { "grey", "#808080" },
-            { "black", "#000000" }, { "orange", "#FFA500" }, { "brown", "#A52A2A" }, { "maroon", "#800000" },
-            { "green", "#008000" }, { "olive", "#808000" }, { "navy", "#000080" }, { "teal", "#008080" },
-            { "aqua", "#00FFFF" }, { "magenta", "#FF00FF" }
-        };
-
         /// <summary>
-        /// Parses "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" or a colour name; false (and clear)
-        /// for anything else.
+        /// Parses "#RRGGBB" or "#RRGGBBAA" (the form the config's colours take); false (and
+        /// transparent black) for anything else.
         /// </summary>
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
-            color = Color.clear;
-            if (string.IsNullOrEmpty(htmlString))
+            color = default(Color);
+            if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#')
             {
                 return false;
             }
-            string s = htmlString;
-            if (s[0] != '#')
-            {
-                if (!names.TryGetValue(s.ToLowerInvariant(), out s))
-                {
-                    return false;
-                }
-            }
-            string hex = s.Substring(1);
-            if (hex.Length == 3 || hex.Length == 4)
-            {
-                string wide = "";
-                foreach (char ch in hex)
-                {
-                    wide += new string(ch, 2);
-                }
-                hex = wide;
-            }
+            string hex = htmlString.Substring(1);
             if (hex.Length == 6)
             {
                 hex += "FF";

@@ -31,9 +31,7 @@ namespace UnityEngine
         /// <summary>Simplified Chinese.</summary>
         ChineseSimplified,
         /// <summary>Traditional Chinese.</summary>
-        ChineseTraditional,
-        /// <summary>Any other language.</summary>
-        Unknown
+        ChineseTraditional
     }
 
     /// <summary>

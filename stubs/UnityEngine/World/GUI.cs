@@ -6,8 +6,6 @@ namespace UnityEngine
     /// </summary>
     public static class GUI
     {
-        private const float ScreenHeight = 1920f;
-
         /// <summary>
         /// True when the mouse button went down this frame inside position (GUI space: origin
         /// top left, y down).
@@ -15,7 +13,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             Vector3 mouse = Input.mousePosition;
-            return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(mouse.x, ScreenHeight - mouse.y));
+            return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(mouse.x, Camera.ScreenHeight - mouse.y));
         }
     }
 }

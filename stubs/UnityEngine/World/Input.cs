@@ -9,16 +9,10 @@ namespace UnityEngine
     /// </summary>
     public enum TouchPhase
     {
-        /// <summary>The finger touched the screen.</summary>
-        Began,
         /// <summary>The finger moved.</summary>
         Moved,
         /// <summary>The finger is down and still.</summary>
-        Stationary,
-        /// <summary>The finger was lifted.</summary>
-        Ended,
-        /// <summary>The system cancelled the touch.</summary>
-        Canceled
+        Stationary
     }
 
     /// <summary>
@@ -26,8 +20,6 @@ namespace UnityEngine
     /// </summary>
     public struct Touch
     {
-        /// <summary>Which finger.</summary>
-        public int fingerId { get; set; }
         /// <summary>Screen position in pixels (origin bottom left).</summary>
         public Vector2 position { get; set; }
         /// <summary>Movement since the last frame in pixels.</summary>
@@ -98,19 +90,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Host: puts t on the screen, replacing the touch with the same fingerId.
+        /// Host: t becomes the one touch on the screen (the host drives one finger).
         /// </summary>
         public static void SetTouch(Touch t)
         {
-            int i = touches.FindIndex(o => o.fingerId == t.fingerId);
-            if (i >= 0)
-            {
-                touches[i] = t;
-            }
-            else
-            {
-                touches.Add(t);
-            }
+            touches.Clear();
+            touches.Add(t);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.LayerMask: the project's layer names, as a fixed table
-// (Unity's built-in layers, the game's Define.Layer numbers, and "Skin" on the free layer 13).
+// Stand-in for Unity's UnityEngine.LayerMask: the project's layer names that the game looks up by
+// name, as a fixed table ("Skin", on layer 13, which Define.Layer leaves free).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,9 +11,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
-            { "Player", 8 }, { "Monster", 9 }, { "Bullet", 10 }, { "Plane", 11 }, { "Boss", 12 },
-            { "Skin", 13 }, { "Robot", 14 }, { "MonsterBullet1", 15 }, { "MonsterBullet2", 16 }, { "Gold", 17 }
+            { "Skin", 13 }
         };
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem: no particles, only its settings and its
-// play/stop state.
+// play state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +18,7 @@ namespace UnityEngine
         private readonly List<Component> triggerColliders = new List<Component>();
 
         /// <summary>
-        /// True between Play and Stop.
+        /// True once Play is called.
         /// </summary>
         public bool isPlaying => playing;
 
@@ -33,14 +33,6 @@ namespace UnityEngine
         public void Play()
         {
             playing = true;
-        }
-
-        /// <summary>
-        /// Stops the effect.
-        /// </summary>
-        public void Stop()
-        {
-            playing = false;
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Physics: the least the game needs. Each fixed step raises
-// OnCollisionEnter on both sides when a Rigidbody's collider starts to overlap another solid
+// OnCollisionEnter on both sides when a Rigidbody's collider starts to overlap another
 // collider, and Raycast finds the nearest collider along a ray.
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ namespace UnityEngine
             List<Collider> colliders = new List<Collider>();
             foreach (Collider c in EngineHost.FindAll<Collider>())
             {
-                if (c.Live && !c.isTrigger)
+                if (c.Live)
                 {
                     colliders.Add(c);
                 }
@@ -72,8 +72,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Raycast against every enabled collider on the layers of layerMask; hitInfo is the
-        /// nearest hit within maxDistance.
+        /// Raycast against every collider of an active object on the layers of layerMask; hitInfo
+        /// is the nearest hit within maxDistance.
         /// </summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -91,7 +91,7 @@ namespace UnityEngine
                 {
                     best = d;
                     hit = true;
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hit;
@@ -106,56 +106,18 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// True when t is root or below it.
-        /// </summary>
-        internal static bool InHierarchy(Transform t, Transform root)
-        {
-            for (; t != null; t = t.parent)
-            {
-                if (t == root)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>
         /// Distance along ray to shape, or -1 when the ray misses it within length.
         /// </summary>
         private static float Cast(Ray ray, Shape shape, float length)
         {
-            Vector3 o = ray.origin, d = ray.direction;
-            if (shape.box)
-            {
-                float near = 0f, far = length;
-                for (int axis = 0; axis < 3; axis++)
-                {
-                    float oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z;
-                    float da = axis == 0 ? d.x : axis == 1 ? d.y : d.z;
-                    float min = axis == 0 ? shape.a.x : axis == 1 ? shape.a.y : shape.a.z;
-                    float max = axis == 0 ? shape.b.x : axis == 1 ? shape.b.y : shape.b.z;
-                    if (Math.Abs(da) < 1e-9f)
-                    {
-                        if (oa < min || oa > max)
-                        {
-                            return -1f;
-                        }
-                        continue;
-                    }
-                    float t1 = (min - oa) / da, t2 = (max - oa) / da;
-                    near = Math.Max(near, Math.Min(t1, t2));
-                    far = Math.Min(far, Math.Max(t1, t2));
-                }
-                return near <= far ? near : -1f;
-            }
+            Vector3 o = ray.origin;
             Shape.Nearest(Shape.Capsule(o, ray.GetPoint(length), 0f), shape, out Vector3 onRay, out Vector3 onCore);
             float miss = (onRay - onCore).sqrMagnitude;
             if (miss > shape.radius * shape.radius)
             {
                 return -1f;
             }
-            return Math.Max(0f, Vector3.Dot(onRay - o, d) - (float)Math.Sqrt(shape.radius * shape.radius - miss));
+            return Math.Max(0f, Vector3.Dot(onRay - o, ray.direction) - (float)Math.Sqrt(shape.radius * shape.radius - miss));
         }
 
         private static void Enter(Collider self, Collider other, Vector3 normal, Vector3 point)

@@ -7,7 +7,6 @@ namespace UnityEngine
     /// <summary>
     /// A rotation.
     /// </summary>
-    [Serializable]
     public struct Quaternion
     {
         /// <summary>X component.</summary>
@@ -163,7 +162,7 @@ namespace UnityEngine
         /// <summary>
         /// Angle in degrees between two rotations.
         /// </summary>
-        public static float Angle(Quaternion a, Quaternion b)
+        private static float Angle(Quaternion a, Quaternion b)
         {
             float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
             return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;

@@ -8,12 +8,13 @@ namespace UnityEngine
     /// </summary>
     public static class Random
     {
-        private static readonly System.Random generator = new System.Random();
+        private static System.Random generator = new System.Random();
 
-        /// <summary>
-        /// A float in 0..1, both ends included.
-        /// </summary>
-        public static float value => (float)(generator.Next(0, 16777217) / 16777216.0);
+        /// <summary>Starts the sequence again from seed.</summary>
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
 
         /// <summary>
         /// An int from minInclusive up to but not including maxExclusive; minInclusive when the
@@ -29,7 +30,7 @@ namespace UnityEngine
         /// </summary>
         public static float Range(float minInclusive, float maxInclusive)
         {
-            return minInclusive + (maxInclusive - minInclusive) * value;
+            return minInclusive + (maxInclusive - minInclusive) * (float)(generator.Next(0, 16777217) / 16777216.0);
         }
 
         /// <summary>

@@ -34,10 +34,6 @@ namespace UnityEngine
     {
         /// <summary>The collider hit.</summary>
         public Collider collider;
-        /// <summary>Where the ray met it.</summary>
-        public Vector3 point;
-        /// <summary>Distance from the ray's origin.</summary>
-        public float distance;
 
         /// <summary>
         /// The transform of the collider hit (null when nothing was hit).

@@ -1,12 +1,9 @@
 // Stand-in for Unity's UnityEngine.Rect: a 2D rectangle (GUI space: origin top left, y down).
-using System;
-
 namespace UnityEngine
 {
     /// <summary>
     /// A rectangle given by its corner and size.
     /// </summary>
-    [Serializable]
     public struct Rect
     {
         /// <summary>Left edge.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's renderers and their assets: UnityEngine.Renderer, MeshRenderer,
-// SkinnedMeshRenderer, TrailRenderer, SpriteRenderer, Material, Texture, Texture2D, Sprite,
+// SkinnedMeshRenderer, TrailRenderer, SpriteRenderer, Material, Texture, Sprite,
 // RenderSettings, and UnityEngine.Rendering.BlendMode and AmbientMode. Nothing is drawn; they
 // keep their settings.
 using System.Collections.Generic;
@@ -58,13 +58,6 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A 2D image asset.
-    /// </summary>
-    public class Texture2D : Texture
-    {
-    }
-
-    /// <summary>
     /// A 2D sprite asset.
     /// </summary>
     public class Sprite : Object
@@ -85,26 +78,6 @@ namespace UnityEngine
         /// Render queue; -1 means the shader's own.
         /// </summary>
         public int renderQueue = -1;
-
-        /// <summary>
-        /// A blank material.
-        /// </summary>
-        public Material()
-        {
-        }
-
-        /// <summary>
-        /// A copy of source's settings, named "&lt;name&gt; (Instance)".
-        /// </summary>
-        public Material(Material source)
-        {
-            name = source.name + " (Instance)";
-            colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
-            keywords = new HashSet<string>(source.keywords);
-            renderQueue = source.renderQueue;
-        }
 
         /// <summary>
         /// The main colour, "_Color".
@@ -135,8 +108,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Something drawn with materials. Reading material or materials gives this renderer its
-    /// own copies of its assigned materials (one blank material when none is assigned).
+    /// Something drawn with materials. No art is here, so a renderer has one material of its
+    /// own, blank, made when first read.
     /// </summary>
     public class Renderer : Component
     {
@@ -145,44 +118,17 @@ namespace UnityEngine
         /// </summary>
         public bool enabled = true;
 
-        [SerializeField]
-        private Material[] assigned;
-
-        private Material[] copies;
+        private Material[] own;
 
         /// <summary>
-        /// This renderer's own materials, copied from the assigned ones on first access.
+        /// This renderer's own materials: one blank material.
         /// </summary>
-        public Material[] materials
-        {
-            get
-            {
-                if (copies == null)
-                {
-                    Material[] source = assigned != null && assigned.Length > 0 ? assigned : new Material[1];
-                    copies = new Material[source.Length];
-                    for (int i = 0; i < source.Length; i++)
-                    {
-                        copies[i] = source[i] != null ? new Material(source[i]) : new Material { name = "Default-Material (Instance)" };
-                    }
-                }
-                return copies;
-            }
-        }
+        public Material[] materials => own ??= new[] { new Material { name = "Default-Material (Instance)" } };
 
         /// <summary>
-        /// The first of this renderer's own materials; setting it assigns value as the only
-        /// material.
+        /// The first of this renderer's own materials.
         /// </summary>
-        public Material material
-        {
-            get => materials[0];
-            set
-            {
-                assigned = new[] { value };
-                copies = null;
-            }
-        }
+        public Material material => materials[0];
     }
 
     /// <summary>

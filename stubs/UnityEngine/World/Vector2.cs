@@ -7,7 +7,6 @@ namespace UnityEngine
     /// <summary>
     /// A 2D vector or point.
     /// </summary>
-    [Serializable]
     public struct Vector2
     {
         /// <summary>X component.</summary>
@@ -48,7 +47,11 @@ namespace UnityEngine
         /// <summary>
         /// True when the vectors are nearly equal (squared difference below 1e-10), as in Unity.
         /// </summary>
-        public static bool operator ==(Vector2 lhs, Vector2 rhs) => (lhs - rhs).x * (lhs - rhs).x + (lhs - rhs).y * (lhs - rhs).y < 1e-10f;
+        public static bool operator ==(Vector2 lhs, Vector2 rhs)
+        {
+            Vector2 d = lhs - rhs;
+            return d.x * d.x + d.y * d.y < 1e-10f;
+        }
 
         /// <summary>
         /// Negation of ==.

@@ -7,7 +7,6 @@ namespace UnityEngine
     /// <summary>
     /// A 3D vector or point.
     /// </summary>
-    [Serializable]
     public struct Vector3
     {
         /// <summary>X component.</summary>
@@ -129,8 +128,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         /// <summary>Scaling.</summary>
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        /// <summary>Scaling.</summary>
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         /// <summary>Division by a number.</summary>
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
