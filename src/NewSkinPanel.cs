@@ -148,6 +148,7 @@ public class NewSkinPanel : UIPanelBehaviour
 
     void OnGetItClick()
     {
+        GarvotroManager.Instance.PlayRewardAd("Newskin", OnWatchVideoFinished);
     }
 
     private void OnWatchVideoFinished()

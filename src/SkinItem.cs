@@ -136,6 +136,7 @@ public class SkinItem : UIPanelBehaviour
         // Claiming only records which skin is pending. Ownership is granted later, in
         // OnWatchVideoFinished.
         PlayerSystem.UnlockSkinID = itemReference.ID;
+        GarvotroManager.Instance.PlayRewardAd("Claimskin", OnWatchVideoFinished);
     }
 
     /// <summary>

@@ -93,7 +93,7 @@ public class AfterBattleTests
     }
 
     [Fact]
-    public void SkinFragmentsCompletingASkinShowNewSkinPanelAndTheLastStageStays()
+    public void SkinFragmentsCompletingASkinShowNewSkinPanelAndGetItGrantsTheSkin()
     {
         Play.Hunt("Stage=10", "SkinFragment102=5");
         Until("Canvas/NewSkinPanel");
@@ -101,13 +101,12 @@ public class AfterBattleTests
         Assert.True(Play.Shown("SkinCamera") && Play.Shown("Hero2"));
         Assert.Equal(10, Play.Saved("SkinFragment102"));
         Assert.Equal(10, Play.Saved("Stage"));
-        // Get It does nothing (its handler is empty); No, thanks shows after 3 s.
+        // Get It plays a video that owns and selects the skin, then shows the settlement.
         Play.Run("tap Canvas/NewSkinPanel/GetItButton");
-        Assert.True(Play.Shown("Canvas/NewSkinPanel"));
-        Assert.False(Play.Shown("Canvas/NewSkinPanel/GiveUpButton"));
-        Play.Run("wait 3.1", "tap Canvas/NewSkinPanel/GiveUpButton");
+        Assert.Equal(1, Play.Saved("Skin102"));
+        Assert.Equal(102, Play.Saved("SelectSkin"));
+        Assert.False(Play.Shown("Canvas/NewSkinPanel"));
         Assert.Equal("Victory", Play.Screen(Settlement + "Title"));
-        Assert.Equal(0, Play.Saved("Skin102"));
         Play.NoErrors();
     }
 

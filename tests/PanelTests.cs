@@ -54,6 +54,15 @@ public class PanelTests
         Assert.False(Play.Shown("Canvas/SkinPanel"));
         Assert.Equal(new Vector3(0, 1.14f, 8), Camera.main.transform.localPosition);
         Play.NoErrors();
+
+        // A new skin given up after the win keeps its fragments: Claim plays a video that owns and selects it.
+        Play.Launch("SkinFragment102=10");
+        Play.Run("tap Canvas/MainPanel/SkinButton", "wait 1", "tap " + Skins + "102/ClaimButton");
+        Assert.Equal(1, Play.Saved("Skin102"));
+        Assert.Equal(102, Play.Saved("SelectSkin"));
+        Assert.True(Play.Shown(Skins + "102/Select"));
+        Assert.False(Play.Shown(Skins + "102/ClaimButton"));
+        Play.NoErrors();
     }
 
     [Fact]
