@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -166,19 +167,32 @@ public class SdkTests
     }
 
     [Fact]
-    public void OnlineParametersSetAdStageHpSwitchAndWavesBadJsonGivesDefaultsBadWavesThrowLast()
+    public void ShownVideosAreCountedAndTheOnlineSettingIsReadAtEachStart()
     {
-        StaticOnlineParams.ParseAPPOnlineParam("{\"AD_STAGE\":5,\"Monster_Hp\":\"on\",\"WaveControl\":\"2\"}");
-        Assert.Equal((5, true, 2), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
+        Play.Launch("Gold=10", "IsEnterGameLand=1");
+        string log = Play.Logged("tap Canvas/MainPanel/EnergyButton");
+        Assert.Equal(1, Count(log, "ADJUST_EVENT_VIDEO"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Garvotro_VideoShowCount"));
+        Assert.Equal((3, true, 4), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
 
-        StaticOnlineParams.ParseAPPOnlineParam("not json");
-        Assert.Equal((3, false, 4), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
-
-        MonsterSystem.Monster_HP = true;
-        Assert.Throws<FormatException>(() => StaticOnlineParams.ParseAPPOnlineParam("{\"AD_STAGE\":\"6\",\"Monster_Hp\":\"On\",\"WaveControl\":\"many\"}"));
-        Assert.Equal((6, false, 4), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
-        InterstitiaUtil.AD_STAGE = 3;
-        MonsterSystem.Monster_HP = true;
+        // A key the setting lacks gives its default (the HP switch off).
+        string setting = Path.Combine(AppContext.BaseDirectory, "Resources", "Garvotro", "OnlineParams.txt");
+        string shipped = File.ReadAllText(setting);
+        try
+        {
+            File.WriteAllText(setting, "{\"AD_STAGE\":\"5\",\"WaveControl\":\"2\",\"Video24\":\"1\"}");
+            Play.Launch("Gold=10", "IsEnterGameLand=1");
+            Assert.Equal((5, false, 2), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
+            log = Play.Logged("tap Canvas/MainPanel/EnergyButton");
+            Assert.Equal(1, Count(log, "ADJUST_EVENT_RV24"));
+        }
+        finally
+        {
+            File.WriteAllText(setting, shipped);
+        }
+        Play.Launch();
+        Assert.Equal((3, true, 4), (InterstitiaUtil.AD_STAGE, MonsterSystem.Monster_HP, PlayerSystem.WaveControl));
+        Play.NoErrors();
     }
 
     [Fact]

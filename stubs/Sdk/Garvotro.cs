@@ -1,6 +1,9 @@
 // Stand-in for the Garvotro ads/analytics SDK's Unity side: its singleton component bases
 // (Garvotro.GarvotroSingleMonoBehaviour<T>, Garvotro.GameLogic.JPSingletonMonoBehaviour<T>), its
-// ad manager, the interstitial status type and its analytics token names.
+// ad manager (which hands the app's online parameters to the game at set-up), the interstitial
+// status type and its analytics token names.
+using System;
+using System.IO;
 using UnityEngine;
 
 namespace Garvotro
@@ -37,16 +40,25 @@ namespace Garvotro.GameLogic
     {
     }
 
-    /// <summary>The SDK's ad manager; here it only logs that it was set up.</summary>
+    /// <summary>
+    /// The SDK's ad manager; here it logs that it was set up and hands the app's online parameters
+    /// to the game.
+    /// </summary>
     public class GarvotroAdManager
     {
         /// <summary>The one ad manager.</summary>
         public static GarvotroAdManager Instance { get; } = new GarvotroAdManager();
 
-        /// <summary>Sets up the ad channels (logs only: no ad network here).</summary>
+        /// <summary>
+        /// Sets up the ad channels (no ad network here) and delivers the app's online parameters,
+        /// the setting Resources/Garvotro/OnlineParams.txt beside the program, read at each set-up.
+        /// </summary>
         public void Init()
         {
             Debug.Log("[GarvotroAdManager] Init");
+            GarvotroUtils.OnlineParams = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Garvotro", "OnlineParams.txt"));
+            StaticOnlineParams.Init();
+            StaticOnlineParams.ParseAPPOnlineParam(GarvotroUtils.OnlineParams);
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Garvotro SDK's global helpers: its analytics manager (logs every event and
 // token asked), PlayerPrefs and online-parameter utilities, the install-time clock, the Adjust
-// event names, its JSON parameter parser and its debug logger. There is no server here, so no
-// online parameter is ever delivered and the defaults apply.
+// event names, its JSON parameter parser and its debug logger. There is no server here: the online
+// parameters are a setting, the JSON object of key -> text in Resources/Garvotro/OnlineParams.txt
+// that GarvotroAdManager.Init reads; a key it lacks gives the parameter's default.
 using System;
 using System.Globalization;
 using LitJson;
@@ -37,6 +38,12 @@ public static class GarvotroUtils
 {
     private const string RemoveAdBoughtKey = "Garvotro_RemoveAdBought";
 
+    /// <summary>
+    /// The app's online parameters, a JSON object of key -> text, as GarvotroAdManager.Init
+    /// delivered them.
+    /// </summary>
+    public static string OnlineParams = "{}";
+
     /// <summary>True when the device language is Chinese.</summary>
     public static bool IsCN
     {
@@ -67,18 +74,16 @@ public static class GarvotroUtils
         return true;
     }
 
-    /// <summary>
-    /// The online value of a parameter as text; "" when the server delivered none (always here).
-    /// </summary>
+    /// <summary>The online value of a parameter as text; "" when none was delivered.</summary>
     public static string OnlineStringParam(string key)
     {
-        return "";
+        return OrangeUtilsTools.ParseJsonParamDataWithNoExtra(OnlineParams, key, "");
     }
 
-    /// <summary>The online value of p as an int: its default value, as none is delivered here.</summary>
+    /// <summary>The online value of p as an int, else its default value.</summary>
     public static int OnlineParametersIntByGarvotroSDK(GarvotroOnlineParam p)
     {
-        return int.Parse(p.DefaultValue, CultureInfo.InvariantCulture);
+        return int.Parse(OrangeUtilsTools.ParseJsonParamDataWithNoExtra(OnlineParams, p.Key, p.DefaultValue), CultureInfo.InvariantCulture);
     }
 
     /// <summary>Records that the remove-ads purchase was paid.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's Android ad bridge `SDK`: a rewarded video reports itself watched (so the
-// reward callback runs at once); interstitials, the protocol page and the contact switch only log
-// what they are asked. No ad network or device is reached.
+// reward callback runs at once); each shown video and interstitial is reported to the game's
+// JPADEvent counters, as the ad SDK does; the protocol page and the contact switch only log what
+// they are asked. No ad network or device is reached.
 using UnityEngine;
 
 /// <summary>The ad bridge.</summary>
@@ -23,13 +24,15 @@ public class SDK
     public void Video(AReward.ADData data)
     {
         Debug.Log("[SDK] Video " + data.adtype + " watched");
+        JPADEvent.Instance.ShowVideoEvent();
         data.SuccesscCallback?.Invoke(true, data.OperValue);
     }
 
-    /// <summary>Shows an interstitial (logs only).</summary>
+    /// <summary>Shows an interstitial: logs it and reports it to JPADEvent.</summary>
     public void Inters()
     {
         Debug.Log("[SDK] Inters");
+        JPADEvent.Instance.ShowInterstitialEvent();
     }
 
     /// <summary>Opens the privacy protocol page (logs only).</summary>
