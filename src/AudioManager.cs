@@ -14,7 +14,9 @@ public class AudioManager : MonoBehaviour
 
     private static AudioManager Instance { get; set; }
 
-    /// <summary>The one AudioManager, created on first use.</summary>
+    /// <summary>
+    /// The one AudioManager, created on first use.
+    /// </summary>
     public static AudioManager GetInstance()
     {
         if (Instance == null)
@@ -26,7 +28,9 @@ public class AudioManager : MonoBehaviour
         return Instance;
     }
 
-    /// <summary>Plays the sound name from its start, looping if asked.</summary>
+    /// <summary>
+    /// Plays the sound name from its start, looping if asked.
+    /// </summary>
     public void SoundPlay(string name, bool loop = false)
     {
         if (!PlayerSystem.IsAudio || PlayerSystem.IsSoundOff)
@@ -42,7 +46,9 @@ public class AudioManager : MonoBehaviour
         Play(source, name, loop);
     }
 
-    /// <summary>Stops the sound name.</summary>
+    /// <summary>
+    /// Stops the sound name.
+    /// </summary>
     public void SoundStop(string name)
     {
         AudioSource source;
@@ -52,7 +58,9 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    /// <summary>Plays the music name in a loop, replacing the music playing.</summary>
+    /// <summary>
+    /// Plays the music name in a loop, replacing the music playing.
+    /// </summary>
     public void BGMPlay(string name)
     {
         if (!PlayerSystem.IsAudio || PlayerSystem.IsMusicOff)
@@ -66,7 +74,9 @@ public class AudioManager : MonoBehaviour
         Play(bgm, name, true);
     }
 
-    /// <summary>Stops the music.</summary>
+    /// <summary>
+    /// Stops the music.
+    /// </summary>
     public void BGMStop()
     {
         if (bgm != null)

@@ -839,16 +839,13 @@ public class PlayerSystem
         if (!IsSecondInitGameData)
         {
             IsSecondInitGameData = true;
-            SetIsSecondInitGameData(true);
             // DeleteAll removes every PlayerPrefs key, not only the ones in this class. This
-            // includes the debug config flags, nicknames, fragments, grades and mission data. The
-            // defaults below are written again afterwards.
+            // includes the debug config flags, nicknames, fragments, grades and mission data. Both
+            // launch flags and the defaults below are written again afterwards.
             PlayerPrefs.DeleteAll();
-            if (!IsFirstInitGameData)
-            {
-                IsFirstInitGameData = true;
-                SetIsInitGameData(true);
-            }
+            SetIsSecondInitGameData(true);
+            IsFirstInitGameData = true;
+            SetIsInitGameData(true);
             var playerReference = GlobalConfig.GetPlayerReference();
             SetWeaponID(playerReference.DefaultWeaponID);
             SetWeapon(playerReference.DefaultWeaponID, true);

@@ -10,10 +10,14 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>The host: scene composition and the typed commands.</summary>
+/// <summary>
+/// The host: scene composition and the typed commands.
+/// </summary>
 public static class Program
 {
-    /// <summary>Boots, then runs the commands of standard input.</summary>
+    /// <summary>
+    /// Boots, then runs the commands of standard input.
+    /// </summary>
     public static void Main(string[] args)
     {
         Boot();
@@ -28,7 +32,9 @@ public static class Program
         EngineHost.Quit();
     }
 
-    /// <summary>Resets the engine, registers every scene and loads Main.</summary>
+    /// <summary>
+    /// Resets the engine, registers every scene and loads Main.
+    /// </summary>
     public static void Boot()
     {
         EngineHost.Reset();
@@ -101,7 +107,9 @@ public static class Program
         new GameObject("GameManager").AddComponent<GameManager>();
     }
 
-    /// <summary>Instantiates the layout at path under parent, named as the layout.</summary>
+    /// <summary>
+    /// Instantiates the layout at path under parent, named as the layout.
+    /// </summary>
     private static void Place(string path, Transform parent)
     {
         GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
@@ -109,7 +117,9 @@ public static class Program
         go.transform.SetParent(parent);
     }
 
-    /// <summary>Runs one typed command, writing its output; false after `quit`.</summary>
+    /// <summary>
+    /// Runs one typed command, writing its output; false after `quit`.
+    /// </summary>
     public static bool Execute(string line, TextWriter output)
     {
         string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -175,7 +185,9 @@ public static class Program
         return true;
     }
 
-    /// <summary>Writes `path: text` for each active, enabled Text under a root whose name ends in Canvas.</summary>
+    /// <summary>
+    /// Writes `path: text` for each active, enabled Text under a root whose name ends in Canvas.
+    /// </summary>
     private static void Screen(TextWriter output)
     {
         foreach (GameObject root in EngineHost.Roots)

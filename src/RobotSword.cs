@@ -27,7 +27,7 @@ public class RobotSword : BaseSkill
     }
     private void OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.layer == Define.Layer.Boss || other.gameObject.layer == Define.Layer.Monster)  //BuildLayer
+        if (other.gameObject.layer == Define.Layer.Boss || other.gameObject.layer == Define.Layer.Monster)
         {
             if (time < 0.6f) return;
             // The 0.6 second cooldown restarts even when the robot is not using sword attack.

@@ -666,7 +666,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             switch (skillReference.SkillType)
             {
-                //睡眠
+                //扔石头
                 case (int)Define.SkillType.ThrowStone:
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)

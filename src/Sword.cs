@@ -25,7 +25,7 @@ public class Sword : BaseSkill
     }
     private void OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.layer == Define.Layer.Boss || other.gameObject.layer == Define.Layer.Monster)  //BuildLayer
+        if (other.gameObject.layer == Define.Layer.Boss || other.gameObject.layer == Define.Layer.Monster)
         {
             if (time < 0.6f) return;
             // The 0.6 second cooldown restarts even when sword attack is off.

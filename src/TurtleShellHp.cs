@@ -4,9 +4,13 @@
 /// </summary>
 public class TurtleShellHp
 {
-    /// <summary>The piece's full HP.</summary>
+    /// <summary>
+    /// The piece's full HP.
+    /// </summary>
     public int Hp;
 
-    /// <summary>The piece's HP left.</summary>
+    /// <summary>
+    /// The piece's HP left.
+    /// </summary>
     public int CurrentHp;
 }

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using ServerBase;
 using ServerBase.Config;
 using System;
 using System.Collections.Generic;

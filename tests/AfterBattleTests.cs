@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The screens that end a stage (issue 8): settlement, new weapon and skin, the skin offer, revive,
+/// The screens that end a stage: settlement, new weapon and skin, the skin offer, revive,
 /// leaving the hunt and the battle part of the novice guide, played through the typed commands.
 /// </summary>
 public class AfterBattleTests

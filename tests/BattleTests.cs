@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle (issue 7), typed as a player would: Tap to Start, moving, each weapon's attack and
+/// The battle, typed as a player would: Tap to Start, moving, each weapon's attack and
 /// skill, the artifact, the allies, every monster kind through its stage, and the waves to the win;
 /// and the rules they rest on.
 /// </summary>

@@ -46,11 +46,15 @@ public class ConfigTests
             Launch("zh-CN");
             Assert.Equal("勇者", PlayerSystem.GetPlayerName());
 
-            // An old install (first flag saved, second not) is wiped and given the defaults again.
-            Launch("en-US", "IsInitGameData=1", "Stage=4", "Gold=500");
+            // An old install (first flag saved, second not) is wiped and given the defaults again,
+            // once: the next InitGameData keeps what the player won since.
+            Play.Start("IsInitGameData=1", "Stage=4", "Gold=500");
             Assert.Equal(1, PlayerSystem.GetStage());
             Assert.Equal(0, PlayerSystem.GetGold());
             Assert.Equal(weapon, PlayerSystem.GetWeaponID());
+            PlayerSystem.SetStage(2);
+            PlayerSystem.InitGameData();
+            Assert.Equal(2, PlayerSystem.GetStage());
             Play.NoErrors();
         }
         finally

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The main menu's jobs (issue 4), typed as a player would, and the rules they rest on.</summary>
+/// <summary>The main menu's jobs, typed as a player would, and the rules they rest on.</summary>
 public class MenuTests
 {
     private const string Menu = "Canvas/MainPanel/";

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
-/// The Main menu's panels (issue 5): skins, the weapon dial, the forge, daily missions and sign-in,
+/// The Main menu's panels: skins, the weapon dial, the forge, daily missions and sign-in,
 /// the menu part of the novice guide, and the buff reels.
 /// </summary>
 public class PanelTests

@@ -8,13 +8,19 @@ namespace Game
     /// </summary>
     public class Reward
     {
-        /// <summary>The item's row.</summary>
+        /// <summary>
+        /// The item's row.
+        /// </summary>
         public ItemReference ItemReference;
 
-        /// <summary>How many were won.</summary>
+        /// <summary>
+        /// How many were won.
+        /// </summary>
         public int Count;
 
-        /// <summary>The Item that shows the reward.</summary>
+        /// <summary>
+        /// The Item that shows the reward.
+        /// </summary>
         public Item Item;
     }
 }

@@ -7,9 +7,6 @@ namespace XftWeapon
         [UnityEngine.SerializeField]
         private bool activated;
 
-        /// <summary>True while the trail is on.</summary>
-        public bool Activated => activated;
-
         /// <summary>Turns the trail on.</summary>
         public void Activate()
         {

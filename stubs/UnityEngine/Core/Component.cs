@@ -32,12 +32,6 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        /// <summary>The components of type T on the GameObject and its descendants.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
-        }
-
         /// <summary>The components of type T on the GameObject and its active ancestors.</summary>
         public T[] GetComponentsInParent<T>()
         {

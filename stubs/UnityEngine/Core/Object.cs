@@ -78,12 +78,6 @@ namespace UnityEngine
             return instanceId;
         }
 
-        /// <summary>"name (Type)".</summary>
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         /// <summary>Copies original (a GameObject's whole hierarchy, or a component's GameObject).</summary>
         public static T Instantiate<T>(T original) where T : Object
         {

@@ -26,7 +26,7 @@ namespace UnityEngine.EventSystems
             Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
         }
 
-        /// <summary>Enters text in the InputField on go and ends the edit.</summary>
+        /// <summary>Enters text in the InputField on go.</summary>
         public static void Type(GameObject go, string text)
         {
             InputField field = go.GetComponent<InputField>() ?? throw new ArgumentException($"{go.name} has no InputField");
@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
                 return;
             }
             field.text = text;
-            field.onEndEdit.Invoke(field.text);
         }
 
         /// <summary>

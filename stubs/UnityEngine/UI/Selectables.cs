@@ -127,17 +127,8 @@ namespace UnityEngine.UI
         {
         }
 
-        /// <summary>The end-edit event's type.</summary>
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         /// <summary>Raised with the new text when the text changes.</summary>
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-
-        /// <summary>Raised with the text when an edit ends.</summary>
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         [SerializeField]
         private string content = "";

@@ -24,11 +24,6 @@ namespace UnityEngine
         private bool playing;
 
         /// <summary>
-        /// True between Play and Stop.
-        /// </summary>
-        public bool isPlaying => playing;
-
-        /// <summary>
         /// Starts the clip.
         /// </summary>
         public void Play()

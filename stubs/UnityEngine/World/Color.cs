@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Color (an RGBA colour of floats) and
 // UnityEngine.ColorUtility (parsing of "#RRGGBB" colour strings).
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -48,11 +47,6 @@ namespace UnityEngine
         /// Channel-wise product.
         /// </summary>
         public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-
-        /// <summary>
-        /// "RGBA(r, g, b, a)" with three decimals.
-        /// </summary>
-        public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 
     /// <summary>

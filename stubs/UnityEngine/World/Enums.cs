@@ -39,8 +39,6 @@ namespace UnityEngine
     /// </summary>
     public enum Space
     {
-        /// <summary>World axes.</summary>
-        World,
         /// <summary>The transform's own axes.</summary>
         Self
     }

@@ -18,11 +18,6 @@ namespace UnityEngine
         private readonly List<Component> triggerColliders = new List<Component>();
 
         /// <summary>
-        /// True once Play is called.
-        /// </summary>
-        public bool isPlaying => playing;
-
-        /// <summary>
         /// The trigger settings.
         /// </summary>
         public TriggerModule trigger => new TriggerModule(this);

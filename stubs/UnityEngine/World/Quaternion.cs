@@ -230,11 +230,6 @@ namespace UnityEngine
             return point + t * rotation.w + Vector3.Cross(u, t);
         }
 
-        /// <summary>
-        /// "(x, y, z, w)" with five decimals.
-        /// </summary>
-        public override string ToString() => FormattableString.Invariant($"({x:F5}, {y:F5}, {z:F5}, {w:F5})");
-
         private static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         private static Quaternion Normalize(Quaternion q)

@@ -67,20 +67,5 @@ namespace UnityEngine
         /// Adds z = 0.
         /// </summary>
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-
-        /// <summary>
-        /// Exact component equality.
-        /// </summary>
-        public override bool Equals(object other) => other is Vector2 v && x == v.x && y == v.y;
-
-        /// <summary>
-        /// Hash of the components.
-        /// </summary>
-        public override int GetHashCode() => HashCode.Combine(x, y);
-
-        /// <summary>
-        /// "(x, y)" with two decimals.
-        /// </summary>
-        public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2})");
     }
 }

@@ -150,10 +150,5 @@ namespace UnityEngine
         /// Hash of the components.
         /// </summary>
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-
-        /// <summary>
-        /// "(x, y, z)" with two decimals.
-        /// </summary>
-        public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
     }
 }
