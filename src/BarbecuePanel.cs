@@ -683,11 +683,11 @@ public class BarbecuePanel : UIPanelBehaviour
 
         List<GrillStageReference> grillStageList = GlobalConfig.GetGrillStageList();
         bool isExpLevelMax = false;
-        // The next-stage button replaces the exp bar whenever the current stage level is found in
-        // the stage list.
+        // The next-stage button replaces the exp bar whenever the grill level has reached the
+        // level of a stage above the current one.
         for (int i = 0; i < grillStageList.Count; i++)
         {
-            if (grillStageList[i].Level == PlayerSystem.GrillStageLevel)
+            if (grillStageList[i].Level <= grillLevel && grillStageList[i].Level > grillStageReference.Level)
             {
                 isExpLevelMax = true;
                 break;
@@ -1222,9 +1222,9 @@ public class BarbecuePanel : UIPanelBehaviour
         ServerBase.Config.GrillStageReference grillStageReference = GlobalConfig.GetGrillStageReferenceByGrillLevel(PlayerSystem.GetGrillLevel());
         grillStageReference = GlobalConfig.GetGrillStageReference(PlayerSystem.GrillStageLevel + 1);
 
-        // Advances only when the current stage level is at least the Level of the next stage's
+        // Advances only when the grill level is at least the Level of the next stage's
         // reference. Otherwise the click does nothing.
-        if (PlayerSystem.GrillStageLevel >= grillStageReference.Level)
+        if (PlayerSystem.GetGrillLevel() >= grillStageReference.Level)
         {
             PlayerSystem.GrillStageLevel++;
             PlayerSystem.SetGrillStageLevel(PlayerSystem.GrillStageLevel);

@@ -153,28 +153,16 @@ public class BarbecueTests
     }
 
     [Fact]
-    public void NextStageWhenTheNextRowAllowsItAndNotPastTheLast()
+    public void NextStageAsFarAsTheGrillLevelAllows()
     {
-        ServerBase.Config.GrillStageReference second = GlobalConfig.GetGrillStageReference(2);
-        Enter();
-        try
-        {
-            // The next row asks for a stage level above the current one: the tap does nothing.
-            second.Level = 2;
-            Play.Run("tap " + Panel + "NextStageButton");
-            Assert.Equal(1, PlayerPrefs.GetInt("GrillStageLevel"));
-        }
-        finally
-        {
-            second.Level = 1;
-        }
-
-        Play.Run("tap " + Panel + "NextStageButton", "tap " + Panel + "NextStageButton", "tap " + Panel + "NextStageButton");
-        Assert.Equal(4, PlayerPrefs.GetInt("GrillStageLevel"));
-        Assert.All(Enumerable.Range(1, 4), i => Assert.True(Play.Shown("Barbecue" + i)));
-        // No row has the last stage as its Level: the button is gone and the exp bar is back.
+        // Grill level 2 reaches the stages whose row asks for level 2 or less: stage 3 of 4.
+        Enter(() => PlayerSystem.SetGrillExp(10));
+        Play.Run("tap " + Panel + "NextStageButton", "tap " + Panel + "NextStageButton");
+        Assert.Equal(3, PlayerPrefs.GetInt("GrillStageLevel"));
+        Assert.All(Enumerable.Range(1, 3), i => Assert.True(Play.Shown("Barbecue" + i)));
+        // The next row asks for grill level 3: the button is gone and the exp bar is back.
         Assert.StartsWith("error: no active object", Play.Run("tap " + Panel + "NextStageButton"));
-        Assert.Equal("0/10", Play.Screen(Panel + "ExpSlider/Exp"));
+        Assert.Equal("0/20", Play.Screen(Panel + "ExpSlider/Exp"));
         Play.NoErrors();
     }
 
