@@ -236,8 +236,15 @@ public class ButtonEffect : UnityEngine.UI.Button, IPointerDownHandler, IPointer
 
     protected override void OnDisable()
     {
-        // DOKill stops the scale chain. OnComplete callbacks of killed tweens do not run.
+        // DOKill stops the scale chain. OnComplete callbacks of killed tweens do not run,
+        // so the end state of the play button chain is set here.
         transform.DOKill();
+        if (isCanPlayButtonScale)
+        {
+            transform.localScale = Vector3.one;
+            PlayerSystem.PlayButtonTime = 0;
+            isPlayButtonScale = true;
+        }
     }
 
     protected override void OnDestroy()
