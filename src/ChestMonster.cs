@@ -474,7 +474,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                 // meteoriteRedCircles must be non-null here.
                 for (int i = 0; i < meteoriteRedCircles.Count; i++)
                 {
-                    MonsterSystem.OnMeteoriteRedCircleRestore(i);
+                    meteoriteRedCircles[i].CheckRestore();
                 }
 
                 MonsterSystem.BossDeadPosition = transform.position;
