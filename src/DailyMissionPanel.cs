@@ -62,7 +62,8 @@ public class DailyMissionPanel : UIPanelBehaviour
             int id = int.Parse(ids[i]);
             // Reuses the row's component if it already has one, so AddComponent runs only the
             // first time.
-            var missionItem = dailyMissionItems[i].GetComponent<DailyMissionItem>() ?? dailyMissionItems[i].AddComponent<DailyMissionItem>();
+            var missionItem = dailyMissionItems[i].GetComponent<DailyMissionItem>();
+            if (missionItem == null) missionItem = dailyMissionItems[i].AddComponent<DailyMissionItem>();
             missionItem.SetContent(id);
         }
         gold.text = PlayerSystem.Gold.ToString();
