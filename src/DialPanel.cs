@@ -31,6 +31,7 @@ public class DialPanel : UIPanelBehaviour
     private float endAngle;
     private bool isWatchVideo = true;
     private List<string> unlockWeapons = new List<string>();
+    private List<int> unlockWeaponIds = new List<int>();
 
     public Define.DialState CurrentDialState
     {
@@ -122,6 +123,7 @@ public class DialPanel : UIPanelBehaviour
         dials = GlobalConfig.GetDialList();
         string[] ids = PlayerSystem.GetUnlockWeaponIds().Split(',');
         unlockWeapons.Clear();
+        unlockWeaponIds.Clear();
         // unlockWeapons gets icons in dial order, one for each dial whose weapon id appears in the
         // unlocked list. int.Parse throws on any non-numeric id.
         for(int i = 0; i < dials.Count; i++)
@@ -134,6 +136,7 @@ public class DialPanel : UIPanelBehaviour
                 if(dialReference.WeaponID == int.Parse(ids[j]))
                 {
                     unlockWeapons.Add(weaponReference.Icon);
+                    unlockWeaponIds.Add(dialReference.WeaponID);
                     break;
                 }
             }
@@ -213,8 +216,9 @@ public class DialPanel : UIPanelBehaviour
 
     void OnFinishDial()
     {
-        // DialWeightIndex was set in StartDial to a position in the same unlocked-id list.
-        int id = int.Parse(PlayerSystem.GetUnlockWeaponIds().Split(',')[PlayerSystem.DialWeightIndex]);
+        // DialWeightIndex picks the slot the dish stopped on; the slot shows the weapon at the same
+        // cyclic position in the dial-ordered unlocked list.
+        int id = unlockWeaponIds[PlayerSystem.DialWeightIndex % images.Count % unlockWeaponIds.Count];
         PlayerSystem.SetWeaponID(id);
         SDKManager.GetInstance().SetAnalytics( "click_Getweapon_" + id);
         GarvotroAnalyticsManager.Instance.LogEventByGarvotro("Stage", "click", string.Format("Getweapon_{0}", id));

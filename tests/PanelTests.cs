@@ -106,6 +106,13 @@ public class PanelTests
         Assert.Equal(1, Play.Saved("WeaponID"));
         Assert.Equal(0, Play.Saved("WeaponIndex"));
         Assert.Equal("Arrow", Play.RightHand());
+
+        // The slots follow the dial's order, not the unlock order, and the weapon equipped is the
+        // one in the slot the dish stops on.
+        Play.Launch("Weapon2=1", "UnlockWeaponIds=2,1", "IsHaveNewWeaponUnlock=1");
+        Assert.Equal("Sword", GameObject.Find("Canvas/DialPanel/Dial/Dish/1").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Play.Run("wait 8");
+        Assert.Equal(2, Play.Saved("WeaponID"));
         Play.NoErrors();
     }
 
