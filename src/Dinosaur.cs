@@ -873,7 +873,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             float distance = Vector3.Distance(transform.position, targetPosition);
             transform.Translate(Vector3.forward * Mathf.Min(((float)skillReference.SpeedPercent / 1000) * monsterReference.Speed * Time.deltaTime, distance));
         }
-        else if (targetPlayer.currentHp > 0)
+        else if (targetPlayer != null && targetPlayer.currentHp > 0)
         {
             SetAnimator(Define.MonsterState.Attack);
             isAttack = false;
