@@ -19,7 +19,11 @@ public class DinosaurFactory : MonoBehaviour
     {
         var autoRestoreObject = pool.Take();
         var dinosaurObject = autoRestoreObject.Get();
-        var dinosaur = dinosaurObject.GetComponent<Dinosaur>() ?? dinosaurObject.AddComponent<Dinosaur>();
+        var dinosaur = dinosaurObject.GetComponent<Dinosaur>();
+        if (dinosaur == null)
+        {
+            dinosaur = dinosaurObject.AddComponent<Dinosaur>();
+        }
         dinosaur.Init(reference);
         // Init runs before activation, so the creature is configured before it becomes visible.
         dinosaurObject.SetActive(true);
