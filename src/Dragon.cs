@@ -612,7 +612,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
           Vector2 targetPosition2 = new Vector2(PlayerSystem.Player.transform.position.x, PlayerSystem.Player.transform.position.z);
           Vector2 v1 = -targetPosition2 * 0.10f;
           Vector3 a1 = new Vector3(transform.position.x, 0, PlayerSystem.Player.transform.position.z);
-          float a1ToTargetPositionAngle = (((360f - Mathf.Asin(Vector3.Distance(transform.position, a1) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position))))) * Mathf.PI / 180;
+          float a1ToTargetPositionAngle = (((360f - Mathf.Asin(Vector3.Distance(transform.position, a1) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position)) * Mathf.Rad2Deg))) * Mathf.PI / 180;
           posX = (v1.x * Mathf.Cos(a1ToTargetPositionAngle) - v1.y * Mathf.Sin(a1ToTargetPositionAngle)) + targetPosition2.x;
           posZ = (v1.y * Mathf.Cos(a1ToTargetPositionAngle) + v1.x * Mathf.Sin(a1ToTargetPositionAngle)) + targetPosition2.y;
           break;
@@ -620,7 +620,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
           Vector2 targetPosition3 = new Vector2(PlayerSystem.Player.transform.position.x, PlayerSystem.Player.transform.position.z);
           Vector2 v2 = -targetPosition3 * 0.20f;
           Vector3 a2 = new Vector3(transform.position.x, 0, PlayerSystem.Player.transform.position.z);
-          float a2ToTargetPositionAngle = (((360f - Mathf.Asin(Vector3.Distance(transform.position, a2) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position))))) * Mathf.PI / 180;
+          float a2ToTargetPositionAngle = (((360f - Mathf.Asin(Vector3.Distance(transform.position, a2) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position)) * Mathf.Rad2Deg))) * Mathf.PI / 180;
           posX = (v2.x * Mathf.Cos(a2ToTargetPositionAngle) - v2.y * Mathf.Sin(a2ToTargetPositionAngle)) + targetPosition3.x;
           posZ = (v2.y * Mathf.Cos(a2ToTargetPositionAngle) + v2.x * Mathf.Sin(a2ToTargetPositionAngle)) + targetPosition3.y;
           break;
