@@ -24,7 +24,8 @@ public class DragonFactory : MonoBehaviour
         var res = pool.Take();
         var obj = res.Get();
 
-        var dragon = obj.GetComponent<Dragon>() ?? obj.AddComponent<Dragon>();
+        var dragon = obj.GetComponent<Dragon>();
+        if (dragon == null) dragon = obj.AddComponent<Dragon>();
         dragon.Init(reference);
         // Activate only after Init, so the dragon's enable callbacks run on an already configured
         // object.
