@@ -13,6 +13,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
     public VoidDelegate onDown;
     public VoidDelegate onUp;
     private Color color;
+    private Color imageColor;
 
     static public EventTriggerListener Get(GameObject go)
     {
@@ -21,7 +22,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
     }
 
     /// <summary>
-    /// Call this while the Text shows its resting colour, because OnUp restores exactly the colour
+    /// Call this while the Text and Image show their resting colours, because OnUp restores exactly the colours
     /// captured here.
     /// </summary>
     public void SetButtonTextEffect()
@@ -33,6 +34,15 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
             if (text != null)
             {
                 color = text.color;
+            }
+        }
+        Transform imageChild = gameObject.transform.Find("Image");
+        if (imageChild != null)
+        {
+            Image image = imageChild.GetComponent<Image>();
+            if (image != null)
+            {
+                imageColor = image.color;
             }
         }
         // Assigning replaces any earlier handlers rather than adding to them.
@@ -66,8 +76,8 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
             Image image = textChild.GetComponent<Image>();
             if (image != null)
             {
-                // Multiplies the image's colour at the moment of the press.
-                Color colorStart = go.GetComponent<Button>().colors.pressedColor * image.color;
+                // Multiplies the stored resting colour of the image.
+                Color colorStart = go.GetComponent<Button>().colors.pressedColor * imageColor;
                 image.DOColor(colorStart, 0.1f);
             }
         }
@@ -90,9 +100,8 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
             Image image = textChild.GetComponent<Image>();
             if (image != null)
             {
-                // On release, the image tweens to the button's pressed colour itself, not to a
-                // stored colour.
-                Color colorEnd = go.GetComponent<Button>().colors.pressedColor;
+                // On release, the image tweens back to its stored resting colour.
+                Color colorEnd = imageColor;
                 image.DOColor(colorEnd, 0.1f);
             }
         }
