@@ -213,6 +213,7 @@ public class ForgePanel : UIPanelBehaviour
             switch (weaponReference.WeaponType)
             {
                 case 1:
+                case 3:
                     nextSpecial.text = nextWeaponGradeReference.Special.ToString();
                     break;
                 case 2:
