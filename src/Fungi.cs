@@ -343,6 +343,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             currentHp = PlayerSystem.NormalMonsterHpConfig;
             hp = PlayerSystem.NormalMonsterHpConfig;
+            monsterSkillList = GlobalConfig.GetMonsterSkillListByID(reference.ID, (float)currentHp / hp * 100);
         }
         else
         {
@@ -367,7 +368,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     // The copy's offset (0, 2) is rotated by 90 degrees. Index 0 ends 2 units
                     // toward -x and index 1, rotated by 270 degrees, ends 2 units toward +x, both
                     // at height 0.
-                    Vector2 p0 = position;
+                    Vector2 p0 = new Vector2(position.x, position.z);
                     Vector2 d0 = new Vector2(0, 2);
                     float t0 = 90 * Mathf.Deg2Rad;
                     float disX0 = d0.x * Mathf.Cos(t0) - d0.y * Mathf.Sin(t0) + p0.x;
@@ -375,7 +376,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     transform.DOMove(new Vector3(disX0, 0, disZ0), Define.TurtleShellSplitTime);
                     break;
                 case 1:
-                    Vector2 p1 = position;
+                    Vector2 p1 = new Vector2(position.x, position.z);
                     Vector2 d1 = new Vector2(0, 2);
                     float t1 = 270 * Mathf.Deg2Rad;
                     float disX1 = d1.x * Mathf.Cos(t1) - d1.y * Mathf.Sin(t1) + p1.x;
@@ -884,9 +885,9 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         }
         else
         {
-            // If the target is dead, isAttack stays set and the monster keeps idling here until a
-            // new skill is picked.
-            if (targetPlayer.currentHp > 0)
+            // If the target is dead or gone, isAttack stays set and the monster keeps idling here
+            // until a new skill is picked.
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
                 isAttack = false;
