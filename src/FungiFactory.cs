@@ -23,7 +23,11 @@ public class FungiFactory : MonoBehaviour
         IAutoRestoreObject<GameObject> turtleShell = pool.Take();
         GameObject go = turtleShell.Get();
 
-        Fungi fungi = go.GetComponent<Fungi>() ?? go.AddComponent<Fungi>();
+        Fungi fungi = go.GetComponent<Fungi>();
+        if (fungi == null)
+        {
+            fungi = go.AddComponent<Fungi>();
+        }
         fungi.Init(reference, turtleShellHp, splitTime, position, index);
         go.SetActive(true);
         // The pool entry uses this component's Restore flag to tell when to reclaim the object.
