@@ -13,7 +13,7 @@ public class GarvotroCross : MonoBehaviour
         {
             if (s_cross == null)
             {
-                s_cross = new GarvotroCross();
+                s_cross = new GameObject("GarvotroCross").AddComponent<GarvotroCross>();
             }
             return s_cross;
         }
