@@ -244,12 +244,12 @@ public class Global : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             // Range with int arguments excludes the maximum.
-            int rand = UnityEngine.Random.Range(1, myList.Count);
+            int rand = UnityEngine.Random.Range(0, myList.Count);
             myArray[i] = myList[rand];
             myList.RemoveAt(rand);
         }
 
-        return myList;
+        return new List<int>(myArray);
     }
 
     /// <summary>

@@ -64,6 +64,15 @@ public class ConfigTests
     }
 
     [Fact]
+    public void DailyMissionRollCanPickEveryMission()
+    {
+        Play.Start();
+        List<DailyMissionReference> missions = GlobalConfig.GetDailyMissionList();
+        // Picking as many as the table holds returns each of them once, the first one too.
+        Assert.Equal(missions.Select(m => m.ID).OrderBy(id => id), Global.RandomMums(missions, missions.Count).OrderBy(id => id));
+    }
+
+    [Fact]
     public void GrillLevelComesFromExperienceSummedOverLevels()
     {
         Conf.InitConfSettings();
