@@ -12,13 +12,17 @@ public class Gold : MonoBehaviour, IAutoRestoreChecker
 
     private void Awake()
     {
-        // Subscribed once for the object's whole life, not per Init. Every coin subscribed at that
-        // moment reacts to one collect event.
+        // Subscribed once for the object's whole life, not per Init. Every uncollected coin subscribed
+        // at that moment reacts to one collect event.
         PlayerSystem.EventCollectGold += PlayerSystem_EventCollectGold;
     }
 
     private void PlayerSystem_EventCollectGold()
     {
+        if (isCollect)
+        {
+            return;
+        }
         isCollect = true;
         transform.DOLocalRotate(PlayerSystem.UICamera.transform.localEulerAngles, 0.5f);
 
@@ -45,6 +49,7 @@ public class Gold : MonoBehaviour, IAutoRestoreChecker
     public void Init()
     {
         angle = 0.0f;
+        isCollect = false;
         Restore = false;
     }
 
