@@ -20,7 +20,8 @@ public class GoldFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        Gold gold = g.GetComponent<Gold>() ?? g.AddComponent<Gold>();
+        Gold gold = g.GetComponent<Gold>();
+        if (gold == null) gold = g.AddComponent<Gold>();
         g.SetActive(true);
         gold.Init();
         g.transform.position = position;
