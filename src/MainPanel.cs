@@ -857,7 +857,10 @@ public class MainPanel : UIPanelBehaviour
         Animator animator = player.GetComponent<Animator>();
         RuntimeAnimatorController runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/PlayerIdleAnimatorController");
         animator.runtimeAnimatorController = runtimeAnimatorController;
-        player.AddComponent<MainPlayer>();
+        if (player.GetComponent<MainPlayer>() == null)
+        {
+            player.AddComponent<MainPlayer>();
+        }
     }
 
     /// <summary>
