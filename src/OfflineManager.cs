@@ -56,8 +56,11 @@ public class OfflineManager : MonoBehaviour
     /// <param name="pauseStatus"></param>
     private void OnApplicationPause(bool pauseStatus)
     {
-        // The time is stamped whether pauseStatus is true or false.
-        PlayerSystem.SetApplicationQuitTime(DateTime.Now);
+        // The time is stamped only when pauseStatus is true.
+        if (pauseStatus)
+        {
+            PlayerSystem.SetApplicationQuitTime(DateTime.Now);
+        }
     }
 
     /// <summary>
