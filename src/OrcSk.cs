@@ -558,7 +558,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                 //陨石位置消失
                 for (int i = 0; i < meteoriteRedCircles.Count; i++)
                 {
-                    MonsterSystem.OnMeteoriteRedCircleRestore(i);
+                    meteoriteRedCircles[i].CheckRestore();
                 }
 
                 //记录怪物的死亡位置
