@@ -20,7 +20,8 @@ public class OrcSkFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> restore = pool.Take();
         GameObject go = restore.Get();
-        OrcSk dragon = go.GetComponent<OrcSk>()??go.AddComponent<OrcSk>();
+        OrcSk dragon = go.GetComponent<OrcSk>();
+        if (dragon == null) dragon = go.AddComponent<OrcSk>();
         dragon.Init(reference);
         // Activated only after Init configures it.
         go.SetActive(true);
