@@ -408,7 +408,7 @@ public class Player : BasePlayer
             // Hits during the sword spin, death or knock-down deal no damage. HP is clamped at 0
             // and the death transition happens in FixedUpdate.
             if (!PlayerSystem.IsRotate && !isDead && !isDown && currentHp >= 0) {
-                if (playerState != PlayerState.BowSkill || playerState != PlayerState.SwordSkill) {
+                if (playerState != PlayerState.BowSkill && playerState != PlayerState.SwordSkill) {
                     currentHp -= attack;
                     if (currentHp <= 0) {
                         currentHp = 0;
@@ -446,7 +446,7 @@ public class Player : BasePlayer
             if (!isStriked && !PlayerSystem.IsRotate && !isDead && !isPlayDown) {
                 isStriked = true;
                 if (currentHp >= 0) {
-                    if (playerState != PlayerState.BowSkill || playerState != PlayerState.SwordSkill) {
+                    if (playerState != PlayerState.BowSkill && playerState != PlayerState.SwordSkill) {
                         currentHp -= attack;
                         if (currentHp <= 0) {
                             currentHp = 0;

@@ -169,6 +169,15 @@ public class BattleTests
         {
             Play.Run("tap " + Hud + "PowerButton", "wait 0.1");
         }
+        if (weapon == 1)
+        {
+            // Hits do no harm while the bow's skill plays.
+            float hp = PlayerSystem.Player.currentHp;
+            ServerBase.Config.SkillReference hit = ServerBase.Config.Conf.SkillReference.Values.First();
+            PlayerSystem.OnPlayerAttacked(PlayerSystem.Player, hit, 10);
+            PlayerSystem.OnPlayerStriked(PlayerSystem.Player, hit, 10);
+            Assert.Equal(hp, PlayerSystem.Player.currentHp);
+        }
         Play.Run("wait 0.4");
         Assert.Equal(1, PlayerPrefs.GetInt("DailyMission" + mission));
         // The skill's clip empties the bar as it plays.
