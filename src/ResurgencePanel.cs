@@ -33,6 +33,7 @@ public class ResurgencePanel : UIPanelBehaviour
         // Hidden on each show. OnUpdate reveals it once giveUpShowTime reaches
         // Define.ShowButtonTime.
         giveUpButton.gameObject.SetActive(false);
+        giveUpShowTime = 0;
         // The field initializer runs once per instance, so the countdown must be reset here for
         // each new defeat.
         time = Define.ResurgenceTime;
@@ -80,7 +81,9 @@ public class ResurgencePanel : UIPanelBehaviour
         if (time <= 0)
         {
             // Running out of time is handled the same as giving up, except that the give-up
-            // cleanup and analytics are skipped.
+            // analytics are skipped.
+            AudioManager.GetInstance().SoundStop("PlayerSwordSkill");
+            PlayerSystem.IsRotate = false;
             SceneManager.LoadScene("Main");
         }
         if (giveUpShowTime >= Define.ShowButtonTime)

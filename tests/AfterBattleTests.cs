@@ -155,11 +155,16 @@ public class AfterBattleTests
         Assert.Equal("10", Play.Screen("Canvas/ResurgencePanel/Countdown"));
         Play.Run("wait 1");
         Assert.Equal("9", Play.Screen("Canvas/ResurgencePanel/Countdown"));
-        Play.Run("tap Canvas/ResurgencePanel/ResurgenceButton");
+        Play.Run("wait 2.1", "tap Canvas/ResurgencePanel/ResurgenceButton");
         Assert.False(Play.Shown("Canvas/ResurgencePanel"));
         Play.Run("wait 1.1");
         Assert.Equal("100/100", Play.Screen("Canvas/GamePanel/PlayerHpSlider/Hp"));
         Assert.True(PlayerSystem.Player.currentHp > 0);
+
+        // The next fall counts Give Up's delay afresh.
+        Until("Canvas/ResurgencePanel");
+        Play.Run("wait 0.1");
+        Assert.False(Play.Shown("Canvas/ResurgencePanel/GiveUpButton"));
         Play.NoErrors();
     }
 
