@@ -383,12 +383,13 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 		}
 		skinnedMeshRenderer.materials[0].SetTexture("_MainTex", texture);
 
-		// Only the else branch reloads monsterSkillList. The lookup after it reads the first
-		// entry, so the list must already hold at least one.
+		// Both branches load monsterSkillList. The lookup after it reads the first entry, so the
+		// list must hold at least one.
 		if (PlayerSystem.IsPlayerConfig && PlayerSystem.IsNormalMonsterHpConfig && PlayerSystem.NormalMonsterHpConfig > 0)
 		{
             currentHp = PlayerSystem.NormalMonsterHpConfig;
             hp = PlayerSystem.NormalMonsterHpConfig;
+            monsterSkillList = GlobalConfig.GetMonsterSkillListByID(reference.ID, ((float)currentHp / hp) * 100);
 		}
 		else
 		{
@@ -412,7 +413,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             switch (index)
             {
                 case 0:
-                    Vector2 origin1 = position;
+                    Vector2 origin1 = new Vector2(position.x, position.z);
                     Vector2 start1 = new Vector2(0, 2);
                     float rotateAngle1 = 90 * Mathf.Deg2Rad;
 
@@ -421,7 +422,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     transform.DOMove(new Vector3(x1, 0, y1), Define.TurtleShellSplitTime, false);
                     break;
                 case 1:
-                    Vector2 origin = position;
+                    Vector2 origin = new Vector2(position.x, position.z);
                     Vector2 start = new Vector2(0, 2);
                     float rotateAngle = 270 * Mathf.Deg2Rad;
 
@@ -718,6 +719,11 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
                         MonsterSystem.OnMeteoriteRedCircleExpand(i);
                     }
+                    break;
+                //践踏
+                case (int)Define.SkillType.Stomp:
+                    isCanCountdown = true;
+                    SetAnimator(Define.MonsterState.Stomp);
                     break;
                 //攻击
                 case (int)Define.SkillType.Attack:
