@@ -13,7 +13,7 @@ public class Stomp : MonoBehaviour, IAutoRestoreChecker {
 		time = 0;
 		Restore = false;
 		// 播放粒子
-		foreach (var particleSystem in transform.GetComponentsInParent<ParticleSystem>()) {
+		foreach (var particleSystem in transform.GetComponentsInChildren<ParticleSystem>()) {
 			particleSystem.Play();
 		}
 	}

@@ -32,10 +32,10 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        /// <summary>The components of type T on the GameObject and its active ancestors.</summary>
-        public T[] GetComponentsInParent<T>()
+        /// <summary>The components of type T on the GameObject and its descendants, depth first.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return gameObjectValue.GetComponentsInParent<T>();
+            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
     }
 

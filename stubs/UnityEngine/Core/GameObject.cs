@@ -156,20 +156,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>The components of type T on this object and its active ancestors.</summary>
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transformValue; t != null; t = t.parent)
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    Collect(t.gameObject, found);
-                }
-            }
-            return found.ToArray();
-        }
-
         /// <summary>
         /// The first active scene object with this name; a name with '/' is a path from a root
         /// ("Canvas/Joystick").
