@@ -31,7 +31,8 @@ public class TurtleShellFactory : MonoBehaviour
     {
         var obj = pool.Take(); //从池子取出对象
         var _obj = obj.Get();  //获取对象
-        var turtle = _obj.GetComponent<TurtleShell>()??_obj.AddComponent<TurtleShell>();
+        var turtle = _obj.GetComponent<TurtleShell>();
+        if (turtle == null) turtle = _obj.AddComponent<TurtleShell>();
         // Init runs before SetActive, so the shell is configured before it is switched on.
         turtle.Init(reference, turtleShellHp, splitTime, position, index);
         _obj.SetActive(true);  //激活对象
