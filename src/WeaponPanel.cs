@@ -399,6 +399,7 @@ public class WeaponPanel : UIPanelBehaviour
 			forgeConsume1Image.gameObject.SetActive(true);
 			forgeConsume1Text.gameObject.SetActive(true);
 			forgeConsumeText.gameObject.SetActive(false);
+			index = 2;
 			SetConsume(weaponGradeReference.Item1, weaponGradeReference.Item1Count);
 			SetConsume(weaponGradeReference.Item2, weaponGradeReference.Item2Count);
 		}

@@ -157,6 +157,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void AtTheTopDamageLevelTheForgeCostsStillShow()
+    {
+        Play.Launch("DamageLevel=10");
+        Play.Run("tap " + Menu + "WeaponsButton");
+        Assert.Equal("Lv.10/10", Play.Screen(Menu + "WeaponPanel/Level"));
+        ServerBase.Config.WeaponGradeReference grade = GlobalConfig.GetWeaponGradeReference(1, 0);
+        Assert.Equal("x" + grade.Item1Count, Play.Screen(Menu + "WeaponPanel/ForgeConsume/Consume0/Text"));
+        Assert.Equal("x" + grade.Item2Count, Play.Screen(Menu + "WeaponPanel/ForgeConsume/Consume1/Text"));
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void SettingsStripTogglesAudioVibrateAndAsksForPrivacy()
     {
         Launch("Gold=5000");
