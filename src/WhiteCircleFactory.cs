@@ -20,7 +20,8 @@ public class WhiteCircleFactory : MonoBehaviour {
 	public WhiteCircle CreateWhiteCircle(Vector3 position, float scale, float sustainTime) {
 		IAutoRestoreObject<GameObject> whiteCircleAutoRestoreObject = pool.Take();
 		GameObject whiteCircle = whiteCircleAutoRestoreObject.Get();
-		WhiteCircle whiteCircleChecker = whiteCircle.GetComponent<WhiteCircle>() ?? whiteCircle.AddComponent<WhiteCircle>();
+		WhiteCircle whiteCircleChecker = whiteCircle.GetComponent<WhiteCircle>();
+		if (whiteCircleChecker == null) whiteCircleChecker = whiteCircle.AddComponent<WhiteCircle>();
 		// Activated before Init so the timer starts on a live object.
 		whiteCircle.SetActive(true);
 		whiteCircleChecker.Init(sustainTime);
