@@ -453,7 +453,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 }
                 for (int i = 0; i < meteoriteRedCircles.Count; i++)
                 {
-                    MonsterSystem.OnMeteoriteRedCircleRestore(i);
+                    meteoriteRedCircles[i].CheckRestore();
                 }
                 MonsterSystem.BossDeadPosition = transform.position;
                 MonsterSystem.Monsters.Remove(this);

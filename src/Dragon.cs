@@ -331,10 +331,10 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
           SetAnimator(Define.MonsterState.Death);
         }
         for (int i = 0; i < meteoriteRedCircles.Count; i++) {
-          MonsterSystem.OnMeteoriteRedCircleRestore(i);
+          meteoriteRedCircles[i].CheckRestore();
         }
         for (int i = 0; i < fireballRedCircles.Count; i++) {
-          MonsterSystem.OnFireballRedCircleRestore(i);
+          fireballRedCircles[i].CheckRestore();
         }
         MonsterSystem.BossDeadPosition = transform.position;
         MonsterSystem.Monsters.Remove(this);

@@ -572,11 +572,10 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     }
                     MonsterSystem.BossDeadPosition = transform.position;
                     MonsterSystem.Monsters.Remove(this);
-                    // All meteor warning circles are cleared by index through the event, so the
-                    // handler's bounds check applies.
+                    // All of this monster's meteor warning circles are cleared.
                     for (int i = 0; i < meteoriteRedCircles.Count; i++)
                     {
-                        MonsterSystem.OnMeteoriteRedCircleRestore(i);
+                        meteoriteRedCircles[i].CheckRestore();
                     }
                     // Type 19 starts fading at 0.5 s and sinks at 1.0 s. Type 20 only plays a
                     // sound here; Restore is set only by Disappear.

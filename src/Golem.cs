@@ -393,7 +393,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 // Pending stone warnings are cleared so none remain after death.
                 for (int i = 0; i < stoneRedCircles.Count; i++)
                 {
-                    MonsterSystem.OnStoneRedCircleRestore(i);
+                    stoneRedCircles[i].CheckRestore();
                 }
                 MonsterSystem.BossDeadPosition = transform.position;
                 MonsterSystem.Monsters.Remove(this);
