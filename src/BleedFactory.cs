@@ -21,7 +21,8 @@ public class BleedFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        Bleed bleed = g.GetComponent<Bleed>() ?? g.AddComponent<Bleed>();
+        Bleed bleed = g.GetComponent<Bleed>();
+        if (bleed == null) bleed = g.AddComponent<Bleed>();
         g.SetActive(true);
         bleed.Init();
         g.transform.position = position;

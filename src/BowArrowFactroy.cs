@@ -36,7 +36,8 @@ public class BowArrowFactroy : MonoBehaviour
         // Position must be set before Init, which reads it as the launch point.
         _obj.transform.position = position;
         _obj.transform.localScale = Vector3.one * 1.5f;
-        var arrow = _obj.GetComponent<BowArrow>()??_obj.AddComponent<BowArrow>();
+        var arrow = _obj.GetComponent<BowArrow>();
+        if (arrow == null) arrow = _obj.AddComponent<BowArrow>();
         arrow.Init(player,target, playerReference, weaponReference,true);
         _obj.SetActive(true);  //激活对象
 
@@ -56,7 +57,8 @@ public class BowArrowFactroy : MonoBehaviour
         _obj.transform.localScale = Vector3.one * 1.5f;
         // Skill shots get their yaw here, and Init then tweens them to the target point.
         _obj.transform.localEulerAngles = new Vector3(0, middleAngle, 0);
-        var arrow = _obj.GetComponent<BowArrow>()??_obj.AddComponent<BowArrow>();
+        var arrow = _obj.GetComponent<BowArrow>();
+        if (arrow == null) arrow = _obj.AddComponent<BowArrow>();
         arrow.Init(player, rightHand, position, bulletSpeed, playerReference, weaponReference,skillReference,false);
         _obj.SetActive(true);  //激活对象
 

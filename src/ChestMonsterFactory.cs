@@ -19,7 +19,8 @@ public class ChestMonsterFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> auto = pool.Take();
         GameObject perfab = auto.Get();
-        ChestMonster monster = perfab.GetComponent<ChestMonster>() ?? perfab.AddComponent<ChestMonster>();
+        ChestMonster monster = perfab.GetComponent<ChestMonster>();
+        if (monster == null) monster = perfab.AddComponent<ChestMonster>();
         monster.Init(reference);
         // Activated only after Init, so the pooled object never appears unconfigured.
         perfab.SetActive(true);

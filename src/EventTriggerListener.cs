@@ -18,7 +18,9 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
     static public EventTriggerListener Get(GameObject go)
     {
         // Reuses an existing listener so there is never more than one per object.
-        return go.GetComponent<EventTriggerListener>() ?? go.AddComponent<EventTriggerListener>();
+        EventTriggerListener listener = go.GetComponent<EventTriggerListener>();
+        if (listener == null) listener = go.AddComponent<EventTriggerListener>();
+        return listener;
     }
 
     /// <summary>

@@ -18,7 +18,8 @@ public class EvilMageFactory : MonoBehaviour
     {
         var item = pool.Take();
         var obj = item.Get();
-        var dragon = obj.GetComponent<EvilMage>() ?? obj.AddComponent<EvilMage>();
+        var dragon = obj.GetComponent<EvilMage>();
+        if (dragon == null) dragon = obj.AddComponent<EvilMage>();
         dragon.Init(reference);
         obj.SetActive (true);
         // Links the mage to its pool entry so it is returned later.

@@ -20,7 +20,8 @@ public class FireExplosionFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        FireExplosion fireExplosion = g.GetComponent<FireExplosion>() ?? g.AddComponent<FireExplosion>();
+        FireExplosion fireExplosion = g.GetComponent<FireExplosion>();
+        if (fireExplosion == null) fireExplosion = g.AddComponent<FireExplosion>();
         g.SetActive(true);
         fireExplosion.Init();
         // y is always forced to 0.1, whatever height the caller passes, so the burst sits just

@@ -20,7 +20,8 @@ public class FireballFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        Fireball fireball = g.GetComponent<Fireball>() ?? g.AddComponent<Fireball>();
+        Fireball fireball = g.GetComponent<Fireball>();
+        if (fireball == null) fireball = g.AddComponent<Fireball>();
         g.SetActive(true);
         // Init also resets Restore, which a reused pooled fireball needs before it can fly again.
         fireball.Init(startPosition, endPosition, bulletSpeed, index);

@@ -21,7 +21,8 @@ public class FireballRedCircleFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        FireballRedCircle fireballRedCircle = g.GetComponent<FireballRedCircle>() ?? g.AddComponent<FireballRedCircle>();
+        FireballRedCircle fireballRedCircle = g.GetComponent<FireballRedCircle>();
+        if (fireballRedCircle == null) fireballRedCircle = g.AddComponent<FireballRedCircle>();
         g.SetActive(true);
         // Init sets the inner circle to zero, so it stays hidden until RedCircleExpand is called.
         fireballRedCircle.Init(time);

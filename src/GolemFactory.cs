@@ -23,7 +23,8 @@ public class GolemFactory : MonoBehaviour
         IAutoRestoreObject<GameObject> golem = pool.Take();
         GameObject go = golem.Get();
 
-        Golem bigfoot = go.GetComponent<Golem>() ?? go.AddComponent<Golem>();
+        Golem bigfoot = go.GetComponent<Golem>();
+        if (bigfoot == null) bigfoot = go.AddComponent<Golem>();
         bigfoot.Init(reference);
         go.SetActive(true);
         // The pool entry uses the golem's Restore flag to tell when to reclaim it.

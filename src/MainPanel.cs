@@ -322,7 +322,8 @@ public class MainPanel : UIPanelBehaviour
 
         GameObject uiPanel = t.Find("WeaponPanel").gameObject;
         // Adds a WeaponPanel when the child doesn't already carry one.
-        weaponPanel = uiPanel.GetComponent<WeaponPanel>() ?? uiPanel.AddComponent<WeaponPanel>();
+        weaponPanel = uiPanel.GetComponent<WeaponPanel>();
+        if (weaponPanel == null) weaponPanel = uiPanel.AddComponent<WeaponPanel>();
 
         gmConfig = t.Find("GMConfig").gameObject;
 

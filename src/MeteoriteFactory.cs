@@ -20,7 +20,8 @@ public class MeteoriteFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        Meteorite meteorite = g.GetComponent<Meteorite>() ?? g.AddComponent<Meteorite>();
+        Meteorite meteorite = g.GetComponent<Meteorite>();
+        if (meteorite == null) meteorite = g.AddComponent<Meteorite>();
         g.SetActive(true);
         // Init places the meteorite at startPosition and starts its fall, so the factory sets no
         // position.

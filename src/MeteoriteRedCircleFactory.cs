@@ -21,7 +21,8 @@ public class MeteoriteRedCircleFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        MeteoriteRedCircle meteoriteRedCircle = g.GetComponent<MeteoriteRedCircle>() ?? g.AddComponent<MeteoriteRedCircle>();
+        MeteoriteRedCircle meteoriteRedCircle = g.GetComponent<MeteoriteRedCircle>();
+        if (meteoriteRedCircle == null) meteoriteRedCircle = g.AddComponent<MeteoriteRedCircle>();
         g.SetActive(true);
         // Init sets the inner circle to zero, so it stays hidden until RedCircleExpand is called.
         meteoriteRedCircle.Init(time);

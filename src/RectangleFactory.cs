@@ -20,7 +20,8 @@ public class RectangleFactory : MonoBehaviour
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
-        Rectangle rectangle = g.GetComponent<Rectangle>() ?? g.AddComponent<Rectangle>();
+        Rectangle rectangle = g.GetComponent<Rectangle>();
+        if (rectangle == null) rectangle = g.AddComponent<Rectangle>();
         g.SetActive(true);
         g.transform.position = position;
         // Rotates about Y only, so the marker stays flat and points along localEulerAnglesY.

@@ -20,7 +20,8 @@ public class RefreshMonsterFactory : MonoBehaviour {
 	public RefreshMonster CreateRefreshMonster(Vector3 position) {
 		IAutoRestoreObject<GameObject> refreshMonsterAutoRestoreObject = pool.Take();
 		GameObject refreshMonster = refreshMonsterAutoRestoreObject.Get();
-		RefreshMonster refreshMonsterChecker = refreshMonster.GetComponent<RefreshMonster>() ?? refreshMonster.AddComponent<RefreshMonster>();
+		RefreshMonster refreshMonsterChecker = refreshMonster.GetComponent<RefreshMonster>();
+		if (refreshMonsterChecker == null) refreshMonsterChecker = refreshMonster.AddComponent<RefreshMonster>();
 		// Activated before Init, so the particle systems are live when Play is called.
 		refreshMonster.SetActive(true);
 		refreshMonsterChecker.Init();

@@ -24,7 +24,8 @@ public class ShadowFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Shadow>() ?? gameobj.AddComponent<Shadow>();
+        var monster = gameobj.GetComponent<Shadow>();
+        if (monster == null) monster = gameobj.AddComponent<Shadow>();
         // Init runs before SetActive(true), so the monster's enable callbacks already see the
         // split values.
         monster.Init(reference, turtleShellHp, splitTime, position, index);

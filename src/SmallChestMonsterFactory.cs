@@ -21,7 +21,8 @@ public class SmallChestMonsterFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<ChestMonster>() ?? gameobj.AddComponent<ChestMonster>();
+        var monster = gameobj.GetComponent<ChestMonster>();
+        if (monster == null) monster = gameobj.AddComponent<ChestMonster>();
         monster.Init(reference);
         gameobj.SetActive(true);
         // Linking the monster back lets the pool entry return it later.

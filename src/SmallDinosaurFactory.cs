@@ -20,7 +20,8 @@ public class SmallDinosaurFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Dinosaur>() ?? gameobj.AddComponent<Dinosaur>();
+        var monster = gameobj.GetComponent<Dinosaur>();
+        if (monster == null) monster = gameobj.AddComponent<Dinosaur>();
         // Init comes before activation, so enable callbacks see a configured monster.
         monster.Init(reference);
         gameobj.SetActive(true);

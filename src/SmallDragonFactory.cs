@@ -19,7 +19,8 @@ public class SmallDragonFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Dragon>() ?? gameobj.AddComponent<Dragon>();
+        var monster = gameobj.GetComponent<Dragon>();
+        if (monster == null) monster = gameobj.AddComponent<Dragon>();
         // The configuration is applied before SetActive(true) triggers the component's enable
         // callbacks.
         monster.Init(reference);

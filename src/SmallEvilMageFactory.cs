@@ -23,7 +23,8 @@ public class SmallEvilMageFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<EvilMage>() ?? gameobj.AddComponent<EvilMage>();
+        var monster = gameobj.GetComponent<EvilMage>();
+        if (monster == null) monster = gameobj.AddComponent<EvilMage>();
         monster.Init(reference);
         gameobj.SetActive(true);
         // Set last, once the monster is fully set up.

@@ -22,7 +22,8 @@ public class SmallFungiFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Fungi>() ?? gameobj.AddComponent<Fungi>();
+        var monster = gameobj.GetComponent<Fungi>();
+        if (monster == null) monster = gameobj.AddComponent<Fungi>();
         // Small Fungi use the split overload with empty values: no TurtleShellHp, splitTime 0,
         // Vector3.zero and index -1.
         monster.Init(reference, null, 0, Vector3.zero, -1);

@@ -21,7 +21,8 @@ public class SmallGolemFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Golem>() ?? gameobj.AddComponent<Golem>();
+        var monster = gameobj.GetComponent<Golem>();
+        if (monster == null) monster = gameobj.AddComponent<Golem>();
         monster.Init(reference);
         // Activated only after Init, so enable callbacks see the configured state.
         gameobj.SetActive(true);

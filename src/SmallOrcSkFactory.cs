@@ -23,7 +23,8 @@ public class SmallOrcSkFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<OrcSk>() ?? gameobj.AddComponent<OrcSk>();
+        var monster = gameobj.GetComponent<OrcSk>();
+        if (monster == null) monster = gameobj.AddComponent<OrcSk>();
         monster.Init(reference);
         gameobj.SetActive(true);
         autoRestore.Restore = monster;

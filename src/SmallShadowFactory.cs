@@ -19,7 +19,8 @@ public class SmallShadowFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Shadow>() ?? gameobj.AddComponent<Shadow>();
+        var monster = gameobj.GetComponent<Shadow>();
+        if (monster == null) monster = gameobj.AddComponent<Shadow>();
         // Same Shadow type as ShadowFactory, but with no split data: null hp, splitTime 0,
         // Vector3.zero, index -1.
         monster.Init(reference, null, 0, Vector3.zero, -1);

@@ -19,7 +19,8 @@ public class SmallSnowmanFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<Snowman>() ?? gameobj.AddComponent<Snowman>();
+        var monster = gameobj.GetComponent<Snowman>();
+        if (monster == null) monster = gameobj.AddComponent<Snowman>();
         // Initialization happens before SetActive(true), so Snowman enable callbacks see the
         // configured values.
         monster.Init(reference);

@@ -20,7 +20,8 @@ public class SmallTurtleShellFactory : MonoBehaviour
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();
-        var monster = gameobj.GetComponent<TurtleShell>() ?? gameobj.AddComponent<TurtleShell>();
+        var monster = gameobj.GetComponent<TurtleShell>();
+        if (monster == null) monster = gameobj.AddComponent<TurtleShell>();
         // Only reference carries data here. The split arguments are passed empty: null hp, 0,
         // Vector3.zero, -1.
         monster.Init(reference, null, 0, Vector3.zero, -1);

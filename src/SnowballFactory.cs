@@ -21,7 +21,8 @@ public class SnowballFactory : MonoBehaviour {
 	public Snowball CreateSnowball(Transform monster, MonsterReference monsterReference, SkillReference skillReference, Vector3 startPosition, float bulletSpeed, float sustainTime, float angle) {
 		IAutoRestoreObject<GameObject> snowballAutoRestoreObject = pool.Take();
 		GameObject snowball = snowballAutoRestoreObject.Get();
-		Snowball snowballChecker = snowball.GetComponent<Snowball>() ?? snowball.AddComponent<Snowball>();
+		Snowball snowballChecker = snowball.GetComponent<Snowball>();
+		if (snowballChecker == null) snowballChecker = snowball.AddComponent<Snowball>();
 		// Activated before Init so Awake has already fetched the Rigidbody that Init writes to.
 		snowball.SetActive(true);
 		snowball.transform.localScale = Vector3.one * 1.2f;
@@ -37,7 +38,8 @@ public class SnowballFactory : MonoBehaviour {
 	public Snowball CreateSnowball(MonsterReference monsterReference, SkillReference skillReference, Vector3 localScale, Vector3 startPosition, float bulletSpeed, float sustainTime, Vector3 direction) {
 		IAutoRestoreObject<GameObject> snowballAutoRestoreObject = pool.Take();
 		GameObject snowball = snowballAutoRestoreObject.Get();
-		Snowball snowballChecker = snowball.GetComponent<Snowball>() ?? snowball.AddComponent<Snowball>();
+		Snowball snowballChecker = snowball.GetComponent<Snowball>();
+		if (snowballChecker == null) snowballChecker = snowball.AddComponent<Snowball>();
 		snowball.SetActive(true);
 		snowball.transform.localScale = localScale;
 		snowballChecker.Init(monsterReference, skillReference, startPosition, bulletSpeed, sustainTime, direction);

@@ -38,7 +38,8 @@ public class SnowmanFactory : MonoBehaviour
 
 		GameObject go = suspected.Get();
 
-		Snowman snowman = go.GetComponent<Snowman>() ?? go.AddComponent<Snowman>();
+		Snowman snowman = go.GetComponent<Snowman>();
+		if (snowman == null) snowman = go.AddComponent<Snowman>();
 
 		// Init runs before activation, so position and texture are set before the first visible
 		// frame.

@@ -34,7 +34,8 @@ public class StaffAttackFactory : MonoBehaviour
         // Rotation is reset because the projectile turns toward its target in flight and this
         // object is reused from the pool.
         _obj.transform.localRotation = Quaternion.identity;
-        var arrow = _obj.GetComponent<StaffAttack>() ?? _obj.AddComponent<StaffAttack>();
+        var arrow = _obj.GetComponent<StaffAttack>();
+        if (arrow == null) arrow = _obj.AddComponent<StaffAttack>();
         arrow.Init(player, target, playerReference, weaponReference, true);
         _obj.SetActive(true);  //激活对象
         obj.Restore = arrow;  //放之前记得设置对象的状态

@@ -21,7 +21,8 @@ public class StompFactory : MonoBehaviour {
 	public Stomp CreateStomp(Vector3 position, float scale) {
 		IAutoRestoreObject<GameObject> stompAutoRestoreObject = pool.Take();
 		GameObject stomp = stompAutoRestoreObject.Get();
-		Stomp stompChecker = stomp.GetComponent<Stomp>() ?? stomp.AddComponent<Stomp>();
+		Stomp stompChecker = stomp.GetComponent<Stomp>();
+		if (stompChecker == null) stompChecker = stomp.AddComponent<Stomp>();
 		// Activated before Init so the particle systems can start playing.
 		stomp.SetActive(true);
 		stompChecker.Init();

@@ -20,7 +20,8 @@ public class StompRedCircleFactory : MonoBehaviour {
 	public StompRedCircle CreateStompRedCircle(Vector3 position, float scale) {
 		IAutoRestoreObject<GameObject> stompRedCircleAutoRestoreObject = pool.Take();
 		GameObject stompRedCircle = stompRedCircleAutoRestoreObject.Get();
-		StompRedCircle stompRedCircleChecker = stompRedCircle.GetComponent<StompRedCircle>() ?? stompRedCircle.AddComponent<StompRedCircle>();
+		StompRedCircle stompRedCircleChecker = stompRedCircle.GetComponent<StompRedCircle>();
+		if (stompRedCircleChecker == null) stompRedCircleChecker = stompRedCircle.AddComponent<StompRedCircle>();
 		// Activated before Init so the object is live when its state is reset.
 		stompRedCircle.SetActive(true);
 		stompRedCircleChecker.Init();

@@ -20,7 +20,8 @@ public class StoneFactory : MonoBehaviour {
 	public Stone CreateStone(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index) {
 		IAutoRestoreObject<GameObject> stoneAutoRestoreObject = pool.Take();
 		GameObject stone = stoneAutoRestoreObject.Get();
-		Stone stoneChecker = stone.GetComponent<Stone>() ?? stone.AddComponent<Stone>();
+		Stone stoneChecker = stone.GetComponent<Stone>();
+		if (stoneChecker == null) stoneChecker = stone.AddComponent<Stone>();
 		// Activated before Init so the stone starts at startPosition in the same frame.
 		stone.SetActive(true);
 		stoneChecker.Init(startPosition, endPosition, bulletSpeed, index);

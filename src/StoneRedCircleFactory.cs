@@ -20,7 +20,8 @@ public class StoneRedCircleFactory : MonoBehaviour {
 	public StoneRedCircle CreateStoneRedCircle(float time, Vector3 position, float scale) {
 		IAutoRestoreObject<GameObject> stoneRedCircleAutoRestoreObject = pool.Take();
 		GameObject stoneRedCircle = stoneRedCircleAutoRestoreObject.Get();
-		StoneRedCircle stoneRedCircleChecker = stoneRedCircle.GetComponent<StoneRedCircle>() ?? stoneRedCircle.AddComponent<StoneRedCircle>();
+		StoneRedCircle stoneRedCircleChecker = stoneRedCircle.GetComponent<StoneRedCircle>();
+		if (stoneRedCircleChecker == null) stoneRedCircleChecker = stoneRedCircle.AddComponent<StoneRedCircle>();
 		// Activated before Init so Awake has found ChangeRedCircle before Init scales it.
 		stoneRedCircle.SetActive(true);
 		stoneRedCircleChecker.Init(time);

@@ -20,7 +20,8 @@ public class StrikeFactory : MonoBehaviour {
 	public Strike CreateStrike(Vector3 position, float angle, float scale) {
 		IAutoRestoreObject<GameObject> strikeAutoRestoreObject = pool.Take();
 		GameObject strike = strikeAutoRestoreObject.Get();
-		Strike strikeChecker = strike.GetComponent<Strike>() ?? strike.AddComponent<Strike>();
+		Strike strikeChecker = strike.GetComponent<Strike>();
+		if (strikeChecker == null) strikeChecker = strike.AddComponent<Strike>();
 		// Activated before Init so Awake has found the Strike child.
 		strike.SetActive(true);
 		strikeChecker.Init(scale);

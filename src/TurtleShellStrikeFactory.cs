@@ -20,7 +20,8 @@ public class TurtleShellStrikeFactory : MonoBehaviour {
 	public TurtleShellStrike CreateTurtleShellStrike(Vector3 position, float angle, float scale) {
 		IAutoRestoreObject<GameObject> turtleShellStrikeAutoRestoreObject = pool.Take();
 		GameObject turtleShellStrike = turtleShellStrikeAutoRestoreObject.Get();
-		TurtleShellStrike turtleShellStrikeChecker = turtleShellStrike.GetComponent<TurtleShellStrike>() ?? turtleShellStrike.AddComponent<TurtleShellStrike>();
+		TurtleShellStrike turtleShellStrikeChecker = turtleShellStrike.GetComponent<TurtleShellStrike>();
+		if (turtleShellStrikeChecker == null) turtleShellStrikeChecker = turtleShellStrike.AddComponent<TurtleShellStrike>();
 		// Activated before Init so Awake has found the Strike child that Init resizes.
 		turtleShellStrike.SetActive(true);
 		turtleShellStrikeChecker.Init(scale);
