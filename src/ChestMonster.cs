@@ -907,7 +907,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         }
         else
         {
-            if (targetPlayer.currentHp > 0)
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
                 isAttack = false;

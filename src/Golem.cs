@@ -646,7 +646,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         {
             // A dead target holds the golem in Idle here. isAttack stays set, so this branch
             // repeats each step until the cycle redraws.
-            if (targetPlayer.currentHp > 0)
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
                 isAttack = false;

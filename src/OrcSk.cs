@@ -1171,7 +1171,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         else
         {
             //距离小于技能范围就可以执行动画
-            if (targetPlayer.currentHp > 0)
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
 

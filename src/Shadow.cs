@@ -1003,7 +1003,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         {
             // While the target has no HP, isAttack stays set, so this branch keeps running each
             // tick.
-            if (targetPlayer.currentHp > 0)
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
                 isAttack = false;

@@ -950,7 +950,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             // While the target's HP is 0, isAttack stays set and this branch runs again every
             // step.
-            if (targetPlayer.currentHp > 0)
+            if (targetPlayer != null && targetPlayer.currentHp > 0)
             {
                 SetAnimator(Define.MonsterState.Attack);
                 isAttack = false;
