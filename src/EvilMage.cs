@@ -235,7 +235,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     Vector2 begin = new Vector2(PlayerSystem.Player.transform.position.x, PlayerSystem.Player.transform.position.z);
                     Vector2 beginInterval = -begin * 0.1f;
                     Vector3 virtualPosition = new Vector3(transform.position.x, 0, PlayerSystem.Player.transform.position.z);
-                    float angle = (360.0f - Mathf.Asin(Vector3.Distance(transform.position, virtualPosition) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position))) * Mathf.Deg2Rad;
+                    float angle = (360.0f - Mathf.Asin(Vector3.Distance(transform.position, virtualPosition) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position)) * Mathf.Rad2Deg) * Mathf.Deg2Rad;
                     x = beginInterval.x * Mathf.Cos(angle) - beginInterval.y * Mathf.Sin(angle) + begin.x;
                     z = beginInterval.y * Mathf.Cos(angle) + beginInterval.x * Mathf.Sin(angle) + begin.y;
                     break;
@@ -243,7 +243,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     Vector2 begin1 = new Vector2(PlayerSystem.Player.transform.position.x, PlayerSystem.Player.transform.position.z);
                     Vector2 beginInterval1 = -begin1 * 0.2f;
                     Vector3 virtualPosition1 = new Vector3(transform.position.x, 0, PlayerSystem.Player.transform.position.z);
-                    float angle1 = (360.0f - Mathf.Asin(Vector3.Distance(transform.position, virtualPosition1) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position))) * Mathf.Deg2Rad;
+                    float angle1 = (360.0f - Mathf.Asin(Vector3.Distance(transform.position, virtualPosition1) / Vector3.Distance(transform.position, PlayerSystem.Player.transform.position)) * Mathf.Rad2Deg) * Mathf.Deg2Rad;
                     x = beginInterval1.x * Mathf.Cos(angle1) - beginInterval1.y * Mathf.Sin(angle1) + begin1.x;
                     z = beginInterval1.y * Mathf.Cos(angle1) + beginInterval1.x * Mathf.Sin(angle1) + begin1.y;
                     break;
