@@ -369,6 +369,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             currentHp = PlayerSystem.NormalMonsterHpConfig;
             hp = PlayerSystem.NormalMonsterHpConfig;
+            monsterSkillList = GlobalConfig.GetMonsterSkillListByID(reference.ID, (float)currentHp / (float)hp * 100f);
         }
         else
         {
