@@ -163,7 +163,7 @@ public class Robot : BasePlayer
                     {
                         if (currentHp >= 0)
                         {
-                            if (playerState != Define.PlayerState.BowSkill || playerState != Define.PlayerState.SwordSkill)
+                            if (playerState != Define.PlayerState.BowSkill && playerState != Define.PlayerState.SwordSkill)
                             {
                                 currentHp -= attack;
                                 if (currentHp <= 0)
@@ -216,7 +216,7 @@ public class Robot : BasePlayer
                     isStriked = true;
                     if (currentHp >= 0)
                     {
-                        if (playerState != Define.PlayerState.BowSkill || playerState != Define.PlayerState.SwordSkill)
+                        if (playerState != Define.PlayerState.BowSkill && playerState != Define.PlayerState.SwordSkill)
                         {
                             currentHp -= attack;
                             if (currentHp <= 0)
