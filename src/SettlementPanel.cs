@@ -64,6 +64,7 @@ public class SettlementPanel : UIPanelBehaviour
     {
         // Claim stays hidden until OnUpdate has counted past Define.ShowSkipButtonTime.
         claimButton.gameObject.SetActive(false);
+        time = 0;
         // args[0] is required and must convert to bool. On a loss, none of the reward content
         // below is set up.
         bool isWin = Convert.ToBoolean(args[0]);
