@@ -15,7 +15,7 @@ public class ChestMonsterFactory : MonoBehaviour
     /// <summary>
     /// 创建宝箱怪
     /// </summary>
-    public ChestMonster CreateDragon(MonsterReference reference)
+    public ChestMonster CreateChestMonster(MonsterReference reference)
     {
         IAutoRestoreObject<GameObject> auto = pool.Take();
         GameObject perfab = auto.Get();

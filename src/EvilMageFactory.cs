@@ -14,17 +14,17 @@ public class EvilMageFactory : MonoBehaviour
         pool = GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public EvilMage CreateDragon(ServerBase.Config.MonsterReference reference)
+    public EvilMage CreateEvilMage(ServerBase.Config.MonsterReference reference)
     {
         var item = pool.Take();
         var obj = item.Get();
-        var dragon = obj.GetComponent<EvilMage>();
-        if (dragon == null) dragon = obj.AddComponent<EvilMage>();
-        dragon.Init(reference);
+        var evilMage = obj.GetComponent<EvilMage>();
+        if (evilMage == null) evilMage = obj.AddComponent<EvilMage>();
+        evilMage.Init(reference);
         obj.SetActive (true);
         // Links the mage to its pool entry so it is returned later.
-        item.Restore = dragon;
-        return dragon;
+        item.Restore = evilMage;
+        return evilMage;
     }
 
     private void OnDestroy()

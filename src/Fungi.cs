@@ -513,7 +513,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                                     // is created. The boss bar sums across this list, so a copy
                                     // not listed here would not count toward the bar.
                                     MonsterSystem.TurtleShellHp.Add(info);
-                                    Fungi monster = FungiFactory.Instance.CreateTurtleShell(reference, info, splitTime, transform.position, i);
+                                    Fungi monster = FungiFactory.Instance.CreateFungi(reference, info, splitTime, transform.position, i);
                                     monster.transform.localEulerAngles = transform.localEulerAngles;
                                     MonsterSystem.Monsters.Add(monster);
                                 }
@@ -534,7 +534,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                                     info.CurrentHp = reference1.Hp;
                                     info.Hp = reference1.Hp;
                                     MonsterSystem.TurtleShellHp.Add(info);
-                                    Fungi monster = FungiFactory.Instance.CreateTurtleShell(reference1, info, splitTime, transform.position, i);
+                                    Fungi monster = FungiFactory.Instance.CreateFungi(reference1, info, splitTime, transform.position, i);
                                     monster.transform.localEulerAngles = transform.localEulerAngles;
                                     MonsterSystem.Monsters.Add(monster);
                                 }

@@ -18,7 +18,7 @@ public class FungiFactory : MonoBehaviour
     /// <summary>
     /// Takes a pooled object, adds Fungi if it has none, and initialises it before activating it.
     /// </summary>
-    public Fungi CreateTurtleShell(MonsterReference reference, TurtleShellHp turtleShellHp, int splitTime, Vector3 position, int index)
+    public Fungi CreateFungi(MonsterReference reference, TurtleShellHp turtleShellHp, int splitTime, Vector3 position, int index)
     {
         IAutoRestoreObject<GameObject> turtleShell = pool.Take();
         GameObject go = turtleShell.Get();

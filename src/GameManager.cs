@@ -899,7 +899,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(1);
 					}
-					var smallOrc = SmallOrcSkFactory.Instance.CreateSmallDinosaur(monster);
+					var smallOrc = SmallOrcSkFactory.Instance.CreateSmallOrcSk(monster);
 					var ran11 = UnityEngine.Random.Range(0, 360);
 					smallOrc.transform.localEulerAngles = new Vector3(0, ran11, 0);
 					MonsterSystem.Monsters.Add(smallOrc);
@@ -915,7 +915,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(2);
 					}
-					var orc = OrcSkFactory.Instance.CreateDragon(monster);
+					var orc = OrcSkFactory.Instance.CreateOrcSk(monster);
 					var ran12 = UnityEngine.Random.Range(0, 360);
 					orc.transform.localEulerAngles = new Vector3(0, ran12, 0);
 					MonsterSystem.Monsters.Add(orc);
@@ -926,7 +926,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(1);
 					}
-					var smallChestMonster = SmallChestMonsterFactory.Instance.CreateSmallDinosaur(monster);
+					var smallChestMonster = SmallChestMonsterFactory.Instance.CreateSmallChestMonster(monster);
 					var ranChest15 = UnityEngine.Random.Range(0, 360);
 					smallChestMonster.transform.localEulerAngles = new Vector3(0, ranChest15, 0);
 					MonsterSystem.Monsters.Add(smallChestMonster);
@@ -942,7 +942,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(2);
 					}
-					var chestMonster = ChestMonsterFactory.Instance.CreateDragon(monster);
+					var chestMonster = ChestMonsterFactory.Instance.CreateChestMonster(monster);
 					var ranChest16 = UnityEngine.Random.Range(0, 360);
 					chestMonster.transform.localEulerAngles = new Vector3(0, ranChest16, 0);
 					MonsterSystem.Monsters.Add(chestMonster);
@@ -953,7 +953,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(1);
 					}
-					var smallFungi = SmallFungiFactory.Instance.CreateSmallTurtleShell(monster);
+					var smallFungi = SmallFungiFactory.Instance.CreateSmallFungi(monster);
 					var ranFungi13 = UnityEngine.Random.Range(0, 360);
 					smallFungi.transform.localEulerAngles = new Vector3(0, ranFungi13, 0);
 					MonsterSystem.Monsters.Add(smallFungi);
@@ -1007,7 +1007,7 @@ public class GameManager : MonoBehaviour
 					turtleShellHpFungi.CurrentHp = monster.Hp;
 					turtleShellHpFungi.Hp = monster.Hp;
 					MonsterSystem.TurtleShellHp.Add(turtleShellHpFungi);
-					var turtleShellFungi = FungiFactory.Instance.CreateTurtleShell(monster, turtleShellHpFungi, 0, Vector3.zero, -1);
+					var turtleShellFungi = FungiFactory.Instance.CreateFungi(monster, turtleShellHpFungi, 0, Vector3.zero, -1);
 					var ranFungi14 = UnityEngine.Random.Range(0, 360);
 					turtleShellFungi.transform.localEulerAngles = new Vector3(0, ranFungi14, 0);
 					MonsterSystem.Monsters.Add(turtleShellFungi);
@@ -1018,7 +1018,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(1);
 					}
-					var smallEvilMage = SmallEvilMageFactory.Instance.CreateSmallDragon(monster);
+					var smallEvilMage = SmallEvilMageFactory.Instance.CreateSmallEvilMage(monster);
 					var ranEvilMage19 = UnityEngine.Random.Range(0, 360);
 					smallEvilMage.transform.localEulerAngles = new Vector3(0, ranEvilMage19, 0);
 					MonsterSystem.Monsters.Add(smallEvilMage);
@@ -1033,7 +1033,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(2);
 					}
-					var evilMage = EvilMageFactory.Instance.CreateDragon(monster);
+					var evilMage = EvilMageFactory.Instance.CreateEvilMage(monster);
 					var ranEvilMage20 = UnityEngine.Random.Range(0, 360);
 					evilMage.transform.localEulerAngles = new Vector3(0, ranEvilMage20, 0);
 					MonsterSystem.Monsters.Add(evilMage);
@@ -1044,7 +1044,7 @@ public class GameManager : MonoBehaviour
 					{
 						monster.Hp = GetAttackByPlayerLevel(1);
 					}
-					var smallShadowTurtleShell = SmallShadowFactory.Instance.CreateSmallTurtleShell(monster);
+					var smallShadowTurtleShell = SmallShadowFactory.Instance.CreateSmallShadow(monster);
 					var ranShadow17 = UnityEngine.Random.Range(0, 360);
 					smallShadowTurtleShell.transform.localEulerAngles = new Vector3(0, ranShadow17, 0);
 					MonsterSystem.Monsters.Add(smallShadowTurtleShell);
@@ -1097,7 +1097,7 @@ public class GameManager : MonoBehaviour
 					turtleShellHpShadow.CurrentHp = monster.Hp;
 					turtleShellHpShadow.Hp = monster.Hp;
 					MonsterSystem.TurtleShellHp.Add(turtleShellHpShadow);
-					var turtleShellShadow = ShadowFactory.Instance.CreateTurtleShell(monster, turtleShellHpShadow, 0, Vector3.zero, -1);
+					var turtleShellShadow = ShadowFactory.Instance.CreateShadow(monster, turtleShellHpShadow, 0, Vector3.zero, -1);
 					var ranShadow18 = UnityEngine.Random.Range(0, 360);
 					turtleShellShadow.transform.localEulerAngles = new Vector3(0, ranShadow18, 0);
 					MonsterSystem.Monsters.Add(turtleShellShadow);

@@ -20,16 +20,16 @@ public class GolemFactory : MonoBehaviour
     /// </summary>
     public Golem CreateGolem(MonsterReference reference)
     {
-        IAutoRestoreObject<GameObject> golem = pool.Take();
-        GameObject go = golem.Get();
+        IAutoRestoreObject<GameObject> restore = pool.Take();
+        GameObject go = restore.Get();
 
-        Golem bigfoot = go.GetComponent<Golem>();
-        if (bigfoot == null) bigfoot = go.AddComponent<Golem>();
-        bigfoot.Init(reference);
+        Golem golem = go.GetComponent<Golem>();
+        if (golem == null) golem = go.AddComponent<Golem>();
+        golem.Init(reference);
         go.SetActive(true);
         // The pool entry uses the golem's Restore flag to tell when to reclaim it.
-        golem.Restore = bigfoot;
-        return bigfoot;
+        restore.Restore = golem;
+        return golem;
     }
 
     private void OnDestroy()

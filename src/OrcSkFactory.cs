@@ -16,18 +16,18 @@ public class OrcSkFactory : MonoBehaviour
     /// <summary>
     /// 创建技能
     /// </summary>
-    public OrcSk CreateDragon(MonsterReference reference)
+    public OrcSk CreateOrcSk(MonsterReference reference)
     {
         IAutoRestoreObject<GameObject> restore = pool.Take();
         GameObject go = restore.Get();
-        OrcSk dragon = go.GetComponent<OrcSk>();
-        if (dragon == null) dragon = go.AddComponent<OrcSk>();
-        dragon.Init(reference);
+        OrcSk orcSk = go.GetComponent<OrcSk>();
+        if (orcSk == null) orcSk = go.AddComponent<OrcSk>();
+        orcSk.Init(reference);
         // Activated only after Init configures it.
         go.SetActive(true);
         // Links the effect to its pool entry so it returns there on its own.
-        restore.Restore = dragon;
-        return dragon;
+        restore.Restore = orcSk;
+        return orcSk;
     }
 
     void OnDestroy()

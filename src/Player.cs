@@ -1934,7 +1934,7 @@ public class Player : BasePlayer
     // 释放暗器
     void OnDartAttack() {
         if (targetMonster != null && targetMonster.GetComponent<BaseMonster>().currentHp > 0) {
-            WeaponDartsFactory.Instance.CreateBowArrow(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
+            WeaponDartsFactory.Instance.CreateWeaponDarts(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
             AudioManager.GetInstance().SoundPlay("PlayerDartAttack");
         }
     }
@@ -1961,7 +1961,7 @@ public class Player : BasePlayer
             float currentAngle2 = 360 - (transform.localEulerAngles.y + ((int)weaponGradeReference.Special / 2 + 1) * 5);
             // Darts leave from the first grandchild of the right hand, so the dart model must keep
             // that child at index 0.
-            var bowArrow = WeaponDartsFactory.Instance.CreateBowArrow(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(x1, 0.7f, y1), weaponGradeReference.BulletSpeed * skillReference.SpeedPercent / 1000f, -currentAngle, -currentAngle2, playerReference, weaponReference, skillReference);
+            var bowArrow = WeaponDartsFactory.Instance.CreateWeaponDarts(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(x1, 0.7f, y1), weaponGradeReference.BulletSpeed * skillReference.SpeedPercent / 1000f, -currentAngle, -currentAngle2, playerReference, weaponReference, skillReference);
             bowArrows.Add(bowArrow);
         }
 
@@ -2336,7 +2336,7 @@ public class Player : BasePlayer
     void OnStaffAttack() {
         if (targetMonster != null && targetMonster.GetComponent<BaseMonster>().currentHp > 0) {
             // Staff bolts start at the first grandchild of the right hand, like darts.
-            StaffAttackFactory.Instance.CreateBowArrow(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
+            StaffAttackFactory.Instance.CreateStaffAttack(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
             AudioManager.GetInstance().SoundPlay("PlayerStaffAttack");
         }
     }

@@ -1237,7 +1237,7 @@ public class Robot : BasePlayer
             {
                 // Darts leave from the first child of the first child of rightHand, the same
                 // object DartAttackShow toggles.
-                WeaponDartsFactory.Instance.CreateBowArrow(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
+                WeaponDartsFactory.Instance.CreateWeaponDarts(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
             }
         }
     }
@@ -1261,7 +1261,7 @@ public class Robot : BasePlayer
             float px = p.x * Mathf.Cos(rotate) - p.y * Mathf.Sin(rotate) + point.x;
             float py = p.y * Mathf.Cos(rotate) + p.x * Mathf.Sin(rotate) + point.y;
             float temp2 = 360 - (transform.localEulerAngles.y + ((int)weaponGradeReference.Special / 2 + 1) * 5);
-            WeaponDarts bowArrow = WeaponDartsFactory.Instance.CreateBowArrow(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -temp, -temp2, playerReference, weaponReference, skillReference);
+            WeaponDarts bowArrow = WeaponDartsFactory.Instance.CreateWeaponDarts(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -temp, -temp2, playerReference, weaponReference, skillReference);
             bowArrows.Add(bowArrow);
         }
         Invoke("Shooting", 0f);
@@ -1561,7 +1561,7 @@ public class Robot : BasePlayer
             {
                 // Bolts leave from the same rightHand child path as darts, and the sound plays
                 // only when a bolt is created.
-                StaffAttackFactory.Instance.CreateBowArrow(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
+                StaffAttackFactory.Instance.CreateStaffAttack(this, targetMonster, rightHand.GetChild(0).GetChild(0).position, playerReference, weaponReference);
                 AudioManager.GetInstance().SoundPlay("PlayerStaffAttack", false);
             }
         }

@@ -561,7 +561,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
                                     MonsterSystem.TurtleShellHp.Add(turtleShellHp);
 
-                                    Shadow shadow = ShadowFactory.Instance.CreateTurtleShell(turtleShellOne, turtleShellHp, splitTime, transform.position, i);
+                                    Shadow shadow = ShadowFactory.Instance.CreateShadow(turtleShellOne, turtleShellHp, splitTime, transform.position, i);
                                     shadow.transform.localEulerAngles = transform.localEulerAngles;
                                     MonsterSystem.Monsters.Add(shadow);
                                 }
@@ -583,7 +583,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
                                     MonsterSystem.TurtleShellHp.Add(turtleShellHp);
 
-                                    Shadow shadow = ShadowFactory.Instance.CreateTurtleShell(turtleShellTwo, turtleShellHp, splitTime, transform.position, i);
+                                    Shadow shadow = ShadowFactory.Instance.CreateShadow(turtleShellTwo, turtleShellHp, splitTime, transform.position, i);
                                     shadow.transform.localEulerAngles = transform.localEulerAngles;
                                     MonsterSystem.Monsters.Add(shadow);
                                 }

@@ -19,7 +19,7 @@ public class ShadowFactory : MonoBehaviour
     }
 
 
-    public Shadow CreateTurtleShell(MonsterReference reference, TurtleShellHp turtleShellHp, int splitTime,
+    public Shadow CreateShadow(MonsterReference reference, TurtleShellHp turtleShellHp, int splitTime,
         Vector3 position, int index)
     {
         var autoRestore = pool.Take();

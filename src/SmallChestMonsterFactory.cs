@@ -17,7 +17,7 @@ public class SmallChestMonsterFactory : MonoBehaviour
         pool = GetComponent<U3DAutoRestoreObjectPool>();
     }
     
-    public ChestMonster CreateSmallDinosaur(MonsterReference reference)
+    public ChestMonster CreateSmallChestMonster(MonsterReference reference)
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();

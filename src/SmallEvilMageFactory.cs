@@ -19,7 +19,7 @@ public class SmallEvilMageFactory : MonoBehaviour
     /// Takes a pooled object, sets up its EvilMage from reference, activates it and links it for
     /// return.
     /// </summary>
-    public EvilMage CreateSmallDragon(MonsterReference reference)
+    public EvilMage CreateSmallEvilMage(MonsterReference reference)
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();

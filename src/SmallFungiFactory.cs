@@ -18,7 +18,7 @@ public class SmallFungiFactory : MonoBehaviour
         pool = GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public Fungi CreateSmallTurtleShell(MonsterReference reference)
+    public Fungi CreateSmallFungi(MonsterReference reference)
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();

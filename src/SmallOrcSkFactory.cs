@@ -19,7 +19,7 @@ public class SmallOrcSkFactory : MonoBehaviour
     /// <summary>
     /// Each call takes one pool entry, and the returned OrcSk is tied to it for return.
     /// </summary>
-    public OrcSk CreateSmallDinosaur(MonsterReference reference)
+    public OrcSk CreateSmallOrcSk(MonsterReference reference)
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();

@@ -15,7 +15,7 @@ public class SmallShadowFactory : MonoBehaviour
         pool = GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public Shadow CreateSmallTurtleShell(MonsterReference reference)
+    public Shadow CreateSmallShadow(MonsterReference reference)
     {
         var autoRestore = pool.Take();
         var gameobj = autoRestore.Get();

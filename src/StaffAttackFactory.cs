@@ -24,7 +24,7 @@ public class StaffAttackFactory : MonoBehaviour
     /// <summary>
     /// 产生一个火球
     /// </summary>
-    public StaffAttack CreateBowArrow(BasePlayer player, Transform target, Vector3 position, PlayerReference playerReference, WeaponReference weaponReference)
+    public StaffAttack CreateStaffAttack(BasePlayer player, Transform target, Vector3 position, PlayerReference playerReference, WeaponReference weaponReference)
     {
         var obj = pool.Take(); //从池子取出对象
         var _obj = obj.Get();  //获取对象
@@ -34,12 +34,12 @@ public class StaffAttackFactory : MonoBehaviour
         // Rotation is reset because the projectile turns toward its target in flight and this
         // object is reused from the pool.
         _obj.transform.localRotation = Quaternion.identity;
-        var arrow = _obj.GetComponent<StaffAttack>();
-        if (arrow == null) arrow = _obj.AddComponent<StaffAttack>();
-        arrow.Init(player, target, playerReference, weaponReference, true);
+        var staffAttack = _obj.GetComponent<StaffAttack>();
+        if (staffAttack == null) staffAttack = _obj.AddComponent<StaffAttack>();
+        staffAttack.Init(player, target, playerReference, weaponReference, true);
         _obj.SetActive(true);  //激活对象
-        obj.Restore = arrow;  //放之前记得设置对象的状态
-        return arrow;
+        obj.Restore = staffAttack;  //放之前记得设置对象的状态
+        return staffAttack;
     }
 
     private void OnDestroy()

@@ -20,7 +20,7 @@ public class WeaponDartsFactory : MonoBehaviour
         pool = GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public WeaponDarts CreateBowArrow(BasePlayer player, Transform target, Vector3 position, PlayerReference playerReference, WeaponReference weaponReference)
+    public WeaponDarts CreateWeaponDarts(BasePlayer player, Transform target, Vector3 position, PlayerReference playerReference, WeaponReference weaponReference)
     {
         var objResult = pool.Take();
         var obj = objResult.Get();
@@ -30,20 +30,20 @@ public class WeaponDartsFactory : MonoBehaviour
         obj.transform.localScale = Vector3.one * 4;
         obj.transform.localRotation = Quaternion.identity;
 
-        WeaponDarts pest = obj.GetComponent<WeaponDarts>();
+        WeaponDarts darts = obj.GetComponent<WeaponDarts>();
         // A pooled object without a WeaponDarts gets one the first time it is taken.
-        if (pest == null)
-            pest = obj.AddComponent<WeaponDarts>();
-        pest.Init(player, target, playerReference, weaponReference, true);
+        if (darts == null)
+            darts = obj.AddComponent<WeaponDarts>();
+        darts.Init(player, target, playerReference, weaponReference, true);
 
         // Activated only after Init, so the first Update works from fresh state.
         obj.SetActive(true);
         // The pool decides when to reclaim the object from the dart's Restore flag.
-        objResult.Restore = pest;
-        return pest;
+        objResult.Restore = darts;
+        return darts;
     }
 
-    public WeaponDarts CreateBowArrow(BasePlayer player, Vector3 rightHand, Vector3 position, float bulletSpeed, float angle, float middleAngle, PlayerReference playerReference, WeaponReference weaponReference, SkillReference skillReference)
+    public WeaponDarts CreateWeaponDarts(BasePlayer player, Vector3 rightHand, Vector3 position, float bulletSpeed, float angle, float middleAngle, PlayerReference playerReference, WeaponReference weaponReference, SkillReference skillReference)
     {
         var objResult = pool.Take();
         var obj = objResult.Get();
@@ -51,14 +51,14 @@ public class WeaponDartsFactory : MonoBehaviour
         obj.transform.localScale = Vector3.one * 4;
         obj.transform.localRotation = Quaternion.identity;
 
-        WeaponDarts pest = obj.GetComponent<WeaponDarts>();
-        if (pest == null)
-            pest = obj.AddComponent<WeaponDarts>();
-        pest.Init(player, rightHand, position, bulletSpeed, playerReference, weaponReference, skillReference, false);
+        WeaponDarts darts = obj.GetComponent<WeaponDarts>();
+        if (darts == null)
+            darts = obj.AddComponent<WeaponDarts>();
+        darts.Init(player, rightHand, position, bulletSpeed, playerReference, weaponReference, skillReference, false);
 
         obj.SetActive(true);
-        objResult.Restore = pest;
-        return pest;
+        objResult.Restore = darts;
+        return darts;
     }
 
     private void OnDestroy()
