@@ -177,7 +177,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDinosaur&& isPlayedDead == false)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur&& isPlayedDead == false)
             {
                 isAttacked = true;
                 direction = player.transform.forward;
@@ -195,7 +195,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         tempAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
                         }
@@ -221,11 +221,11 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(position);
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.Dinosaur)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -248,7 +248,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         tempAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
                         }
@@ -275,11 +275,11 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             // Skill hits carry no position, so the bleed is placed 3 units above the pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-            if (monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
+            if (monsterReference.MonsterType == Define.MonsterType.Dinosaur)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == (byte)Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -311,7 +311,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         }
         switch (monsterReference.MonsterType)
         {
-            case (byte)Define.MonsterType.SmallDinosaur:
+            case Define.MonsterType.SmallDinosaur:
                 // The texture is loaded once per object and kept when the object is reused from
                 // the pool.
                 if (texture == null)
@@ -330,7 +330,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 Global.SetMaterialRenderingMode(tongue, Define.RenderingMode.Opaque);
                 tongue.color = new Color(tongue.color.r, tongue.color.g, tongue.color.b, 1);
                 break;
-            case (byte)Define.MonsterType.Dinosaur:
+            case Define.MonsterType.Dinosaur:
                 if (texture == null)
                 {
                     texture = Resources.Load<Texture>($"Models/Dinosaur/Textures/Dinosaur");
@@ -396,7 +396,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallDinosaur:
+                case Define.MonsterType.SmallDinosaur:
                     if (PlayerSystem.IsCompleteTouchScreenMovePlayer == false)
                     {
                         return;
@@ -406,7 +406,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         return;
                     }
                     break;
-                case (int)Define.MonsterType.Dinosaur:
+                case Define.MonsterType.Dinosaur:
                     if (PlayerSystem.IsCanNoviceGuideBossAction == false)
                     {
                         return;
@@ -423,7 +423,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
         // Knockback is checked before death, so a minion hit down to 0 HP is pushed back first and
         // its death runs on the next tick.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallDinosaur && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);
@@ -459,7 +459,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (byte)Define.MonsterType.SmallDinosaur:
+                    case Define.MonsterType.SmallDinosaur:
 
 
                         // The minion fades at 0.5 s, starts sinking at 1 s, and reports Restore
@@ -468,7 +468,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         Invoke("Disappear", 1);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (byte)Define.MonsterType.Dinosaur:
+                    case Define.MonsterType.Dinosaur:
                         AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
                         break;
                     default:
@@ -506,7 +506,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 bool isCastingMonsterSkill = true;
                 targetPlayer = null;
                 // 如果该技能是震地，检查检查附近有无可攻击的玩家，如果没有玩家则不会出现该技能，并且计时器清零
-                if (skillReference.SkillType == (int)Define.SkillType.Stomp)
+                if (skillReference.SkillType == Define.SkillType.Stomp)
                 {
                     // A stomp goes ahead only if the nearest player is within the skill radius
                     // plus the collider radius scaled by x. Radius 3, collider 1 and scale 2 give
@@ -526,13 +526,13 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 float z = 0;
                 switch (skillReference.SkillType)
                 {
-                    case (int)Define.SkillType.PursueTarget:
+                    case Define.SkillType.PursueTarget:
                         targetPlayer = PlayerSystem.GetPlayer();
                         targetPosition = targetPlayer.transform.position;
                         isRotateToTargetDirection = true;
                         SetAnimatorState(Define.MonsterState.Walk);
                         break;
-                    case (int)Define.SkillType.Stomp:
+                    case Define.SkillType.Stomp:
                         isCanCountdown = true;
                         StompRedCircleFactory.Instance.CreateStompRedCircle(transform.position, skillReference.Radius * 2);
                         AudioManager.GetInstance().SoundPlay("DinosaurRoar", false);
@@ -543,7 +543,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                             UIManager.ShowPanel<NoviceGuidePanel>();
                         }
                         break;
-                    case (int)Define.SkillType.SummonMeteorites:
+                    case Define.SkillType.SummonMeteorites:
                         isCanCountdown = true;
                         SetAnimator(Define.MonsterState.SummonMeteorites);
 
@@ -581,7 +581,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                             UIManager.ShowPanel<NoviceGuidePanel>();
                         }
                         break;
-                    case (int)Define.SkillType.Strike:
+                    case Define.SkillType.Strike:
                         targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, skillReference.Range);
                         if (targetPlayer != null)
                         {
@@ -604,7 +604,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                             UIManager.ShowPanel<NoviceGuidePanel>();
                         }
                         break;
-                    case (int)Define.SkillType.ThrowStone:
+                    case Define.SkillType.ThrowStone:
                         targetPlayer = PlayerSystem.GetRandomPlayer();
                         if (targetPlayer != null)
                         {
@@ -717,18 +717,18 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 time = 0;
                 switch (skillReference.SkillType)
                 {
-                    case (int)Define.SkillType.PursueTarget:
+                    case Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
-                    case (int)Define.SkillType.Stomp:
-                    case (int)Define.SkillType.SummonMeteorites:
+                    case Define.SkillType.Stomp:
+                    case Define.SkillType.SummonMeteorites:
                         break;
-                    case (int)Define.SkillType.Strike:
+                    case Define.SkillType.Strike:
                         isStrike = true;
                         SetAnimator(Define.MonsterState.Idle);
                         break;
-                    case (int)Define.SkillType.ThrowStone:
+                    case Define.SkillType.ThrowStone:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
@@ -1007,7 +1007,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2);
-        if (monsterReference.MonsterType == (byte)Define.MonsterType.Dinosaur)
+        if (monsterReference.MonsterType == Define.MonsterType.Dinosaur)
         {
             PlayerSystem.OnShakeCamera();
         }

@@ -109,13 +109,13 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   /// </summary>
   private void MonsterSystem_EventAttackPlayer(int skillType, int index) {
     switch (skillType) {
-      case (int)Define.SkillType.SummonMeteorites:
+      case Define.SkillType.SummonMeteorites:
         if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
           meteoriteRedCircles[index].CheckRestore();
           AttackPlayers(meteoritesPosition[index]);
         }
         break;
-      case (int)Define.SkillType.ShootFireballs:
+      case Define.SkillType.ShootFireballs:
         if (fireballRedCircles != null && index < fireballRedCircles.Count) {
           fireballRedCircles[index].CheckRestore();
           AttackPlayers(fireballsPosition[index]);
@@ -153,7 +153,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       this.player = player;
       // A living SmallDragon is knocked back along the attacker's facing. The move itself happens
       // in the next FixedUpdate.
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && !isPlayedDead) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && !isPlayedDead) {
         isAttacked = true;
         direction = player.transform.forward;
         SetAnimator(Define.MonsterState.Idle);
@@ -166,7 +166,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
             changedAttack = attack * 6;
-            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
+            attack = monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
@@ -183,12 +183,12 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       }
 
       BleedFactory.Instance.CreateBleed(position);
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Dragon) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.Dragon) {
         MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
       }
 
       // When a player's hit leaves a SmallDragon at zero HP, it counts toward the daily mission.
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
         PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
@@ -203,7 +203,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
             changedAttack = attack * 6;
-            attack = monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
+            attack = monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
@@ -219,11 +219,11 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       }
       // Skill hits carry no hit point, so the bleed effect appears 3 units above the pivot.
       BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-      if (monsterReference.MonsterType == (int)Define.MonsterType.Dragon) {
+      if (monsterReference.MonsterType == Define.MonsterType.Dragon) {
         MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
       }
 
-      if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
         PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
@@ -267,7 +267,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     switch (monsterType) {
       // A SmallDragon fades to zero alpha in Fade mode when it dies. This makes it opaque and fully
       // visible again when it is reused.
-      case (int)Define.MonsterType.SmallDragon:
+      case Define.MonsterType.SmallDragon:
         for (int i = 0; i < skinnedMeshRenderer.materials.Length; i++) {
           Material material = skinnedMeshRenderer.materials[i];
           Global.SetMaterialRenderingMode(material, Define.RenderingMode.Opaque);
@@ -313,7 +313,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     
     // The knockback doubles the stored facing and tweens the dragon that far over
     // MonsterRepelTime. A unit forward gives 2 units. The rest of this step is skipped.
-    if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallDragon && isAttacked) {
+    if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDragon && isAttacked) {
       isAttacked = false;
       SetAnimatorState(Define.MonsterState.Idle);
       direction *= 2f;
@@ -340,11 +340,11 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         MonsterSystem.Monsters.Remove(this);
         int monsterType = monsterReference.MonsterType;
         switch (monsterType) {
-          case (int)Define.MonsterType.SmallDragon:
+          case Define.MonsterType.SmallDragon:
             Invoke("Disappear", 1f);
             Invoke("Transparent", 0.5f);
             break;
-          case (int)Define.MonsterType.Dragon:
+          case Define.MonsterType.Dragon:
             AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
             break;
         }
@@ -375,20 +375,20 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       skillReference = GlobalConfig.GetSkillReference(monsterSkillReference.SkillID);
       float posX = 0, posZ = 0;
       switch (skillReference.SkillType) {
-        case (int)Define.SkillType.PursueTarget:
+        case Define.SkillType.PursueTarget:
           targetPlayer = PlayerSystem.GetPlayer();
           targetPosition = targetPlayer.transform.position;
           isRotateToTargetDirection = true;
           switch (monsterReference.MonsterType) {
-            case (int)Define.MonsterType.SmallDragon:
+            case Define.MonsterType.SmallDragon:
               SetAnimatorState(Define.MonsterState.Fly);
               break;
-            case (int)Define.MonsterType.Dragon:
+            case Define.MonsterType.Dragon:
               SetAnimatorState(Define.MonsterState.Walk);
               break;
           }
           break;
-        case (int)Define.SkillType.SummonMeteorites:
+        case Define.SkillType.SummonMeteorites:
           isCanCountdown = true;
           SetAnimator(Define.MonsterState.SummonMeteorites);
           meteoritesPosition.Clear();
@@ -415,17 +415,17 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
             MonsterSystem.OnMeteoriteRedCircleExpand(i);
           }
           break;
-        case (int)Define.SkillType.Strike:
+        case Define.SkillType.Strike:
           targetPlayer = PlayerSystem.GetRandomPlayer();
 
           if (targetPlayer != null) {
             targetPosition = targetPlayer.transform.position;
             isRotateToTargetDirection = true;
             switch (monsterReference.MonsterType) {
-              case (int)Define.MonsterType.SmallDragon:
+              case Define.MonsterType.SmallDragon:
                 SetAnimatorState(Define.MonsterState.Fly);
                 break;
-              case (int)Define.MonsterType.Dragon:
+              case Define.MonsterType.Dragon:
                 SetAnimatorState(Define.MonsterState.Walk);
                 break;
             }
@@ -437,7 +437,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
             SetAnimatorState(Define.MonsterState.Idle);
           }
           break;
-        case (int)Define.SkillType.ShootFireballs:
+        case Define.SkillType.ShootFireballs:
           targetPlayer = PlayerSystem.Player;
           // Fireballs are used only when the player is within Range. Otherwise the skill is
           // rerolled at once.
@@ -503,15 +503,15 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       isCanCountdown = true;
       time = 0;
       switch (skillReference.SkillType) {
-        case (int)Define.SkillType.PursueTarget:
+        case Define.SkillType.PursueTarget:
           isPursueTarget = true;
           SetAnimator(Define.MonsterState.Walk);
           break;
-        case (int)Define.SkillType.Strike:
+        case Define.SkillType.Strike:
           isAttack = true;
           SetAnimator(Define.MonsterState.Walk);
           break;
-        case (int)Define.SkillType.ShootFireballs:
+        case Define.SkillType.ShootFireballs:
           isShootFireballs = true;
           SetAnimator(Define.MonsterState.ShootFireballs);
           break;
@@ -572,12 +572,12 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     }
     else {
       switch (monsterReference.MonsterType) {
-        case (int)Define.MonsterType.SmallDragon:
+        case Define.MonsterType.SmallDragon:
           if (monsterState != Define.MonsterState.Fly) {
             SetAnimator(Define.MonsterState.Fly);
           }
           break;
-        case (int)Define.MonsterType.Dragon:
+        case Define.MonsterType.Dragon:
           if (monsterState != Define.MonsterState.Walk) {
             SetAnimator(Define.MonsterState.Walk);
           }

@@ -46,7 +46,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             this.player = player;
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallFungi:
+                case Define.MonsterType.SmallFungi:
                     if (isPlayedDead == false)
                     {
                         isAttacked = true;
@@ -54,7 +54,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimator(Define.MonsterState.Idle);
                     }
                     break;
-                case (int)Define.MonsterType.Fungi:
+                case Define.MonsterType.Fungi:
                     // This stores the shell's hp before the hit. It is written again after the
                     // damage below.
                     turtleShellHp.CurrentHp = currentHp;
@@ -74,7 +74,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if(MonsterSystem.Monster_HP == true)
                     {
                         pushCameraAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi)
                         {  
                             attack = attack * 6;
                         }
@@ -104,7 +104,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             //创建受到攻击后的烟雾预设件
             BleedFactory.Instance.CreateBleed(position);
-            if (monsterReference.MonsterType == (int)Define.MonsterType.Fungi)
+            if (monsterReference.MonsterType == Define.MonsterType.Fungi)
             {
                 turtleShellHp.CurrentHp = currentHp;
                 // The boss bar total is the shared maximum minus the hp each shell has lost. For
@@ -129,7 +129,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     MonsterSystem.OnRefreshBossHp(monster.monsterReference, totalCurrentHp, MonsterSystem.TurtleShellTotalHp);
                 }
             }
-            if(monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if(monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -158,7 +158,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if(MonsterSystem.Monster_HP == true)
                     {
                         pushCameraAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi)
                         {
                             attack = attack * 6;
                         }
@@ -187,7 +187,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             //创建受到攻击后的火焰预设件
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-            if (monsterReference.MonsterType == (int)Define.MonsterType.Fungi)
+            if (monsterReference.MonsterType == Define.MonsterType.Fungi)
             {
                 turtleShellHp.CurrentHp = currentHp;
                 int totalCurrentHp = MonsterSystem.TurtleShellTotalHp;
@@ -207,7 +207,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     MonsterSystem.OnRefreshBossHp(monster.monsterReference, totalCurrentHp, MonsterSystem.TurtleShellTotalHp);
                 }
             }
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -313,7 +313,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         this.splitTime = splitTime;
         switch (monsterReference.MonsterType)
         {
-            case (int)Define.MonsterType.SmallFungi:
+            case Define.MonsterType.SmallFungi:
                 // The texture is loaded only once per instance and kept across pool reuse.
                 if (texture == null)
                 {
@@ -328,7 +328,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     mat.color = new Color(mat.color.r, mat.color.g, mat.color.b, 1);
                 }
                 break;
-            case (int)Define.MonsterType.Fungi:
+            case Define.MonsterType.Fungi:
                 // Scale is 3 - splitTime. The whole shell is 3x, the first copies 2x and the last
                 // copies 1x. The stomp range check reads localScale.x, so it scales with this.
                 transform.localScale = Vector3.one * (3 - splitTime);
@@ -446,7 +446,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
         // A hit from the local player on a SmallFungi knocks it back twice the attacker's forward
         // vector in x and z. The return skips skills and movement for this step.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == (int)Define.MonsterType.SmallFungi && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallFungi && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);
@@ -480,13 +480,13 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 switch (monsterReference.MonsterType)
                 {
 
-                    case (int)Define.MonsterType.SmallFungi:
+                    case Define.MonsterType.SmallFungi:
                         if (monsterState != Define.MonsterState.Death)
                             SetAnimator(Define.MonsterState.Death);
                         Invoke("Disappear", 1f);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (int)Define.MonsterType.Fungi:
+                    case Define.MonsterType.Fungi:
                         // Each shell at split level 0 or 1 is replaced by two copies one level
                         // higher. Only level 2 plays the death animation. One shell makes 2 + 4
                         // copies before the wave is clear.
@@ -545,11 +545,11 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                                     SetAnimator(Define.MonsterState.Death);
                                 switch (monsterReference.MonsterType)
                                 {
-                                    case (int)Define.MonsterType.SmallFungi:
+                                    case Define.MonsterType.SmallFungi:
                                         Invoke("Disappear", 1f);
                                         Invoke("Transparent", 0.5f);
                                         break;
-                                    case (int)Define.MonsterType.Fungi:
+                                    case Define.MonsterType.Fungi:
                                         AudioManager.GetInstance().SoundPlay("TrutleShellDeath");
                                         break;
                                 }
@@ -589,7 +589,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             skillReference = GlobalConfig.GetSkillReference(monsterSkillReference.SkillID);
             bool isCastSkill = true;
             targetPlayer = null;
-            if (skillReference.SkillType == (int)Define.SkillType.Stomp)
+            if (skillReference.SkillType == Define.SkillType.Stomp)
             {
                 targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
                 //如果根据角色的直径判断角色距离怪物攻击技能的半径很近，则停止怪物技能的释放
@@ -604,7 +604,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             switch (skillReference.SkillType)
             {
-                case (int)Define.SkillType.Attack:
+                case Define.SkillType.Attack:
                     //从全部角色中获取目标角色（随机获取存活的角色）
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)
@@ -621,7 +621,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
-                case (int)Define.SkillType.Stomp:
+                case Define.SkillType.Stomp:
                     // The stomp hit itself comes from the clip event OnStomp. The red circle takes
                     // a diameter, hence Radius * 2.
                     isCanCountdown = true;
@@ -630,7 +630,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     AudioManager.GetInstance().SoundPlay("DinosaurRoar");
                     SetAnimator(Define.MonsterState.Stomp);
                     break;
-                case (int)Define.SkillType.Strike:
+                case Define.SkillType.Strike:
                     //技能类型为Strike的时候，从范围内随机的角色中选择一个角色
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, (float)skillReference.Range);
                     if (targetPlayer != null)
@@ -741,18 +741,18 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 //切换不同的执行动画
                 switch (skillReference.SkillType)
                 {
-                    case (int)Define.SkillType.PursueTarget:
+                    case Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
-                    case (int)Define.SkillType.Stomp:
-                    case (int)Define.SkillType.SummonMeteorites:
+                    case Define.SkillType.Stomp:
+                    case Define.SkillType.SummonMeteorites:
                         break;
-                    case (int)Define.SkillType.Strike://特殊的蘑菇，idle下面的蘑菇都属于这个技能，闪动型
+                    case Define.SkillType.Strike://特殊的蘑菇，idle下面的蘑菇都属于这个技能，闪动型
                         isStrike = true;
                         SetAnimator(Define.MonsterState.Idle);
                         break;
-                    case (int)Define.SkillType.Attack:
+                    case Define.SkillType.Attack:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
@@ -947,10 +947,10 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             targetPosition = new Vector3(disX, 0, disZ);
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallFungi:
+                case Define.MonsterType.SmallFungi:
                     SetAnimator(Define.MonsterState.Attack);
                     break;
-                case (int)Define.MonsterType.Fungi:
+                case Define.MonsterType.Fungi:
                     SetAnimator(Define.MonsterState.Strike);
                     break;
             }
@@ -1047,7 +1047,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2);
-        if (monsterReference.MonsterType == (int)Define.MonsterType.Fungi)
+        if (monsterReference.MonsterType == Define.MonsterType.Fungi)
         {
             PlayerSystem.OnShakeCamera();
         }

@@ -50,7 +50,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     case "Attack":
                         AddAnimationEvent(animationClip.name, "OnAttack", animationClip.length * 0.6f);
                         AddAnimationEvent(animationClip.name, "SkillEndToIdel", animationClip.length);
-                        if (monsterReference?.MonsterType == (int)MonsterType.Golem)
+                        if (monsterReference?.MonsterType == MonsterType.Golem)
                         {
                             // The Attack clip is shared, so this event, once added, fires for
                             // every golem using the clip.
@@ -167,7 +167,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
+            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem)
             {
                 // Knockback is only flagged here. FixedUpdate applies it, and only to normal
                 // golems that have not started dying.
@@ -189,7 +189,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         _attack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
+                        if (monster.monsterReference.MonsterType == MonsterType.SmallGolem)
                         {
                             attack *= 6;
                         }
@@ -214,9 +214,9 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(position);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.Golem)
+            if (monster.monsterReference.MonsterType == MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 if (currentHp <= 0)
                     PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
@@ -245,7 +245,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         _attack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem)
+                        if (monster.monsterReference.MonsterType == MonsterType.SmallGolem)
                         {
                             attack *= 6;
                         }
@@ -269,9 +269,9 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 currentHp = 0;
             }
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
-            if (monsterReference.MonsterType == (int)MonsterType.Golem)
+            if (monsterReference.MonsterType == MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == (int)MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
             {
                 if (currentHp <= 0)
                     PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
@@ -320,7 +320,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         {
             // A pooled normal golem may still be faded from its last death, so it is made opaque
             // again at full alpha.
-            case (int)MonsterType.SmallGolem:
+            case MonsterType.SmallGolem:
                 for (int i = 0; i < skinnedMeshRenderer.materials.Length; i++)
                 {
                     Material material = skinnedMeshRenderer.materials[i];
@@ -365,7 +365,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
         if (player != null && player.playerReference.PlayerType == (int)PlayerType.Player)
         {
-            if (monsterReference.MonsterType == (int)MonsterType.SmallGolem)
+            if (monsterReference.MonsterType == MonsterType.SmallGolem)
             {
                 // Knockback pushes the golem 2 units along the attacker's facing over
                 // Define.MonsterRepelTime. It uses up this step, so no skill logic runs.
@@ -399,13 +399,13 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (int)MonsterType.SmallGolem:
+                    case MonsterType.SmallGolem:
                         // Fade starts at 0.5 s and the sink at 1 s, so the body is half faded when
                         // it starts going down.
                         Invoke("Disappear", 1f);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (int)MonsterType.Golem:
+                    case MonsterType.Golem:
                         AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
                         break;
                 }
@@ -442,7 +442,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                 skillReference = GlobalConfig.GetSkillReference(monsterSkillReference.SkillID);
                 bool isExecution = true;
                 targetPlayer = null;
-                if (skillReference.SkillType == (int)SkillType.Stomp)
+                if (skillReference.SkillType == SkillType.Stomp)
                 {
                     targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
                     // Stomp is skipped if the nearest player is beyond the skill radius plus the
@@ -457,7 +457,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
 
                 switch (skillReference.SkillType)
                 {
-                    case (int)SkillType.Attack:
+                    case SkillType.Attack:
                         targetPlayer = PlayerSystem.GetRandomPlayer();
                         if (targetPlayer != null)
                         {
@@ -474,13 +474,13 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         break;
-                    case (int)SkillType.PursueTarget:
+                    case SkillType.PursueTarget:
                         targetPlayer = PlayerSystem.GetPlayer();
                         targetPosition = targetPlayer.transform.position;
                         isRotateToTargetDirection = true;
                         SetAnimatorState(Define.MonsterState.Walk);
                         break;
-                    case (int)SkillType.Stomp:
+                    case SkillType.Stomp:
                         isCanCountdown = true;
                         StompRedCircleFactory.Instance.CreateStompRedCircle(transform.position, skillReference.Radius * 2f);
                         AudioManager.GetInstance().SoundPlay("DinosaurRoar", false);
@@ -493,7 +493,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                             transform.DOMove(new Vector3(transform.position.x, currentY, transform.position.z), 0.5f);
                         });
                         break;
-                    case (int)SkillType.ThrowStone:
+                    case SkillType.ThrowStone:
                         targetPlayer = PlayerSystem.Player;
                         // Stones are thrown only when the player is within the skill's Range.
                         // Otherwise the golem idles and redraws straight away.
@@ -556,15 +556,15 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             time = 0f;
             switch (skillReference.SkillType)
             {
-                case (int)SkillType.PursueTarget:
+                case SkillType.PursueTarget:
                     isPursueTarget = true;
                     SetAnimator(Define.MonsterState.Walk);
                     break;
-                case (int)SkillType.Attack:
+                case SkillType.Attack:
                     isAttack = true;
                     SetAnimator(Define.MonsterState.Walk);
                     break;
-                case (int)SkillType.ThrowStone:
+                case SkillType.ThrowStone:
                     isThrowStone = true;
                     SetAnimator(Define.MonsterState.ThrowStone);
                     break;
@@ -776,7 +776,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2f);
-        if (monsterReference.MonsterType == (int)MonsterType.Golem)
+        if (monsterReference.MonsterType == MonsterType.Golem)
             PlayerSystem.OnShakeCamera();
         AttackPlayers(transform.position);
 

@@ -1063,7 +1063,7 @@ public class Player : BasePlayer
 
         GameObject effect = null;
         switch (skillReference.SkillType) {
-            case (int)SkillType.ArrowRain:
+            case SkillType.ArrowRain:
                 if (playerState != PlayerState.BowSkill) {
                     // 设置角色动画状态
                     SetAnimator(PlayerState.BowSkill);
@@ -1071,7 +1071,7 @@ public class Player : BasePlayer
                 AudioManager.GetInstance().SoundPlay("PlayerBowSkill");
                 PlayerSystem.SetDailyMission(6);
                 break;
-            case (int)SkillType.Dart:
+            case SkillType.Dart:
                 if (playerState != PlayerState.DartSkillAttack) {
                     // 设置角色动画状态
                     SetAnimator(PlayerState.DartSkillAttack);
@@ -1079,7 +1079,7 @@ public class Player : BasePlayer
                 AudioManager.GetInstance().SoundPlay("PlayerDartSkill");
                 PlayerSystem.SetDailyMission(6);
                 break;
-            case (int)SkillType.Staff:
+            case SkillType.Staff:
                 // Normal attacks in FixedUpdate stay blocked until the animation's end event sets
                 // isReleaseSkillComplete again.
                 isReleaseSkillComplete = false;
@@ -1103,7 +1103,7 @@ public class Player : BasePlayer
                 PlayerSkill skill1 = effect.AddComponent<PlayerSkill>();
                 skill1.SetWeaponReference(this, weaponReference, weaponGradeReference, skillReference, true);
                 break;
-            case (int)SkillType.Axe:
+            case SkillType.Axe:
                 isReleaseSkillComplete = false;
                 PlayerSystem.IsChangeRun = false; // 防止其他地方中断idle动画
                 if (playerState != PlayerState.AxeAttackSkill) {
@@ -1115,7 +1115,7 @@ public class Player : BasePlayer
 
                 PlayerSystem.SetDailyMission(5);
                 break;
-            case (int)SkillType.Spear:
+            case SkillType.Spear:
                 // Joystick input is ignored until OnSpareSkillEndRun or OnStaffSkillEnd clears
                 // isStopRun.
                 isStopRun = true;
@@ -1131,7 +1131,7 @@ public class Player : BasePlayer
 
                 PlayerSystem.SetDailyMission(5);
                 break;
-            case (int)SkillType.Whirlwind:
+            case SkillType.Whirlwind:
                 isReleaseSkillComplete = false;
                 // IsRotate makes FixedUpdate spin the hero and blocks joystick turning and damage
                 // until the skill-complete event clears it.

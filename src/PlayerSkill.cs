@@ -51,7 +51,7 @@ public class PlayerSkill : BaseSkill
             int weaponGrade = PlayerSystem.GetWeaponGrade(weaponReference.ID);
             var weaponGreadReference = GlobalConfig.GetWeaponGradeReference(weaponReference.ID, weaponGrade);
             float range = skillReference.Radius;
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.Dinosaur)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.Dinosaur)
             {
                 // Boss range is the grade Range plus the scaled collider radius, truncated to int:
                 // radius 0.5 at scale 3 adds 1.

@@ -461,7 +461,7 @@ public class Robot : BasePlayer
         GameObject obj = null;
         switch (skillReference.SkillType)
         {
-            case (int)Define.SkillType.ArrowRain:
+            case Define.SkillType.ArrowRain:
                 // Clearing the flag blocks movement and normal attacks until ReleaseSkillComplete
                 // or a skill-end handler sets it again.
                 isReleaseSkillComplete = false;
@@ -472,7 +472,7 @@ public class Robot : BasePlayer
                 // The circle takes a diameter, hence Radius times 2.
                 whiteCircle = WhiteCircleFactory.Instance.CreateWhiteCircle(skillTrans.position, skillReference.Radius * 2, skillReference.SustainTime);
                 break;
-            case (int)Define.SkillType.Whirlwind:
+            case Define.SkillType.Whirlwind:
                 isReleaseSkillComplete = false;
                 // While isRotate is set, FixedUpdate spins the robot and incoming damage is
                 // ignored.
@@ -482,7 +482,7 @@ public class Robot : BasePlayer
                     SetAnimator(Define.PlayerState.SwordSkill);
                 }
                 break;
-            case (int)Define.SkillType.Dart:
+            case Define.SkillType.Dart:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.DartSkillAttack)
                 {
@@ -490,14 +490,14 @@ public class Robot : BasePlayer
                 }
                 break;
 
-            case (int)Define.SkillType.Staff:
+            case Define.SkillType.Staff:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.StaffSkill)
                 {
                     SetAnimator(Define.PlayerState.StaffSkill);
                 }
                 break;
-            case (int)Define.SkillType.Axe:
+            case Define.SkillType.Axe:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.AxeAttackSkill)
                 {
@@ -505,7 +505,7 @@ public class Robot : BasePlayer
                 }
                 break;
 
-            case (int)Define.SkillType.Spear:
+            case Define.SkillType.Spear:
                 isReleaseSkillComplete = false;
                 if (playerState != Define.PlayerState.SpearSkill)
                 {

@@ -182,7 +182,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         blooseAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
                         }
@@ -212,7 +212,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             BleedFactory.Instance.CreateBleed(position);
 
-			if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+			if (monsterReference.MonsterType == Define.MonsterType.Shadow)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -240,7 +240,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                 }
             }
 
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -267,7 +267,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         blooseAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
                         }
@@ -298,7 +298,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             // pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
 
-			if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+			if (monsterReference.MonsterType == Define.MonsterType.Shadow)
 			{
 				turtleShellHp.CurrentHp = currentHp;
 
@@ -321,7 +321,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 				}
 			}
 
-			if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -482,7 +482,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
         if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
         {
-            if (monsterReference.MonsterType == (int)Define.MonsterType.SmallShadow)
+            if (monsterReference.MonsterType == Define.MonsterType.SmallShadow)
             {
                 // Knockback is applied once per flagged hit and only when the last attacker is the
                 // host. A unit forward vector doubled pushes the monster 2 units on x/z over
@@ -525,7 +525,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                 MonsterSystem.Monsters.Remove(this);
                 switch (monsterReference.MonsterType)
                 {
-                    case (int)Define.MonsterType.SmallShadow:
+                    case Define.MonsterType.SmallShadow:
                         if (monsterState != Define.MonsterState.Death)
                         {
                             SetAnimator(Define.MonsterState.Death);
@@ -533,7 +533,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                         Invoke("Disappear", 1);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case (int)Define.MonsterType.Shadow:
+                    case Define.MonsterType.Shadow:
                         // A Shadow with splitTime 0 or 1 splits instead of dying. It spawns
                         // two pieces carrying splitTime + 1 and sets Restore at once. Only a piece
                         // with splitTime 2 plays the death animation. The increment must come
@@ -597,11 +597,11 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                                 //死亡播放
                                 switch (monsterReference.MonsterType)
                                 {
-                                    case (int)Define.MonsterType.SmallShadow:
+                                    case Define.MonsterType.SmallShadow:
                                         Invoke("Disappear", 1);
                                         Invoke("Transparent", 0.5f);
                                         break;
-                                    case (int)Define.MonsterType.Shadow:
+                                    case Define.MonsterType.Shadow:
                                         AudioManager.GetInstance().SoundPlay("TrutleShellDeath");
                                         break;
                                 }
@@ -647,7 +647,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             // A Stomp is kept only if the nearest player is within the skill radius plus the
             // scaled capsule radius. For example, 3 + 1 * 3 gives 6. Otherwise the return leaves
             // isRandomSkill set, so no other skill is tried until the cycle elapses.
-            if (skillReference.SkillType == (int)Define.SkillType.Stomp)
+            if (skillReference.SkillType == Define.SkillType.Stomp)
             {
                 targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
                 float distance = Vector3.Distance(targetPlayer.transform.position, transform.position);
@@ -668,7 +668,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             switch (skillReference.SkillType)
             {
                 //扔石头
-                case (int)Define.SkillType.ThrowStone:
+                case Define.SkillType.ThrowStone:
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)
                     {
@@ -687,7 +687,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     }
                     break;
                 //召唤陨石
-                case (int)Define.SkillType.SummonMeteorites:
+                case Define.SkillType.SummonMeteorites:
                     isCanCountdown = true;
                     SetAnimator(Define.MonsterState.SummonMeteorites);
 
@@ -721,12 +721,12 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     }
                     break;
                 //践踏
-                case (int)Define.SkillType.Stomp:
+                case Define.SkillType.Stomp:
                     isCanCountdown = true;
                     SetAnimator(Define.MonsterState.Stomp);
                     break;
                 //攻击
-                case (int)Define.SkillType.Attack:
+                case Define.SkillType.Attack:
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, (float)skillReference.Range);
                     if (targetPlayer != null)
                     {
@@ -845,16 +845,16 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
             time = 0;
             switch (skillReference.SkillType)
             {
-                case (int)Define.SkillType.PursueTarget:
+                case Define.SkillType.PursueTarget:
                     //向玩家发射火球
                     isPursueTarget = true;
                     SetAnimator(Define.MonsterState.PursueTarget);
                     break;
-                case (int)Define.SkillType.Attack:
+                case Define.SkillType.Attack:
                     isStrike = true;
                     SetAnimator(Define.MonsterState.Idle);
                     break;
-                case (int)Define.SkillType.ThrowStone:
+                case Define.SkillType.ThrowStone:
                     isAttack = true;
                     SetAnimator(Define.MonsterState.PursueTarget);
                     break;
@@ -1084,10 +1084,10 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallShadow:
+                case Define.MonsterType.SmallShadow:
                     SetAnimator(Define.MonsterState.Attack);
                     break;
-                case (int)Define.MonsterType.Shadow:
+                case Define.MonsterType.Shadow:
                     SetAnimator(Define.MonsterState.Strike);
                     break;
             }
@@ -1191,7 +1191,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
     private void OnStomp()
     {
         StompFactory.Instance.CreateStomp(transform.position, (float)skillReference.Radius * 2);
-        if (monsterReference.MonsterType == (int)Define.MonsterType.Shadow)
+        if (monsterReference.MonsterType == Define.MonsterType.Shadow)
         {
             PlayerSystem.OnShakeCamera();
         }

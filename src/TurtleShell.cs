@@ -122,7 +122,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallTurtleShell:
+                case Define.MonsterType.SmallTurtleShell:
                     if (!isPlayedDead)
                     {
                         isAttacked = true;
@@ -130,7 +130,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimator(Define.MonsterState.Idle);
                     }
                     break;
-                case (int)Define.MonsterType.TurtleShell:
+                case Define.MonsterType.TurtleShell:
 
                         // The boss piece's HP entry is synced here before damage and again after
                         // the damage below.
@@ -151,7 +151,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         totalAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
                         }
@@ -182,7 +182,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             BleedFactory.Instance.CreateBleed(position);
 
-            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+            if (monsterReference.MonsterType == Define.MonsterType.TurtleShell)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -210,7 +210,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
 
             // This counts only for a small shell whose HP reaches 0 from a Player-type hitter.
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell
                 && player.playerReference.PlayerType == (int)Define.PlayerType.Player 
                 && currentHp <= 0)
             {
@@ -241,7 +241,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         totalAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
                         }
@@ -270,7 +270,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             // pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
 
-            if (monsterReference.MonsterType == (int)Define.MonsterType.TurtleShell)
+            if (monsterReference.MonsterType == Define.MonsterType.TurtleShell)
             {
                 turtleShellHp.CurrentHp = currentHp;
 
@@ -292,7 +292,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 }
             }
 
-            if (monster.monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell
                 && player.playerReference.PlayerType == (int)Define.PlayerType.Player
                 && currentHp <= 0)
             {
@@ -461,7 +461,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         // The nested if has no braces. Knockback runs only for a small shell hit by a Player-type
         // hitter, and its return skips death and skill handling for that step.
         if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
-            if (monsterReference.MonsterType == (int)Define.MonsterType.SmallTurtleShell && isAttacked)
+            if (monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell && isAttacked)
             {
                 isAttacked = false;
                 SetAnimatorState(Define.MonsterState.Idle);
@@ -617,7 +617,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             targetPlayer = null;
             switch (skillReference.SkillType)
             {
-                case (int)Define.SkillType.Stomp:
+                case Define.SkillType.Stomp:
                     targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
                     // The Stomp skill is used only when the nearest player is within Radius plus
                     // the collider radius scaled by the shell's X scale. Otherwise the rest of
@@ -635,13 +635,13 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             switch (skillReference.SkillType)
             {
-                case (int)Define.SkillType.PursueTarget:  // 追击
+                case Define.SkillType.PursueTarget:  // 追击
                     targetPlayer = PlayerSystem.GetPlayer();
                     targetPosition = targetPlayer.transform.position;
                     isRotateToTargetDirection = true;
                     SetAnimatorState(Define.MonsterState.Walk);
                     break;
-                case (int)Define.SkillType.Strike:  // 释放 横扫 消耗玩家血量
+                case Define.SkillType.Strike:  // 释放 横扫 消耗玩家血量
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, (float)skillReference.Range);
                     if (targetPlayer != null)
                     {
@@ -658,7 +658,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
-                case (int)Define.SkillType.Attack:  // 冲锋 
+                case Define.SkillType.Attack:  // 冲锋 
                     targetPlayer = PlayerSystem.GetRandomPlayer();
                     if (targetPlayer != null)
                     {
@@ -779,15 +779,15 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
                 switch (skillReference.SkillType)
                 {
-                    case (int)Define.SkillType.PursueTarget:
+                    case Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
-                    case (int)Define.SkillType.Strike:
+                    case Define.SkillType.Strike:
                         isStrike = true;
                         SetAnimator(Define.MonsterState.Idle);
                         break;
-                    case (int)Define.SkillType.Attack:
+                    case Define.SkillType.Attack:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
@@ -1020,10 +1020,10 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             switch (monsterReference.MonsterType)
             {
-                case (int)Define.MonsterType.SmallTurtleShell:
+                case Define.MonsterType.SmallTurtleShell:
                     SetAnimator(Define.MonsterState.Attack);
                     break;
-                case (int)Define.MonsterType.TurtleShell:
+                case Define.MonsterType.TurtleShell:
                     SetAnimator(Define.MonsterState.Strike);
                     break;
             }
