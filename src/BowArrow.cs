@@ -143,7 +143,7 @@ public class BowArrow : BaseSkill, IAutoRestoreChecker
     {
         if (isAttack) return;
 
-        if (other.gameObject.layer == 9 || other.gameObject.layer == 12)
+        if (other.gameObject.layer == Define.Layer.Monster || other.gameObject.layer == Define.Layer.Boss)
         {
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {

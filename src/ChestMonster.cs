@@ -155,14 +155,14 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
             // Only type 15 takes knockback. The hitter's forward is stored here and applied in the
             // next FixedUpdate.
-            if (monster.monsterReference.MonsterType == 15 && isPlayedDead == false)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallChestMonster && isPlayedDead == false)
             {
                 isAttacked = true;
                 direction = player.transform.forward;
                 SetAnimator(Define.MonsterState.Idle);
             }
 
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
 
@@ -176,7 +176,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         // both are 1000.
                         bloodAttack = attack * 6;
 
-                        if (monster.monsterReference.MonsterType == 15)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallChestMonster)
                         {
                             attack = attack * 6;
                         }
@@ -205,14 +205,14 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
             BleedFactory.Instance.CreateBleed(position);
 
-            if (monster.monsterReference.MonsterType == 16)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.ChestMonster)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
 
-            if (monster.monsterReference.MonsterType == 15)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallChestMonster)
             {
-                if (player.playerReference.PlayerType == 1)
+                if (player.playerReference.PlayerType == Define.PlayerType.Player)
                 {
                     if (currentHp <= 0)
                     {
@@ -232,7 +232,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         {
             this.player = player;
 
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
 
@@ -244,7 +244,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         // in step.
                         bloodAttack = attack * 6;
 
-                        if (monster.monsterReference.MonsterType == 15)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallChestMonster)
                         {
                             attack = attack * 6;
                         }
@@ -273,14 +273,14 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
             // Skill hits carry no hit position, so they bleed from 3 units above the pivot.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
 
-            if (monsterReference.MonsterType == 16)
+            if (monsterReference.MonsterType == Define.MonsterType.ChestMonster)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
 
-            if (monster.monsterReference.MonsterType == 15)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallChestMonster)
             {
-                if (player.playerReference.PlayerType == 1)
+                if (player.playerReference.PlayerType == Define.PlayerType.Player)
                 {
                     if (currentHp <= 0)
                     {
@@ -298,7 +298,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
     /// </summary>
     private IEnumerator ChangeMeshColor()
     {
-        if (monsterReference.MonsterType == 16)
+        if (monsterReference.MonsterType == Define.MonsterType.ChestMonster)
         {
             skinnedMeshRenderer.materials[0].SetTexture("_MainTex", null);
             yield return new WaitForSeconds(Define.MonsterAttcdedColorTime);
@@ -337,7 +337,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
         switch (monsterReference.MonsterType)
         {
-            case 15:
+            case Define.MonsterType.SmallChestMonster:
                 for (int i = 0; i < skinnedMeshRenderer.materials.Length; i++)
                 {
                     Material material = skinnedMeshRenderer.materials[i];
@@ -347,7 +347,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                     material.color = new Color(material.color.r, material.color.g, material.color.b, 1);
                 }
                 break;
-            case 16:
+            case Define.MonsterType.ChestMonster:
                 if (texture == null)
                 {
                     // Loaded once and kept so the hit flash can restore it.
@@ -411,7 +411,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         {
             switch (monsterReference.MonsterType)
             {
-                case 15:
+                case Define.MonsterType.SmallChestMonster:
 
                     if (PlayerSystem.IsCompleteTouchScreenMovePlayer == false)
                     {
@@ -423,7 +423,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         return;
                     }
                     break;
-                case 16:
+                case Define.MonsterType.ChestMonster:
 
                     if (PlayerSystem.IsCanNoviceGuideBossAction == false)
                     {
@@ -438,7 +438,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         // Keeps the monster upright by dropping pitch and roll on every step.
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
 
-        if (player != null && player.playerReference.PlayerType == 1 && monsterReference.MonsterType == 15 && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallChestMonster && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);
@@ -485,11 +485,11 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                 {
                     // Type 15 starts fading at 0.5 s and sinks from 1 s for another second, about
                     // 2 s in all. Type 16 only plays a sound here and does not set Restore.
-                    case 15:
+                    case Define.MonsterType.SmallChestMonster:
                         Invoke("Disappear", 1);
                         Invoke("Transparent", 0.5f);
                         break;
-                    case 16:
+                    case Define.MonsterType.ChestMonster:
                         AudioManager.GetInstance().SoundPlay("DinosaurDeath", false);
                         break;
                 }
@@ -528,7 +528,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
             // collider radius scaled by x. Example: Radius 3, collider 0.5 and scale 2 give 4.
             // Returning here leaves isRandomSkill true, so no other skill is rolled until time
             // reaches SkillTimeCycle again.
-            if (skillReference.SkillType == 204)
+            if (skillReference.SkillType == Define.SkillType.Stomp)
             {
                 targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
 
@@ -550,13 +550,13 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
             switch (skillReference.SkillType)
             {
-                case 203:
+                case Define.SkillType.PursueTarget:
                     targetPlayer = PlayerSystem.GetPlayer();
                     targetPosition = targetPlayer.transform.position;
                     isRotateToTargetDirection = true;
                     SetAnimatorState(Define.MonsterState.Walk);
                     break;
-                case 204:
+                case Define.SkillType.Stomp:
                     isCanCountdown = true;
                     StompRedCircleFactory.Instance.CreateStompRedCircle(transform.position, skillReference.Radius * 2);
                     AudioManager.GetInstance().SoundPlay("DinosaurRoar", false);
@@ -572,7 +572,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         }
                     }
                     break;
-                case 205:
+                case Define.SkillType.SummonMeteorites:
                     isCanCountdown = true;
                     SetAnimator(Define.MonsterState.SummonMeteorites);
                     meteoritesPosition.Clear();
@@ -614,7 +614,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         }
                     }
                     break;
-                case 206:
+                case Define.SkillType.Strike:
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, skillReference.Range);
 
                     if (targetPlayer != null)
@@ -642,7 +642,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         }
                     }
                     break;
-                case 207:
+                case Define.SkillType.Attack:
                     targetPlayer = PlayerSystem.GetRandomPlayer();
 
                     if (targetPlayer != null)
@@ -754,21 +754,21 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
                 switch (skillReference.SkillType)
                 {
-                    case 203:
+                    case Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
-                    case 204:
+                    case Define.SkillType.Stomp:
 
                         break;
-                    case 205:
+                    case Define.SkillType.SummonMeteorites:
 
                         break;
-                    case 206:
+                    case Define.SkillType.Strike:
                         isStrike = true;
                         SetAnimator(Define.MonsterState.Idle);
                         break;
-                    case 207:
+                    case Define.SkillType.Attack:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.PursueTarget);
                         break;
@@ -1083,7 +1083,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         // the camera.
         StompFactory.Instance.CreateStomp(transform.position, skillReference.Radius * 2);
 
-        if (monsterReference.MonsterType == 16)
+        if (monsterReference.MonsterType == Define.MonsterType.ChestMonster)
         {
             PlayerSystem.OnShakeCamera();
         }

@@ -278,7 +278,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             this.player = player;
             // Knockback only applies to type 19 while it is alive; FixedUpdate applies it along
             // the attacker's forward.
-            if (monster.monsterReference.MonsterType == 19 && !isPlayedDead)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage && !isPlayedDead)
             {
                 isAttacked = true;
                 direction = player.transform.forward;
@@ -288,7 +288,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             // running and Monster_HP on, the shown number is ×6 but the real damage is ×6 only for
             // type 19 and ×2 for other types. For example, 50 against type 20 shows 300 and deals
             // 100. With Monster_HP off, both are ×10.
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int metricsAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -296,7 +296,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         metricsAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == 19)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage)
                         {
                             attack *= 6;
                         }
@@ -322,11 +322,11 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             }
             BleedFactory.Instance.CreateBleed(position);
             // Only type 20 reports to the boss health display.
-            if (monster.monsterReference.MonsterType == 20)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.EvilMage)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == 19 && player.playerReference.PlayerType == 1 && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -346,7 +346,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int metricsAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -354,7 +354,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         metricsAttack = attack * 6;
-                        if (monster.monsterReference.MonsterType == 19)
+                        if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage)
                         {
                             attack *= 6;
                         }
@@ -380,11 +380,11 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             // Skill hits have no hit point, so the bleed spawns 3 units above the pivot; skill
             // hits also apply no knockback.
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
-            if (monsterReference.MonsterType == 20)
+            if (monsterReference.MonsterType == Define.MonsterType.EvilMage)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == 19 && player.playerReference.PlayerType == 1 && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -455,7 +455,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         }
         switch (monsterReference.MonsterType)
         {
-            case 19:
+            case Define.MonsterType.SmallEvilMage:
                 // The texture is cached in the field, so a reused instance keeps it; both types
                 // load the same path.
                 if (texture == null)
@@ -463,7 +463,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     texture = Resources.Load<Texture>("Models/OrcSk/Textures/SmallOrcSk");
                 }
                 break;
-            case 20:
+            case Define.MonsterType.EvilMage:
                 if (texture == null)
                 {
                     texture = Resources.Load<Texture>("Models/OrcSk/Textures/SmallOrcSk");
@@ -481,7 +481,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         switch (monsterReference.MonsterType)
         {
             // For type 19 this undoes Transparent from a previous death: Opaque mode and alpha 1.
-            case 19:
+            case Define.MonsterType.SmallEvilMage:
                 for (int i = 0; i < skinnedMeshRenderers.Count; i++)
                 {
                     SkinnedMeshRenderer skinnedMeshRenderer = skinnedMeshRenderers[i];
@@ -547,8 +547,8 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         // Knockback takes priority over both the death check and skill logic for one step, and
         // then the flag is cleared.
         if (player != null &&
-            player.playerReference.PlayerType == 1 &&
-            monsterReference.MonsterType == 19 && isAttacked)
+            player.playerReference.PlayerType == Define.PlayerType.Player &&
+            monsterReference.MonsterType == Define.MonsterType.SmallEvilMage && isAttacked)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);
@@ -581,11 +581,11 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     // sound here; Restore is set only by Disappear.
                     switch (monsterReference.MonsterType)
                     {
-                        case 19:
+                        case Define.MonsterType.SmallEvilMage:
                             Invoke("Disappear", 1.0f);
                             Invoke("Transparent", 0.5f);
                             break;
-                        case 20:
+                        case Define.MonsterType.EvilMage:
                             AudioManager.GetInstance().SoundPlay("SnowmanDeath", false);
                             break;
                     }
@@ -624,7 +624,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                         /// <summary>
                         /// 追击玩家
                         /// </summary>
-                        case 203:
+                        case Define.SkillType.PursueTarget:
                             // Pursuit picks through GetPlayer, while the ranged skills use
                             // PlayerSystem.Player directly.
                             targetPlayer = PlayerSystem.GetPlayer();
@@ -635,7 +635,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                         /// <summary>
                         /// 射雪球
                         /// </summary>
-                        case 211:
+                        case Define.SkillType.SpitSnowball:
                             targetPlayer = PlayerSystem.Player;
                             // In range, the mage turns first and PlayRotateToTargetDirection
                             // starts the skill. Out of range, time = 99999 passes the cycle check,
@@ -658,7 +658,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                         /// <summary>
                         /// 射火球
                         /// </summary>
-                        case 209:
+                        case Define.SkillType.ShootFireballs:
                             targetPlayer = PlayerSystem.Player;
                             if (Vector3.Distance(transform.position, PlayerSystem.Player.transform.position) < skillReference.Range)
                             {
@@ -676,7 +676,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                         /// <summary>
                         /// 落下陨石
                         /// </summary>
-                        case 205:
+                        case Define.SkillType.SummonMeteorites:
                             // The first meteor targets the player. The rest fall uniformly in a
                             // square of ±Range around the mage, e.g. Range 5 at x = 10 gives x in
                             // [5, 15].
@@ -714,7 +714,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     }
                 }
                 // Only type 19 walks during the snowball skill.
-                if (isWalk && monsterReference.MonsterType == 19)
+                if (isWalk && monsterReference.MonsterType == Define.MonsterType.SmallEvilMage)
                 {
                     PlayWalk();
                 }
@@ -843,26 +843,26 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                 switch (skillReference.SkillType)
                 {
                     /// 追击
-                    case 203:
+                    case Define.SkillType.PursueTarget:
                         isPursueTarget = true;
                         SetAnimator(Define.MonsterState.Walk);
                         break;
                     /// 攻击
-                    case 207:
+                    case Define.SkillType.Attack:
                         isAttack = true;
                         SetAnimator(Define.MonsterState.Walk);
                         break;
                     /// <summary>
                     /// 射雪球
                     /// </summary>
-                    case 211:
+                    case Define.SkillType.SpitSnowball:
                         SetAnimator(Define.MonsterState.SpitSnowball);
                         isWalk = false;
                         break;
                     /// <summary>
                     /// 射火球
                     /// </summary>
-                    case 209:
+                    case Define.SkillType.ShootFireballs:
                         isShootFireballs = true;
                         SetAnimator(Define.MonsterState.ShootFireballs);
                         break;
@@ -946,10 +946,10 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             forward = (Quaternion.AngleAxis((i - 1) * 5, Vector3.up)) * forward;
             switch (monsterReference.MonsterType)
             {
-                case 19:
+                case Define.MonsterType.SmallEvilMage:
                     SnowballFactory.Instance.CreateSnowball(monsterReference, skillReference, Vector3.one * 0.6f, new Vector3(transform.position.x, 0.8f, transform.position.z), skillReference.SpeedPercent / 1000f, skillReference.SustainTime, forward);
                     break;
-                case 20:
+                case Define.MonsterType.EvilMage:
                     SnowballFactory.Instance.CreateSnowball(monsterReference, skillReference, Vector3.one, new Vector3(transform.position.x, 1.2f, transform.position.z), skillReference.SpeedPercent / 1000f, skillReference.SustainTime, forward);
                     break;
             }

@@ -119,15 +119,15 @@ public class ForgePanel : UIPanelBehaviour
         // leave the previous text in place.
         switch (weaponReference.WeaponType)
         {
-            case 1:
+            case Define.WeaponType.Bow:
                 Global.SetSprite(specialIcon, "Forge", "BowArrowRain", false);
                 currentSpecial.text = weaponGradeReference.Special.ToString();
                 break;
-            case 2:
+            case Define.WeaponType.Sword:
                 Global.SetSprite(specialIcon, "Forge", "SwordWhirlwind", false);
                 currentSpecial.text = weaponGradeReference.Special + "s";
                 break;
-            case 3:
+            case Define.WeaponType.Dart:
                 Global.SetSprite(specialIcon, "Forge", "BowArrowRain", false);
                 currentSpecial.text = weaponGradeReference.Special.ToString();
                 break;
@@ -212,11 +212,11 @@ public class ForgePanel : UIPanelBehaviour
             nextFireRate.text = nextWeaponGradeReference.AttackInterval.ToString();
             switch (weaponReference.WeaponType)
             {
-                case 1:
-                case 3:
+                case Define.WeaponType.Bow:
+                case Define.WeaponType.Dart:
                     nextSpecial.text = nextWeaponGradeReference.Special.ToString();
                     break;
-                case 2:
+                case Define.WeaponType.Sword:
                     nextSpecial.text = nextWeaponGradeReference.Special + "s";
                     break;
             }

@@ -150,22 +150,22 @@ public class GamePanel : UIPanelBehaviour
         // last.
         switch (weaponReference.WeaponType)
         {
-            case 1:
+            case Define.WeaponType.Bow:
                 Global.SetSprite(skill, "Skill", "BowArrowRain", false);
                 break;
-            case 2:
+            case Define.WeaponType.Sword:
                 Global.SetSprite(skill, "Skill", "SwordWhirlwind", false);
                 break;
-            case 3:
+            case Define.WeaponType.Dart:
                 Global.SetSprite(skill, "Skill", "DartSkill", false);
                 break;
-            case 6:
+            case Define.WeaponType.Axe:
                 Global.SetSprite(skill, "Skill", "AxeSkill", false);
                 break;
-            case 4:
+            case Define.WeaponType.Staff:
                 Global.SetSprite(skill, "Skill", "StaffSkill", false);
                 break;
-            case 5:
+            case Define.WeaponType.Spear:
                 Global.SetSprite(skill, "Skill", "SpearSkill", false);
                 break;
         }

@@ -20,7 +20,7 @@ public class GlobalConfig
         PlayerReference item = null;
         foreach( var data in Conf.PlayerReference )
         {
-            if( data.Value.PlayerType == 1 )
+            if( data.Value.PlayerType == Define.PlayerType.Player )
             {
                 item = data.Value;
                 break;
@@ -144,7 +144,7 @@ public class GlobalConfig
         List<PlayerReference> items = new List<PlayerReference>();
         foreach( var data in Conf.PlayerReference )
         {
-            if( data.Value.PlayerType == 2 )
+            if( data.Value.PlayerType == Define.PlayerType.Robot )
             {
                 items.Add( data.Value );
             }

@@ -191,7 +191,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             this.player = player;
 
             //被男主击退
-            if (monster.monsterReference.MonsterType == 11)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk)
             {
                 // Knockback is only queued while alive; FixedUpdate consumes the flag.
                 if (isPlayedDead == false)
@@ -205,7 +205,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             }
 
             //男主伤害
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int addAttack = attack;
 
@@ -215,7 +215,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         addAttack = attack * 6;
-                        attack *= monster.monsterReference.MonsterType == 11 ? 6 : 2;
+                        attack *= monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk ? 6 : 2;
                     }
                     else
                     {
@@ -243,15 +243,15 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             BleedFactory.Instance.CreateBleed(position);
 
             //刷新boss血条
-            if (monster.monsterReference.MonsterType == 12)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.OrcSk)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
 
             // Counts toward the daily mission only when a small orc is brought to 0 by a
             // PlayerType 1 player.
-            if (monster.monsterReference.MonsterType == 11 &&
-                player.playerReference.PlayerType == 1 && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk &&
+                player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 //完成击杀任务
                 PlayerSystem.SetDailyMission(2);
@@ -271,7 +271,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             this.player = player;
 
             //男主伤害
-            if (player.playerReference.PlayerType == 1)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int addAttack = attack;
 
@@ -281,7 +281,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     if (MonsterSystem.Monster_HP)
                     {
                         addAttack = attack * 6;
-                        attack *= monster.monsterReference.MonsterType == 11 ? 6 : 2;
+                        attack *= monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk ? 6 : 2;
                     }
                     else
                     {
@@ -308,13 +308,13 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
 
             //刷新boss血条
-            if (monsterReference.MonsterType == 12)
+            if (monsterReference.MonsterType == Define.MonsterType.OrcSk)
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
 
-            if (monster.monsterReference.MonsterType == 11 &&
-                player.playerReference.PlayerType == 1 && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk &&
+                player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 //完成击杀任务
                 PlayerSystem.SetDailyMission(2);
@@ -362,7 +362,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         switch (monsterReference.MonsterType)
         {
             // 小怪
-            case 11:
+            case Define.MonsterType.SmallOrcSk:
 
                 // The texture is loaded only when this instance has none cached.
                 if (texture == null)
@@ -384,7 +384,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                 break;
 
             // BOSS
-            case 12:
+            case Define.MonsterType.OrcSk:
                 if (texture == null)
                 {
                     texture = Resources.Load<Texture>("Models/OrcSk/Textures/OrcSk");
@@ -467,7 +467,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             switch (monsterReference.MonsterType)
             {
                 //小怪
-                case 11:
+                case Define.MonsterType.SmallOrcSk:
                     if (PlayerSystem.IsCompleteTouchScreenMovePlayer == false)
                     {
                         return;
@@ -481,7 +481,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //BOSS
-                case 12:
+                case Define.MonsterType.OrcSk:
 
                     if (PlayerSystem.IsCanNoviceGuideBossAction == false)
                     {
@@ -503,8 +503,8 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         );
 
         //控制小怪的后退
-        if (player != null && player.playerReference.PlayerType == 1 &&
-            monsterReference.MonsterType == 11 && isAttacked)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player &&
+            monsterReference.MonsterType == Define.MonsterType.SmallOrcSk && isAttacked)
         {
             // The flag is consumed here, so one hit gives one knockback. direction is reassigned
             // on every hit, so doubling it never compounds: a unit forward becomes a 2-unit push.
@@ -570,7 +570,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                 switch (monsterReference.MonsterType)
                 {
                     //小怪
-                    case 11:
+                    case Define.MonsterType.SmallOrcSk:
 
                         #region 小怪死亡
 
@@ -583,7 +583,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                         break;
 
                     //BOSS
-                    case 12:
+                    case Define.MonsterType.OrcSk:
 
                         #region BOSS死亡
 
@@ -642,7 +642,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             // Stomp needs the nearest player within Radius plus the scaled capsule radius, e.g. 3
             // + 0.5 × 2 = 4. If no one is that close, the step returns with isRandomSkill still
             // set, so the next try waits for the cycle to elapse.
-            if (skillReference.SkillType == 204)
+            if (skillReference.SkillType == Define.SkillType.Stomp)
             {
                 //根据玩家的距离选择最近的玩家发动攻击
                 targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
@@ -667,7 +667,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             switch (skillReference.SkillType)
             {
                 //冲刺
-                case 203:
+                case Define.SkillType.PursueTarget:
 
                     //目标对象的初始化
                     targetPlayer = PlayerSystem.GetPlayer();
@@ -683,7 +683,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //大地震（成功技能）
-                case 204:
+                case Define.SkillType.Stomp:
 
                     isCanCountdown = true;
 
@@ -709,7 +709,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //陨石(成功技能)
-                case 205:
+                case Define.SkillType.SummonMeteorites:
 
                     isCanCountdown = true;
 
@@ -768,7 +768,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //突进
-                case 206:
+                case Define.SkillType.Strike:
 
                     //选取范围内的随机玩家
                     targetPlayer = PlayerSystem.GetWithinRangeRandomPlayer(transform.position, (float)skillReference.Range);
@@ -806,7 +806,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //普通攻击
-                case 207:
+                case Define.SkillType.Attack:
 
                     //随机玩家
                     targetPlayer = PlayerSystem.GetRandomPlayer();
@@ -959,7 +959,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             switch (skillReference.SkillType)
             {
                 //冲刺
-                case 203:
+                case Define.SkillType.PursueTarget:
 
                     //转向玩家的时候要进行移动
                     isPursueTarget = true;
@@ -968,14 +968,14 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //大地震
-                case 204:
+                case Define.SkillType.Stomp:
                 //多陨石攻击
-                case 205:
+                case Define.SkillType.SummonMeteorites:
 
                     break;
 
                 //突进
-                case 206:
+                case Define.SkillType.Strike:
 
                     //突进玩家
                     isStrike = true;
@@ -984,7 +984,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                     break;
 
                 //普通攻击
-                case 207:
+                case Define.SkillType.Attack:
 
                     isAttack = true;
                     SetAnimator(Define.MonsterState.PursueTarget);
@@ -1419,7 +1419,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         StompFactory.Instance.CreateStomp(transform.position, (float)skillReference.Radius * 2);
 
         //怪兽大招
-        if (monsterReference.MonsterType == 12)
+        if (monsterReference.MonsterType == Define.MonsterType.OrcSk)
         {
             //震动摄像机
             PlayerSystem.OnShakeCamera();

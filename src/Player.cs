@@ -248,7 +248,7 @@ public class Player : BasePlayer
                     }
                 } else { // 站在攻击范围内
                     switch (weaponReference.WeaponType) {
-                        case 1: // 弓箭
+                        case WeaponType.Bow: // 弓箭
                             switch (BuffAttackSpeedTime) {
                                 case 0:
                                     if (playerState != PlayerState.BowAttack1) {
@@ -267,7 +267,7 @@ public class Player : BasePlayer
                                     break;
                             }
                             break;
-                        case 3: // 暗器
+                        case WeaponType.Dart: // 暗器
                             // Dart, staff, axe and spear pick one of two attack clips at random on
                             // each judge. The != check avoids restarting a clip that is already
                             // playing.
@@ -284,7 +284,7 @@ public class Player : BasePlayer
                                     break;
                             }
                             break;
-                        case 4: // 武杖
+                        case WeaponType.Staff: // 武杖
                             switch (UnityEngine.Random.Range(0, 2)) {
                                 case 0:
                                     if (playerState != PlayerState.StaffAttack1) {
@@ -298,7 +298,7 @@ public class Player : BasePlayer
                                     break;
                             }
                             break;
-                        case 6: // 重斧
+                        case WeaponType.Axe: // 重斧
                             switch (UnityEngine.Random.Range(0, 2)) {
                                 case 0:
                                     if (playerState != PlayerState.AxeAttack1) {
@@ -312,7 +312,7 @@ public class Player : BasePlayer
                                     break;
                             }
                             break;
-                        case 5: // 矛
+                        case WeaponType.Spear: // 矛
                             switch (UnityEngine.Random.Range(0, 2)) {
                                 case 0:
                                     if (playerState != PlayerState.SpearAttack1) {
@@ -326,7 +326,7 @@ public class Player : BasePlayer
                                     break;
                             }
                             break;
-                        case 2: // 剑
+                        case WeaponType.Sword: // 剑
                             switch (BuffAttackSpeedTime) {
                                 case 0:
                                     if (playerState != PlayerState.SwordAttack11 ||
@@ -414,7 +414,7 @@ public class Player : BasePlayer
                         currentHp = 0;
                     }
                     // 刷新生命UI
-                    if (playerReference.PlayerType == 1) {
+                    if (playerReference.PlayerType == PlayerType.Player) {
                         // Only PlayerType 1 drives the HP bar.
                         PlayerSystem.OnRefreshHp(currentHp, hp);
                     }
@@ -452,7 +452,7 @@ public class Player : BasePlayer
                             currentHp = 0;
                         }
                         // 刷新生命UI
-                        if (playerReference.PlayerType == 1) {
+                        if (playerReference.PlayerType == PlayerType.Player) {
                             PlayerSystem.OnRefreshHp(currentHp, hp);
                         }
                         
@@ -1378,7 +1378,7 @@ public class Player : BasePlayer
                 if (minMonster.currentHp > 0) {
                     if (distance <= range) {
                         switch (weaponReference.WeaponType) {
-                            case 1: // 弓箭
+                            case WeaponType.Bow: // 弓箭
                                 switch (BuffAttackSpeedTime) {
                                     case 0:
                                         if (playerState != PlayerState.BowAttack1) {
@@ -1397,7 +1397,7 @@ public class Player : BasePlayer
                                         break;
                                 }
                                 break;
-                            case 3: // 暗器
+                            case WeaponType.Dart: // 暗器
                                 // For dart, staff, axe and spear the field is reused as a step
                                 // counter cycling 1, 2, 0. Values 0 and 1 pick the two attack
                                 // states, and 2 changes nothing.
@@ -1418,7 +1418,7 @@ public class Player : BasePlayer
                                         break;
                                 }
                                 break;
-                            case 4: // 武杖
+                            case WeaponType.Staff: // 武杖
                                 BuffAttackSpeedTime++;
                                 if (BuffAttackSpeedTime > 2) {
                                     BuffAttackSpeedTime = 0;
@@ -1436,7 +1436,7 @@ public class Player : BasePlayer
                                         break;
                                 }
                                 break;
-                            case 6: // 重斧
+                            case WeaponType.Axe: // 重斧
                                 BuffAttackSpeedTime++;
                                 if (BuffAttackSpeedTime > 2) {
                                     BuffAttackSpeedTime = 0;
@@ -1454,7 +1454,7 @@ public class Player : BasePlayer
                                         break;
                                 }
                                 break;
-                            case 5: // 矛
+                            case WeaponType.Spear: // 矛
                                 BuffAttackSpeedTime++;
                                 if (BuffAttackSpeedTime > 2) {
                                     BuffAttackSpeedTime = 0;
@@ -1472,7 +1472,7 @@ public class Player : BasePlayer
                                         break;
                                 }
                                 break;
-                            case 2: // 剑
+                            case WeaponType.Sword: // 剑
                                 switch (BuffAttackSpeedTime) {
                                     case 0:
                                         if (playerState != PlayerState.SwordAttack11 || 
@@ -2065,7 +2065,7 @@ public class Player : BasePlayer
 
                 // Only the sword plays the hit sound and vibration here. Other weapon types still
                 // deal damage and gain energy through this event.
-                if (weaponReference.WeaponType == 2) {
+                if (weaponReference.WeaponType == WeaponType.Sword) {
                     isHit = true;
                 }
             }
@@ -2251,7 +2251,7 @@ public class Player : BasePlayer
                 MonsterSystem.OnAttacked(monster, this, attack, pos, bloodType);
                 // 角色攻击增加能量
                 PlayerSystem.OnRefreshAddPower(this, weaponGradeReference.AddPower);
-                if (weaponReference.WeaponType == 6) {
+                if (weaponReference.WeaponType == WeaponType.Axe) {
                     isHit = true;
                 }
             }
@@ -2303,7 +2303,7 @@ public class Player : BasePlayer
                 MonsterSystem.OnAttacked(monster, this, attack, pos, bloodType);
                 // 角色攻击增加能量
                 PlayerSystem.OnRefreshAddPower(this, weaponGradeReference.AddPower);
-                if (weaponReference.WeaponType == 5) {
+                if (weaponReference.WeaponType == WeaponType.Spear) {
                     isHit = true;
                 }
             }

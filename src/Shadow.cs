@@ -155,7 +155,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
 			switch (monsterReference.MonsterType)
 			{
-				case 17:
+				case Define.MonsterType.SmallShadow:
 					if (!isPlayedDead)
 					{
 						isAttacked = true;
@@ -164,7 +164,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 						SetAnimator(Define.MonsterState.Idle);
 					}
 					break;
-				case 18:
+				case Define.MonsterType.Shadow:
                     turtleShellHp.CurrentHp = currentHp;
                     break;
 			}
@@ -355,7 +355,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         this.splitTime = splitTime;
 		switch(monsterReference.MonsterType)
 		{
-			case 17:
+			case Define.MonsterType.SmallShadow:
 				if (texture == null)
                 {
 					texture = Resources.Load<Texture>("Models/Shadow/Textures/SmallShadow");
@@ -371,7 +371,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     material.color = new Color(material.color.r, material.color.g, material.color.b, 1);
                 }
                 break;
-			case 18:
+			case Define.MonsterType.Shadow:
 				// Scale follows the split level: 0 gives 3, 1 gives 2 and 2 gives 1.
 				transform.localScale = Vector3.one * (3 - splitTime);
                 if (texture == null)

@@ -32,7 +32,7 @@ public class Snowball : MonoBehaviour, IAutoRestoreChecker {
 	/// </summary>
 	public void Init(Transform monster, MonsterReference monsterReference, SkillReference skillReference, Vector3 startPosition, float bulletSpeed, float sustainTime, float angle) {
 		// Layer is set on every reuse because the object may last have used the other overload.
-		gameObject.layer = 16;
+		gameObject.layer = Define.Layer.MonsterBullet2;
 		randomTime = Random.Range(0, 1f);
 		// Clears transform and physics state carried over from the previous flight before placing
 		// it.
@@ -61,7 +61,7 @@ public class Snowball : MonoBehaviour, IAutoRestoreChecker {
 	/// rotation is zeroed, that direction is read in the parent's axes.
 	/// </summary>
 	public void Init(MonsterReference monsterReference, SkillReference skillReference, Vector3 startPosition, float bulletSpeed, float sustainTime, Vector3 direction) {
-		gameObject.layer = 15;
+		gameObject.layer = Define.Layer.MonsterBullet1;
 		randomTime = 0;
 		transform.position = Vector3.zero;
 		transform.localEulerAngles = Vector3.zero;
@@ -103,9 +103,9 @@ public class Snowball : MonoBehaviour, IAutoRestoreChecker {
 	void OnCollisionEnter(Collision other) {
 		if (isAttack) return;
 
-		if (other.gameObject.layer == 8) {
+		if (other.gameObject.layer == Define.Layer.Player) {
 			var player = other.gameObject.GetComponent<BasePlayer>();
-			if (player.playerReference.PlayerType == 1) {
+			if (player.playerReference.PlayerType == Define.PlayerType.Player) {
 				transform.position = Vector3.zero;
 				transform.localEulerAngles = Vector3.zero;
 				rigid.velocity = Vector3.zero;

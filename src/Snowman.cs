@@ -111,7 +111,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			// The attacker is stored so FixedUpdate can check its player type before applying
 			// knockback.
 			this.player = player;
-			if (monster.monsterReference.MonsterType == 9
+			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman
 				&& !isPlayedDead)
 			{
 				isAttacked = true;
@@ -119,7 +119,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 				SetAnimator(Define.MonsterState.Idle);
 			}
 
-			if (player.playerReference.PlayerType == 1)
+			if (player.playerReference.PlayerType == Define.PlayerType.Player)
 			{
 				// temp is the number shown, and attack is what is taken from HP. With an artifact,
 				// Monster_HP set, type 10 and attack 100, the display shows 600 but HP drops by
@@ -130,7 +130,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					if (MonsterSystem.Monster_HP)
 					{
 						temp = attack * 6;
-						if (monster.monsterReference.MonsterType == 9)
+						if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman)
 						{
 							attack *= 6;
 						}
@@ -156,11 +156,11 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 				currentHp = 0;
 			}
 			BleedFactory.Instance.CreateBleed(position);
-			if (monster.monsterReference.MonsterType == 10)
+			if (monster.monsterReference.MonsterType == Define.MonsterType.Snowman)
 			{
 				MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
 			}
-			if (monster.monsterReference.MonsterType == 9 && player.playerReference.PlayerType == 1 && currentHp <= 0)
+			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
 			{
 				PlayerSystem.SetDailyMission(2);
 			}
@@ -174,7 +174,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 		if (monster == this)
 		{
 			this.player = player;
-			if (player.playerReference.PlayerType == 1)
+			if (player.playerReference.PlayerType == Define.PlayerType.Player)
 			{
 				int temp = attack;
 				if (PlayerSystem.ArtifactTime > 0)
@@ -182,7 +182,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					if (MonsterSystem.Monster_HP)
 					{
 						temp = attack * 6;
-						if (monster.monsterReference.MonsterType == 9)
+						if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman)
 						{
 							attack *= 6;
 						}
@@ -209,11 +209,11 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			// pivot.
 			BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z));
 
-			if (monsterReference.MonsterType == 10)
+			if (monsterReference.MonsterType == Define.MonsterType.Snowman)
 			{
 				MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
 			}
-			if (monster.monsterReference.MonsterType == 9 && player.playerReference.PlayerType == 1 && currentHp <= 0)
+			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
 			{
 				PlayerSystem.SetDailyMission(2);
 			}
@@ -288,7 +288,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 		switch (monsterReference.MonsterType)
 		{
 			// Boss小雪人
-			case 9:
+			case Define.MonsterType.SmallSnowman:
 				// The texture is loaded lazily and kept on the instance across pool reuse.
 				if (texture == null)
 				{
@@ -297,7 +297,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 				break;
 
 			// Boss雪人
-			case 10:
+			case Define.MonsterType.Snowman:
 				if (texture == null)
 				{
 					texture = Resources.Load<Texture>("Models/Snowman/Textures/Snowman");
@@ -320,7 +320,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 
 		// Transparent leaves a reused type 9 in Fade mode at alpha 0, so it is made opaque and
 		// fully visible again here.
-		if (monsterReference.MonsterType == 9)
+		if (monsterReference.MonsterType == Define.MonsterType.SmallSnowman)
 		{
 			for (int i = 0; i < skinnedMeshRenderers.Count; i++)
 			{
@@ -408,8 +408,8 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 
 		//被玩家击退
 		if (player != null
-			&& player.playerReference.PlayerType == 1
-			&& monsterReference.MonsterType == 9
+			&& player.playerReference.PlayerType == Define.PlayerType.Player
+			&& monsterReference.MonsterType == Define.MonsterType.SmallSnowman
 			&& isAttacked)
 		{
 			// The flag is cleared first so one hit causes only one push. direction is overwritten
@@ -448,7 +448,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 				switch (monsterReference.MonsterType)
 				{
 					// 小雪人
-					case 9:
+					case Define.MonsterType.SmallSnowman:
 						{
 							// The fade starts at 0.5 s and runs for 0.5 s. At 1.0 s the snowman
 							// sinks for 1 s, and Restore turns true about 2 s after death.
@@ -457,7 +457,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 							break;
 						}
 					// 大雪人
-					case 10:
+					case Define.MonsterType.Snowman:
 						{
 							AudioManager.GetInstance().SoundPlay("SnowmanDeath", false);
 							break;
@@ -501,9 +501,9 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			skillReference = GlobalConfig.GetSkillReference(monsterSkillReference.SkillID);
 
 			//如果随到冲锋但玩家离的很近就把冲锋技能跳过
-			if (skillReference.SkillType == 203 && Vector3.Distance(targetPosition, this.transform.position) <= skillReference.Radius)
+			if (skillReference.SkillType == Define.SkillType.PursueTarget && Vector3.Distance(targetPosition, this.transform.position) <= skillReference.Radius)
 			{
-				while (skillReference.SkillType == 211)
+				while (skillReference.SkillType == Define.SkillType.SpitSnowball)
 				{
 					index = Random.Range(0, monsterSkillList.Count);
 					monsterSkillReference = monsterSkillList[index];
@@ -517,7 +517,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			switch (skillReference.SkillType)
 			{
 				// 技能1:冲锋
-				case 203:
+				case Define.SkillType.PursueTarget:
 					// 获取玩家
 					targetPlayer = PlayerSystem.GetPlayer();
 					// 向玩家移动
@@ -526,7 +526,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					SetAnimatorState(Define.MonsterState.Walk);
 					break;
 
-				case 211: // 技能4:投掷雪球
+				case Define.SkillType.SpitSnowball: // 技能4:投掷雪球
 					targetPlayer = PlayerSystem.Player;
 					//在范围内就定位
 					if (Vector3.Distance(this.transform.position, PlayerSystem.Player.transform.position) < skillReference.Range)
@@ -546,7 +546,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					}
 					break;
 
-				case 212: // 技能6:小雪人扔雪球
+				case Define.SkillType.FlySnowballs: // 技能6:小雪人扔雪球
 
 					monsterState = Define.MonsterState.FlySnowball;
 
@@ -573,7 +573,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			switch (monsterReference.MonsterType)
 			{
 				// Boss雪人
-				case 10:
+				case Define.MonsterType.Snowman:
 					{
 						if (monsterState != Define.MonsterState.SpitSnowball)
 						{
@@ -637,19 +637,19 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 				switch (skillReference.SkillType)
 				{
 					// 技能1：冲锋  
-					case 203:
+					case Define.SkillType.PursueTarget:
 						isPursueTarget = true;
 						SetAnimator(Define.MonsterState.Walk);
 						break;
 
 					// 技能4：投掷雪球  
-					case 211:
+					case Define.SkillType.SpitSnowball:
 						SetAnimator(Define.MonsterState.SpitSnowball);
 						isWalk = false;
 						break;
 
 					// 技能20：冲锋（Boss小雪人专属）
-					case 207:
+					case Define.SkillType.Attack:
 						isAttack = true;
 						SetAnimator(Define.MonsterState.Walk);
 						break;
@@ -743,7 +743,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			switch (monsterReference.MonsterType)
 			{
 				//小雪人
-				case 9:
+				case Define.MonsterType.SmallSnowman:
 					// The small snowman throws 0.6-scale balls from 0.8 high. The big one throws
 					// full-size balls from 1.2 high.
 					SnowballFactory.Instance.CreateSnowball(monsterReference, skillReference, Vector3.one * 0.6f,
@@ -753,7 +753,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					break;
 
 				//大雪人
-				case 10:
+				case Define.MonsterType.Snowman:
 					SnowballFactory.Instance.CreateSnowball(monsterReference, skillReference, Vector3.one,
 						new Vector3(transform.position.x, 1.2f, transform.position.z),
 						skillReference.SpeedPercent / 1000f,

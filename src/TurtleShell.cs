@@ -336,7 +336,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         {
             // Type 7 resets to Opaque with alpha 1. This undoes the Fade and zero alpha that
             // Transparent leaves on a pooled instance.
-            case 7:
+            case Define.MonsterType.SmallTurtleShell:
                 transform.localScale = Vector3.one;
                 // The texture is loaded only on this instance's first Init. Later reuses keep the
                 // one already stored.
@@ -352,7 +352,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     material.color = new Color(material.color.r, material.color.g, material.color.b, 1f);
                 }
                 break;
-            case 8:
+            case Define.MonsterType.TurtleShell:
                 // Scale is 3 - splitTime, so the boss is drawn at 3x, its first pair of copies at
                 // 2x and the last pair at 1x.
                 transform.localScale = Vector3.one * (3 - splitTime);
@@ -496,7 +496,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
                 switch (monsterReference.MonsterType)
                 {
-                    case 7:
+                    case Define.MonsterType.SmallTurtleShell:
                         if (monsterState != Define.MonsterState.Death)
                         {
                             SetAnimator(Define.MonsterState.Death);
@@ -507,7 +507,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         // Restore is set only when the sink ends.
                         Invoke("Transparent", 0.5f);
                         break;
-                    case 8:
+                    case Define.MonsterType.TurtleShell:
                         switch (splitTime)
                         {
                             case 0:
@@ -566,11 +566,11 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
                                 switch (monsterReference.MonsterType)
                                 {
-                                    case 7:
+                                    case Define.MonsterType.SmallTurtleShell:
                                         Invoke("Disappear", 1.0f);
                                         Invoke("Transparent", 0.5f);
                                         break;
-                                    case 8:
+                                    case Define.MonsterType.TurtleShell:
                                         AudioManager.GetInstance().SoundPlay("TrutleShellDeath", false);
                                         break;
                                 }

@@ -181,7 +181,7 @@ public class WeaponDarts : BaseSkill, Com.ObjectPool.Pool.IAutoRestoreChecker
             return;
         }
         // Only objects on layers 9 and 12 take damage.
-        if (other.gameObject.layer == 9 || other.gameObject.layer == 12)
+        if (other.gameObject.layer == Define.Layer.Monster || other.gameObject.layer == Define.Layer.Boss)
         {
             // Sound and vibration only play when a human player threw the dart.
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
