@@ -9,7 +9,7 @@ public class BaseMonster : MonoBehaviour
 {
     protected Material[] materials;
     protected List<Color> ee = new List<Color>();
-    protected float time = 99999f;
+    protected float time = Define.MaxTime;
     public int currentHp;
     public int hp;
     public Transform blood;

@@ -629,7 +629,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                         // With no player in range, time is pushed to 99999 so the next step passes
                         // SkillTimeCycle and rolls again.
                         isCanCountdown = true;
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
 
@@ -655,7 +655,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                     {
                         isCanCountdown = true;
                         // This is the same forced reroll used when GetRandomPlayer returns null.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -712,7 +712,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
                 speed = 7.5f / distance;
                 rectangle = RectangleFactory.Instance.CreateRectangle(new Vector3(x, 0.04f, y), transform.localEulerAngles.y, speed);
 
-                InvokeRepeating("SetStrikeEffect", 0, 0.0003f);
+                InvokeRepeating("SetStrikeEffect", 0, Define.StrikeEffectIntervalTime);
             }
 
             if (isPlayStrike == true)

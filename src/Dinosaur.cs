@@ -595,7 +595,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                             isCanCountdown = true;
                             // A huge time makes the cycle check pass on the next tick, so a new
                             // skill is rolled right away when there is no target.
-                            time = 99999f;
+                            time = Define.MaxTime;
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         if (PlayerSystem.IsCompleteNoviceGuideStage == false && isShowNoviceGuideRedZonesTip == false)
@@ -615,7 +615,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         else
                         {
                             isCanCountdown = true;
-                            time = 99999f;
+                            time = Define.MaxTime;
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         break;
@@ -674,7 +674,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
                     // The repeat interval is far shorter than a frame, so the fill advances as
                     // often as Unity runs invokes, not on a fixed clock.
-                    InvokeRepeating("SetStrikeEffect", 0f, 0.0003f);
+                    InvokeRepeating("SetStrikeEffect", 0f, Define.StrikeEffectIntervalTime);
                 }
 
                 if (isPlayStrike == true)

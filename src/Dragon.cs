@@ -433,7 +433,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
           else {
             isCanCountdown = true;
             // A large time makes the next step reroll at once, because no target was found.
-            time = 99999;
+            time = Define.MaxTime;
             SetAnimatorState(Define.MonsterState.Idle);
           }
           break;
@@ -448,7 +448,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
           }
           else {
             isCanCountdown = true;
-            time = 99999;
+            time = Define.MaxTime;
             SetAnimatorState(Define.MonsterState.Idle);
           }
           break;

@@ -651,7 +651,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                             else
                             {
                                 isCanCountdown = true;
-                                time = 99999;
+                                time = Define.MaxTime;
                                 SetAnimatorState(Define.MonsterState.Idle);
                             }
                             break;
@@ -669,7 +669,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                             else
                             {
                                 isCanCountdown = true;
-                                time = 99999;
+                                time = Define.MaxTime;
                                 SetAnimatorState(Define.MonsterState.Idle);
                             }
                             break;

@@ -617,7 +617,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     {
                         isCanCountdown = true;
                         // With no target, a huge timer forces a new pick on the next step.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -645,7 +645,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         isCanCountdown = true;
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -702,7 +702,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     disX, 0.04f, disZ), transform.localEulerAngles.y, scaleY);
                 // A near-zero repeat interval lets the strike index advance on every call until
                 // SetStrikeEffect cancels itself.
-                InvokeRepeating("SetStrikeEffect", 0, 0.0003f);
+                InvokeRepeating("SetStrikeEffect", 0, Define.StrikeEffectIntervalTime);
             }
             if (isPlayStrike)
             {

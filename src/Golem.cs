@@ -470,7 +470,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                             // time = 99999 makes the cycle check pass on the next step, so a new
                             // skill is drawn at once instead of idling a full cycle.
                             isCanCountdown = true;
-                            time = 99999;
+                            time = MaxTime;
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         break;
@@ -506,7 +506,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                         else
                         {
                             isCanCountdown = true;
-                            time = 99999;
+                            time = MaxTime;
                             SetAnimatorState(Define.MonsterState.Idle);
                         }
                         break;

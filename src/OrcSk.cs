@@ -787,7 +787,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                         isCanCountdown = true;
                         // A huge time makes the cycle check pass on the next step, so a new skill
                         // is picked at once when there is no target.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
 
@@ -822,7 +822,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                         //技能施放的cd计数器
                         isCanCountdown = true;
                         // Forces an immediate re-pick on the next step, as in the strike branch.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
 
@@ -902,7 +902,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                 //逐步填充突进箭头
                 InvokeRepeating("SetStrikeEffect",
                     0,
-                    0.0003f);
+                    Define.StrikeEffectIntervalTime);
 
             }
 

@@ -560,7 +560,7 @@ public class Robot : BasePlayer
     {
         // The sentinel distance means any real player is closer. The result is null when no other
         // player is in the list.
-        float distance = 99999;
+        float distance = Define.MaxDistance;
         BasePlayer player = null;
         for (int i = 0; i < PlayerSystem.Players.Count; i++)
         {

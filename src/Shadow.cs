@@ -682,7 +682,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                         isCanCountdown = true;
                         // No target was found, so the cycle check passes next tick and another
                         // skill is drawn.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -740,7 +740,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         isCanCountdown = true;
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -802,7 +802,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
                 // Each call advances strikeIndex by one. When it reaches strikeTotal,
                 // SetStrikeEffect cancels itself and starts the charge.
-                InvokeRepeating("SetStrikeEffect", 0, 0.0003f);
+                InvokeRepeating("SetStrikeEffect", 0, Define.StrikeEffectIntervalTime);
             }
 
             if (isPlayStrike)

@@ -541,7 +541,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 						isCanCountdown = true;
 						// A huge time value makes the cycle expire on the next frame, so a player
 						// out of range causes a new pick right away.
-						time = 99999.0f;
+						time = Define.MaxTime;
 						SetAnimatorState(Define.MonsterState.Idle);
 					}
 					break;

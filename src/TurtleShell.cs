@@ -654,7 +654,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                         isCanCountdown = true;
                         // A huge time value with isCanCountdown set makes the cycle check pass on
                         // the next step, so a new skill is rolled at once when there is no target.
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -669,7 +669,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         isCanCountdown = true;
-                        time = 99999;
+                        time = Define.MaxTime;
                         SetAnimatorState(Define.MonsterState.Idle);
                     }
                     break;
@@ -735,7 +735,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
                 // Each call advances the indicator one 0.05 step. The dash begins after maxCount
                 // calls.
-                InvokeRepeating("SetStrikeEffect", 0f, 0.0003f);
+                InvokeRepeating("SetStrikeEffect", 0f, Define.StrikeEffectIntervalTime);
             }
 
             if (isPlayStrike)
