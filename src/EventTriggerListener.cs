@@ -103,8 +103,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
             if (image != null)
             {
                 // On release, the image tweens back to its stored resting colour.
-                Color colorEnd = imageColor;
-                image.DOColor(colorEnd, 0.1f);
+                image.DOColor(imageColor, 0.1f);
             }
         }
     }
