@@ -1184,16 +1184,16 @@ public class Robot : BasePlayer
         {
             Vector2 point = new Vector2(transform.position.x, transform.position.z); //旋转中心点
             Vector2 p = new Vector2(0, Define.BowSkillLength); //p是装备上的一点，当前时刻转过rotate角度后，装备上的点位置发生了改变
-            float temp = 360 - (transform.localEulerAngles.y + (i - (int)weaponGradeReference.Special - 1) * 5);
-            var rotate = temp * Mathf.Deg2Rad;
+            float currentAngle = 360 - (transform.localEulerAngles.y + (i - (int)weaponGradeReference.Special - 1) * 5);
+            var rotate = currentAngle * Mathf.Deg2Rad;
             // Same 2D rotation as the dart fan: the point (0, BowSkillLength) is turned by rotate
             // around the robot's x/z position to give each arrow's aim point.
             float px = p.x * Mathf.Cos(rotate) - p.y * Mathf.Sin(rotate) + point.x;
             float py = p.y * Mathf.Cos(rotate) + p.x * Mathf.Sin(rotate) + point.y;
-            float temp2 = 360 - (transform.localEulerAngles.y + 40);
+            float currentAngle2 = 360 - (transform.localEulerAngles.y + 40);
             // Skill arrow speed is BulletSpeed scaled by SpeedPercent in thousandths. BulletSpeed
             // 20 with SpeedPercent 1500 gives 30.
-            BowArrow bowArrow = BowArrowFactroy.Instance.CreateBowArrow(this, leftHand.position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -temp, -temp2, playerReference, weaponReference, skillReference);
+            BowArrow bowArrow = BowArrowFactroy.Instance.CreateBowArrow(this, leftHand.position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -currentAngle, -currentAngle2, playerReference, weaponReference, skillReference);
             bowArrows.Add(bowArrow);
         }
         // Invoke with zero delay schedules Shooting instead of calling it inline, so the arrows
@@ -1253,15 +1253,15 @@ public class Robot : BasePlayer
             // Fan offsets are centred with integer division. With Special 5, (5 - 1) / 2 = 2, so
             // the darts go out at -30, -15, 0, 15 and 30 degrees. With Special 4 the offsets are
             // -15, 0, 15 and 30.
-            float temp = 360 - (transform.localEulerAngles.y + (i - ((int)weaponGradeReference.Special - 1) / 2) * 15);
-            var rotate = temp * Mathf.Deg2Rad;
+            float currentAngle = 360 - (transform.localEulerAngles.y + (i - ((int)weaponGradeReference.Special - 1) / 2) * 15);
+            var rotate = currentAngle * Mathf.Deg2Rad;
             // Rotates the point (0, BowSkillLength) by the angle and adds the robot's position.
             // The result is an aim point on a circle of that radius around the robot, flattened to
             // the ground plane.
             float px = p.x * Mathf.Cos(rotate) - p.y * Mathf.Sin(rotate) + point.x;
             float py = p.y * Mathf.Cos(rotate) + p.x * Mathf.Sin(rotate) + point.y;
-            float temp2 = 360 - (transform.localEulerAngles.y + ((int)weaponGradeReference.Special / 2 + 1) * 5);
-            WeaponDarts bowArrow = WeaponDartsFactory.Instance.CreateWeaponDarts(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -temp, -temp2, playerReference, weaponReference, skillReference);
+            float currentAngle2 = 360 - (transform.localEulerAngles.y + ((int)weaponGradeReference.Special / 2 + 1) * 5);
+            WeaponDarts bowArrow = WeaponDartsFactory.Instance.CreateWeaponDarts(this, rightHand.GetChild(0).GetChild(0).position, new Vector3(px, 0.7f, py), weaponGradeReference.BulletSpeed * (float)skillReference.SpeedPercent / 1000, -currentAngle, -currentAngle2, playerReference, weaponReference, skillReference);
             bowArrows.Add(bowArrow);
         }
         Invoke("Shooting", 0f);
