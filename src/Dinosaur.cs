@@ -189,12 +189,12 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 // non-minion loses only 2x. For example, attack 10 shows 60 and the boss loses 20.
                 // Without Monster_HP, both the shown and the real damage are 10x. Hits from
                 // non-leader players are never scaled.
-                int tempAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        tempAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
@@ -207,10 +207,10 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack = attack * 10;
-                        tempAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, tempAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
 
@@ -242,12 +242,12 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             this.player = player;
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int tempAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        tempAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur)
                         {
                             attack = attack * 6;
@@ -260,11 +260,11 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack = attack * 10;
-                        tempAttack = attack;
+                        bloodAttack = attack;
                     }
 
                 }
-                BloodFactory.Instance.CreateBlood(blood, tempAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
 

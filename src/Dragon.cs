@@ -159,21 +159,21 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         SetAnimator(Define.MonsterState.Idle);
       }
       if (player.playerReference.PlayerType == (int)Define.PlayerType.Player) {
-        int changedAttack = attack;
+        int bloodAttack = attack;
         // The artifact multiplies damage. With Monster_HP the shown number is ×6, but only a
         // SmallDragon takes ×6 and others take ×2. Without it, both the shown and the taken damage
         // are ×10. For example, 100 against a Dragon with Monster_HP shows 600 and removes 200.
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
-            changedAttack = attack * 6;
+            bloodAttack = attack * 6;
             attack = monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
-            changedAttack = attack;
+            bloodAttack = attack;
           }
         }
-        BloodFactory.Instance.CreateBlood(blood, changedAttack, bloodType);
+        BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
         PlayerSystem.OnPullCamera();
       }
       // HP is clamped at zero, and FixedUpdate runs the death sequence.
@@ -199,18 +199,18 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     if (monster == this) {
       this.player = player;
       if (player.playerReference.PlayerType == (int)Define.PlayerType.Player) {
-        int changedAttack = attack;
+        int bloodAttack = attack;
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
-            changedAttack = attack * 6;
+            bloodAttack = attack * 6;
             attack = monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon ? attack * 6 : attack * 2;
           }
           else {
             attack = attack * 10;
-            changedAttack = attack;
+            bloodAttack = attack;
           }
         }
-        BloodFactory.Instance.CreateBlood(blood, changedAttack, bloodType);
+        BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
         PlayerSystem.OnPullCamera();
       }
       currentHp -= attack;

@@ -290,12 +290,12 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             // 100. With Monster_HP off, both are ×10.
             if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
-                int metricsAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        metricsAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage)
                         {
                             attack *= 6;
@@ -308,10 +308,10 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        metricsAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, metricsAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
             // HP is clamped at 0 here; death itself is handled in FixedUpdate.
@@ -348,12 +348,12 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             this.player = player;
             if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
-                int metricsAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        metricsAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallEvilMage)
                         {
                             attack *= 6;
@@ -366,10 +366,10 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        metricsAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, metricsAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
             currentHp -= attack;

@@ -64,7 +64,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             // and move the camera.
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int pushCameraAttack = attack;
+                int bloodAttack = attack;
                 // The artifact multipliers apply only to hits from the local player. In boss-bar
                 // mode the floating number is 6x, but a non-SmallFungi takes only 2x; for example,
                 // attack 50 shows 300 and removes 100. Otherwise both the number and the damage
@@ -73,7 +73,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 {
                     if(MonsterSystem.Monster_HP == true)
                     {
-                        pushCameraAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi)
                         {  
                             attack = attack * 6;
@@ -86,12 +86,12 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack = attack * 10;
-                        pushCameraAttack = attack;
+                        bloodAttack = attack;
                     }
                    
                 }
                 //显示飘取的血量
-                BloodFactory.Instance.CreateBlood(blood, pushCameraAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
 
@@ -152,12 +152,12 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             this.player = player;
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int pushCameraAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if(MonsterSystem.Monster_HP == true)
                     {
-                        pushCameraAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi)
                         {
                             attack = attack * 6;
@@ -170,11 +170,11 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack = attack * 10;
-                        pushCameraAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
                 //显示飘取的血量
-                BloodFactory.Instance.CreateBlood(blood, pushCameraAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
 

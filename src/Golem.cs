@@ -180,15 +180,15 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             }
             if (player.playerReference.PlayerType == (int)PlayerType.Player)
             {
-                int _attack = attack;
-                // While an artifact is active, _attack is the number shown and attack is what is
+                int bloodAttack = attack;
+                // While an artifact is active, bloodAttack is the number shown and attack is what is
                 // taken off HP. With Monster_HP on and attack 100, it shows 600 and removes 600
                 // from a normal golem or 200 from a boss. Otherwise both are 1000.
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        _attack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == MonsterType.SmallGolem)
                         {
                             attack *= 6;
@@ -201,10 +201,10 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        _attack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, _attack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
             currentHp -= attack;
@@ -239,12 +239,12 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             this.player = player;
             if (player.playerReference.PlayerType == (int)PlayerType.Player)
             {
-                int _attack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        _attack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == MonsterType.SmallGolem)
                         {
                             attack *= 6;
@@ -257,10 +257,10 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        _attack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, _attack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
                 PlayerSystem.OnPullCamera();
             }
             currentHp -= attack;

@@ -207,25 +207,25 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             //男主伤害
             if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
-                int addAttack = attack;
+                int bloodAttack = attack;
 
                 // 神器时间内提升伤害
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        addAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         attack *= monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk ? 6 : 2;
                     }
                     else
                     {
                         attack *= 10;
-                        addAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
 
                 //飘血
-                BloodFactory.Instance.CreateBlood(blood, addAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
                 //拉动镜头
                 PlayerSystem.OnPullCamera();
@@ -273,25 +273,25 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             //男主伤害
             if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
-                int addAttack = attack;
+                int bloodAttack = attack;
 
                 // 神器时间内提升伤害
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        addAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         attack *= monster.monsterReference.MonsterType == Define.MonsterType.SmallOrcSk ? 6 : 2;
                     }
                     else
                     {
                         attack *= 10;
-                        addAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
 
                 //飘血
-                BloodFactory.Instance.CreateBlood(blood, addAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
                 //拉动镜头
                 PlayerSystem.OnPullCamera();

@@ -171,17 +171,17 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                // The artifact bonus applies only to the host's hits. blooseAttack is the number
+                // The artifact bonus applies only to the host's hits. bloodAttack is the number
                 // shown and attack is the HP actually removed. With Monster_HP and an attack of
                 // 100, both types show 600, a SmallShadow loses 600 and others lose 200. Without
                 // Monster_HP, both values become 1000. Hits from other players are not multiplied
                 // and show no number.
-                int blooseAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        blooseAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
@@ -194,10 +194,10 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        blooseAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, blooseAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
 
                 PlayerSystem.OnPullCamera();
@@ -261,12 +261,12 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int blooseAttack = attack;
+                int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        blooseAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow)
                         {
                             attack *= 6;
@@ -279,10 +279,10 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        blooseAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, blooseAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
 
                 PlayerSystem.OnPullCamera();

@@ -121,15 +121,15 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 
 			if (player.playerReference.PlayerType == Define.PlayerType.Player)
 			{
-				// temp is the number shown, and attack is what is taken from HP. With an artifact,
+				// bloodAttack is the number shown, and attack is what is taken from HP. With an artifact,
 				// Monster_HP set, type 10 and attack 100, the display shows 600 but HP drops by
 				// 200.
-				int temp = attack;
+				int bloodAttack = attack;
 				if (PlayerSystem.ArtifactTime > 0)
 				{
 					if (MonsterSystem.Monster_HP)
 					{
-						temp = attack * 6;
+						bloodAttack = attack * 6;
 						if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman)
 						{
 							attack *= 6;
@@ -142,10 +142,10 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					else
 					{
 						attack *= 10;
-						temp = attack;
+						bloodAttack = attack;
 					}
 				}
-				BloodFactory.Instance.CreateBlood(blood, temp, bloodType);
+				BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 				PlayerSystem.OnPullCamera();
 			}
 			// HP is clamped at zero so the boss bar and the death check never see a negative
@@ -176,12 +176,12 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 			this.player = player;
 			if (player.playerReference.PlayerType == Define.PlayerType.Player)
 			{
-				int temp = attack;
+				int bloodAttack = attack;
 				if (PlayerSystem.ArtifactTime > 0)
 				{
 					if (MonsterSystem.Monster_HP)
 					{
-						temp = attack * 6;
+						bloodAttack = attack * 6;
 						if (monster.monsterReference.MonsterType == Define.MonsterType.SmallSnowman)
 						{
 							attack *= 6;
@@ -194,10 +194,10 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 					else
 					{
 						attack *= 10;
-						temp = attack;
+						bloodAttack = attack;
 					}
 				}
-				BloodFactory.Instance.CreateBlood(blood, temp, bloodType);
+				BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 				PlayerSystem.OnPullCamera();
 			}
 			currentHp -= attack;

@@ -141,7 +141,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int totalAttack = attack;
+                int bloodAttack = attack;
 
                 // Artifact bonus. With Monster_HP set, the number shown is 6x but the damage
                 // applied is 6x for the small shell and 2x otherwise. Without it both are 10x. For
@@ -150,7 +150,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        totalAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
@@ -163,12 +163,12 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        totalAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                // The number shown uses totalAttack, which can differ from the damage actually
+                // The number shown uses bloodAttack, which can differ from the damage actually
                 // subtracted below.
-                BloodFactory.Instance.CreateBlood(blood, totalAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
                 PlayerSystem.OnPullCamera();
             }
@@ -234,13 +234,13 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             this.player = player;
             if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
             {
-                int totalAttack = attack;
+                int bloodAttack = attack;
 
                 if (PlayerSystem.ArtifactTime > 0)
                 {
                     if (MonsterSystem.Monster_HP)
                     {
-                        totalAttack = attack * 6;
+                        bloodAttack = attack * 6;
                         if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell)
                         {
                             attack *= 6;
@@ -253,10 +253,10 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     else
                     {
                         attack *= 10;
-                        totalAttack = attack;
+                        bloodAttack = attack;
                     }
                 }
-                BloodFactory.Instance.CreateBlood(blood, totalAttack, bloodType);
+                BloodFactory.Instance.CreateBlood(blood, bloodAttack, bloodType);
 
                 PlayerSystem.OnPullCamera();
             }
