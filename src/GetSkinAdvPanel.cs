@@ -76,7 +76,10 @@ public class GetSkinAdvPanel : UIPanelBehaviour
         Animator animator = skin.GetComponent<Animator>();
         animator.runtimeAnimatorController = animatorController;
         animator.applyRootMotion = false;
-        skin.AddComponent<MainPlayer>();
+        if (skin.GetComponent<MainPlayer>() == null)
+        {
+            skin.AddComponent<MainPlayer>();
+        }
         skin = Object.Instantiate(skin, SkinParent);
         skin.transform.localPosition = Vector3.zero;
         skin.transform.localRotation = Quaternion.identity;
