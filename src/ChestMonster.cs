@@ -104,7 +104,6 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
     }
@@ -112,7 +111,6 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
@@ -135,13 +133,6 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
         if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
-        }
-    }
-    private void MonsterSystem_EventMeteoriteRedCircleRestore(int index)
-    {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
-        {
-            meteoriteRedCircles[index].CheckRestore();
         }
     }
     /// <summary>

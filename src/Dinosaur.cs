@@ -129,7 +129,6 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
     }
@@ -138,7 +137,6 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
@@ -159,14 +157,6 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
-        }
-    }
-
-    private void MonsterSystem_EventMeteoriteRedCircleRestore(int index)
-    {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
-        {
-            meteoriteRedCircles[index].CheckRestore();
         }
     }
 

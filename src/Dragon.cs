@@ -87,18 +87,14 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   protected override void OnRegEvent() {
     MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
     MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-    MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
     MonsterSystem.EventFireballRedCircleExpand += MonsterSystem_EventFireballRedCircleExpand;
-    MonsterSystem.EventFireballRedCircleRestore += MonsterSystem_EventFireballRedCircleRestore;
     MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
     MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
   }
   protected override void OnUnregEvent() {
     MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
     MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-    MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
     MonsterSystem.EventFireballRedCircleExpand -= MonsterSystem_EventFireballRedCircleExpand;
-    MonsterSystem.EventFireballRedCircleRestore -= MonsterSystem_EventFireballRedCircleRestore;
     MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
     MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
   }
@@ -128,20 +124,10 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
     }
   }
-  private void MonsterSystem_EventMeteoriteRedCircleRestore(int index) {
-    if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
-      meteoriteRedCircles[index].CheckRestore();
-    }
-  }
 
   private void MonsterSystem_EventFireballRedCircleExpand(int index) {
     if (fireballRedCircles != null && index < fireballRedCircles.Count) {
       fireballRedCircles[index].RedCircleExpand(fireballsRedCircleTime);
-    }
-  }
-  private void MonsterSystem_EventFireballRedCircleRestore(int index) {
-    if (fireballRedCircles != null && index < fireballRedCircles.Count) {
-      fireballRedCircles[index].CheckRestore();
     }
   }
 

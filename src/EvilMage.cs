@@ -131,7 +131,6 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         // These are static events shared by all monsters, so OnUnregEvent must remove exactly this
         // set; EventSpitSnowball is added in Init and removed in Disappear instead.
         MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
@@ -140,7 +139,6 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
     protected override void OnUnregEvent()
     {
         MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
@@ -756,19 +754,6 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
-        }
-    }
-
-    /// <summary>
-    /// 陨石红圈消失
-    /// </summary>
-    /// <param name="index"></param>
-    private void MonsterSystem_EventMeteoriteRedCircleRestore(int index)
-    {
-        if (meteoriteRedCircles != null &&
-            index < meteoriteRedCircles.Count)
-        {
-            meteoriteRedCircles[index].CheckRestore();
         }
     }
 

@@ -110,7 +110,6 @@ public class Golem : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventStoneRedCircleExpand += MonsterSystem_EventStoneRedCircleExpand;
-        MonsterSystem.EventStoneRedCircleRestore += MonsterSystem_EventStoneRedCircleRestore;
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
     }
@@ -119,7 +118,6 @@ public class Golem : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventStoneRedCircleExpand -= MonsterSystem_EventStoneRedCircleExpand;
-        MonsterSystem.EventStoneRedCircleRestore -= MonsterSystem_EventStoneRedCircleRestore;
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
@@ -144,17 +142,6 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         {
             if (index < stoneRedCircles.Count)
                 stoneRedCircles[index].RedCircleExpand(stonesRedCircleTime);
-        }
-    }
-
-    private void MonsterSystem_EventStoneRedCircleRestore(int index)
-    {
-        if (stoneRedCircles != null)
-        {
-            if (index < stoneRedCircles.Count)
-            {
-                stoneRedCircles[index].CheckRestore();
-            }
         }
     }
 

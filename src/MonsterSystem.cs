@@ -18,11 +18,8 @@ public class MonsterSystem : MonoBehaviour
     public static event UnityAction<MonsterReference, float, int> EventRefreshBossHp;
     public static event UnityAction<int, int> EventAttackPlayer;
     public static event UnityAction<int> EventMeteoriteRedCircleExpand;
-    public static event UnityAction<int> EventMeteoriteRedCircleRestore;
     public static event UnityAction<int> EventFireballRedCircleExpand;
-    public static event UnityAction<int> EventFireballRedCircleRestore;
     public static event UnityAction<int> EventStoneRedCircleExpand;
-    public static event UnityAction<int> EventStoneRedCircleRestore;
     public static event Action<BaseMonster, BasePlayer, int, Vector3, Define.BloodType> EventAttacked;
     public static event UnityAction<BaseMonster, BasePlayer, int, Define.BloodType> EventSkillAttacked;
     public static event UnityAction<BaseMonster> EventSpitSnowball;
@@ -45,29 +42,14 @@ public class MonsterSystem : MonoBehaviour
         EventMeteoriteRedCircleExpand?.Invoke(index);
     }
 
-    public static void OnMeteoriteRedCircleRestore(int index)
-    {
-        EventMeteoriteRedCircleRestore?.Invoke(index);
-    }
-
     public static void OnFireballRedCircleExpand(int index)
     {
         EventFireballRedCircleExpand?.Invoke(index);
     }
 
-    public static void OnFireballRedCircleRestore(int index)
-    {
-        EventFireballRedCircleRestore?.Invoke(index);
-    }
-
     public static void OnStoneRedCircleExpand(int index)
     {
         EventStoneRedCircleExpand?.Invoke(index);
-    }
-
-    public static void OnStoneRedCircleRestore(int index)
-    {
-        EventStoneRedCircleRestore?.Invoke(index);
     }
 
     public static void OnAttacked(BaseMonster monster, BasePlayer player, int attack, Vector3 position,

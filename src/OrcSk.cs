@@ -124,7 +124,6 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
 
         //男主对怪物的伤害处理
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
@@ -137,7 +136,6 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
     {
         MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
 
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
 
@@ -166,17 +164,6 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         {
             // Expands over the same time span that runs until the meteorites appear.
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
-        }
-    }
-
-    /// <summary>
-    /// 恢复陨石红圈大小
-    /// </summary>
-    private void MonsterSystem_EventMeteoriteRedCircleRestore(int index)
-    {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
-        {
-            meteoriteRedCircles[index].CheckRestore();
         }
     }
 

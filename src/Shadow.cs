@@ -96,7 +96,6 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 	{
 		MonsterSystem.EventAttackPlayer += MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand += MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore += MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked += MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked += MonsterSystem_EventSkillAttacked;
 	}
@@ -107,7 +106,6 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
     {
 		MonsterSystem.EventAttackPlayer -= MonsterSystem_EventAttackPlayer;
         MonsterSystem.EventMeteoriteRedCircleExpand -= MonsterSystem_EventMeteoriteRedCircleExpand;
-        MonsterSystem.EventMeteoriteRedCircleRestore -= MonsterSystem_EventMeteoriteRedCircleRestore;
         MonsterSystem.EventAttacked -= MonsterSystem_EventAttacked;
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
 	}
@@ -133,15 +131,6 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
-        }
-    }
-
-    //陨石红圈回收
-    private void MonsterSystem_EventMeteoriteRedCircleRestore(int index)
-    {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
-        {
-            meteoriteRedCircles[index].CheckRestore();
         }
     }
 
