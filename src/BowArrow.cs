@@ -145,7 +145,7 @@ public class BowArrow : BaseSkill, IAutoRestoreChecker
 
         if (other.gameObject.layer == Define.Layer.Monster || other.gameObject.layer == Define.Layer.Boss)
         {
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 AudioManager.GetInstance().SoundPlay("PlayerBowArrowHit");
                 SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
@@ -212,11 +212,11 @@ public class BowArrow : BaseSkill, IAutoRestoreChecker
             // of it for a friend.
             switch (playerReference.PlayerType)
             {
-                case (int)Define.PlayerType.Player:
+                case Define.PlayerType.Player:
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
                     break;
-                case (int)Define.PlayerType.Robot:
+                case Define.PlayerType.Robot:
 
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);

@@ -173,7 +173,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                 direction = player.transform.forward;
                 SetAnimator(Define.MonsterState.Idle);
             }
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 // During artifact time with Monster_HP on, the shown number is 6x, but a
                 // non-minion loses only 2x. For example, attack 10 shows 60 and the boss loses 20.
@@ -215,7 +215,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -230,7 +230,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -269,7 +269,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             {
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
             }
-            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -413,7 +413,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
         // Knockback is checked before death, so a minion hit down to 0 HP is pushed back first and
         // its death runs on the next tick.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDinosaur && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);

@@ -144,7 +144,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         direction = player.transform.forward;
         SetAnimator(Define.MonsterState.Idle);
       }
-      if (player.playerReference.PlayerType == (int)Define.PlayerType.Player) {
+      if (player.playerReference.PlayerType == Define.PlayerType.Player) {
         int bloodAttack = attack;
         // The artifact multiplies damage. With Monster_HP the shown number is ×6, but only a
         // SmallDragon takes ×6 and others take ×2. Without it, both the shown and the taken damage
@@ -174,7 +174,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       }
 
       // When a player's hit leaves a SmallDragon at zero HP, it counts toward the daily mission.
-      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0) {
         PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
@@ -184,7 +184,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   private void MonsterSystem_EventSkillAttacked(BaseMonster monster, BasePlayer player, int attack, Define.BloodType bloodType) {
     if (monster == this) {
       this.player = player;
-      if (player.playerReference.PlayerType == (int)Define.PlayerType.Player) {
+      if (player.playerReference.PlayerType == Define.PlayerType.Player) {
         int bloodAttack = attack;
         if (PlayerSystem.ArtifactTime > 0) {
           if (MonsterSystem.Monster_HP) {
@@ -209,7 +209,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
         MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
       }
 
-      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0) {
+      if (monster.monsterReference.MonsterType == Define.MonsterType.SmallDragon && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0) {
         PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
       }
 
@@ -299,7 +299,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     
     // The knockback doubles the stored facing and tweens the dragon that far over
     // MonsterRepelTime. A unit forward gives 2 units. The rest of this step is skipped.
-    if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDragon && isAttacked) {
+    if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallDragon && isAttacked) {
       isAttacked = false;
       SetAnimatorState(Define.MonsterState.Idle);
       direction *= 2f;

@@ -62,7 +62,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
             // Damage from any player is applied below. Only the local player's hits show numbers
             // and move the camera.
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
                 // The artifact multipliers apply only to hits from the local player. In boss-bar
@@ -129,7 +129,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     MonsterSystem.OnRefreshBossHp(monster.monsterReference, totalCurrentHp, MonsterSystem.TurtleShellTotalHp);
                 }
             }
-            if(monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if(monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -150,7 +150,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -207,7 +207,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     MonsterSystem.OnRefreshBossHp(monster.monsterReference, totalCurrentHp, MonsterSystem.TurtleShellTotalHp);
                 }
             }
-            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == (int)Define.PlayerType.Player && currentHp <= 0)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallFungi && player.playerReference.PlayerType == Define.PlayerType.Player && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission(2);
             }
@@ -446,7 +446,7 @@ public class Fungi : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
         // A hit from the local player on a SmallFungi knocks it back twice the attacker's forward
         // vector in x and z. The return skips skills and movement for this step.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallFungi && isAttacked == true)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player && monsterReference.MonsterType == Define.MonsterType.SmallFungi && isAttacked == true)
         {
             isAttacked = false;
             SetAnimatorState(Define.MonsterState.Idle);

@@ -165,7 +165,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
                     SetAnimator(Define.MonsterState.Idle);
                 }
             }
-            if (player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (player.playerReference.PlayerType == PlayerType.Player)
             {
                 int bloodAttack = attack;
                 // While an artifact is active, bloodAttack is the number shown and attack is what is
@@ -203,7 +203,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             BleedFactory.Instance.CreateBleed(position);
             if (monster.monsterReference.MonsterType == MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == PlayerType.Player)
             {
                 if (currentHp <= 0)
                     PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
@@ -224,7 +224,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (player.playerReference.PlayerType == PlayerType.Player)
             {
                 int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -258,7 +258,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             BleedFactory.Instance.CreateBleed(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
             if (monsterReference.MonsterType == MonsterType.Golem)
                 MonsterSystem.OnRefreshBossHp(monster.monsterReference, currentHp, hp);
-            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == (int)PlayerType.Player)
+            if (monster.monsterReference.MonsterType == MonsterType.SmallGolem && player.playerReference.PlayerType == PlayerType.Player)
             {
                 if (currentHp <= 0)
                     PlayerSystem.SetDailyMission((int)DailyMissionType.Kill5Monsters);
@@ -350,7 +350,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         // Inside FixedUpdate, Unity's Time.deltaTime returns the fixed step.
         time += Time.deltaTime;
         transform.localEulerAngles = new Vector3(0f, transform.localEulerAngles.y, 0f);
-        if (player != null && player.playerReference.PlayerType == (int)PlayerType.Player)
+        if (player != null && player.playerReference.PlayerType == PlayerType.Player)
         {
             if (monsterReference.MonsterType == MonsterType.SmallGolem)
             {

@@ -204,7 +204,7 @@ public class Player : BasePlayer
     void DartAttackShow() {
         // dartShowHide is assigned only for weapon ID 3, so DartAttackHide below also needs that
         // weapon.
-        if (weaponReference.WeaponType == (int)WeaponType.Dart) {
+        if (weaponReference.WeaponType == WeaponType.Dart) {
             dartShowHide.SetActive(true);
         }
 

@@ -101,13 +101,13 @@ public class Robot : BasePlayer
                 {
                     switch (weaponReference.WeaponType)
                     {
-                        case (int)Define.WeaponType.Bow:
+                        case Define.WeaponType.Bow:
                             if (playerState != Define.PlayerState.BowAttack)
                             {
                                 SetAnimator(Define.PlayerState.BowAttack);
                             }
                             break;
-                        case (int)Define.WeaponType.Sword:
+                        case Define.WeaponType.Sword:
                             if (playerState == Define.PlayerState.SwordAttack1 || playerState == Define.PlayerState.SwordAttack2 || playerState == Define.PlayerState.SwordAttack3)
                             {
 
@@ -169,7 +169,7 @@ public class Robot : BasePlayer
                                 if (currentHp <= 0)
                                     currentHp = 0;
 
-                                if (playerReference.PlayerType == (int)Define.PlayerType.Player)
+                                if (playerReference.PlayerType == Define.PlayerType.Player)
                                 {
                                     // HP is refreshed only for PlayerType Player, against the
                                     // level's Energy as the maximum.
@@ -190,7 +190,7 @@ public class Robot : BasePlayer
 
     void DartAttackShow()
     {
-        if (weaponReference.WeaponType == (int)Define.WeaponType.Dart)
+        if (weaponReference.WeaponType == Define.WeaponType.Dart)
         {
             rightHand.GetChild(0).GetChild(0).gameObject.SetActive(true);
         }
@@ -222,7 +222,7 @@ public class Robot : BasePlayer
                             if (currentHp <= 0)
                                 currentHp = 0;
 
-                            if (playerReference.PlayerType == (int)Define.PlayerType.Player)
+                            if (playerReference.PlayerType == Define.PlayerType.Player)
                             {
                                 PlayerSystem.OnRefreshHp(currentHp, levelReference.Energy);
                             }
@@ -328,7 +328,7 @@ public class Robot : BasePlayer
         // unset. The melee hit handlers read endPoint.
         switch (weaponReference.ID)
         {
-            case (int)Define.WeaponType.Bow:
+            case Define.WeaponType.Bow:
                 name = Resources.Load<GameObject>("Prefabs/Models/Bow" + grade);
                 name = GameObject.Instantiate(name);
                 name.name = "Bow" + grade;
@@ -345,7 +345,7 @@ public class Robot : BasePlayer
                 name.transform.localEulerAngles = new Vector3(0, 0, -70);
                 name.transform.localScale = Vector3.one * 5;
                 break;
-            case (int)Define.WeaponType.Sword:
+            case Define.WeaponType.Sword:
                 name = Resources.Load<GameObject>("Prefabs/Models/Sword" + grade);
                 name = GameObject.Instantiate(name);
                 name.name = "Sword" + grade;
@@ -370,7 +370,7 @@ public class Robot : BasePlayer
                 endPoint = weaponTrail.transform.Find("EndPoint");
                 break;
 
-            case (int)Define.WeaponType.Dart:
+            case Define.WeaponType.Dart:
                 name = Resources.Load<GameObject>("Prefabs/Models/WeaponDarts");
                 name = GameObject.Instantiate(name);
                 name.name = "WeaponDarts";
@@ -381,7 +381,7 @@ public class Robot : BasePlayer
                 name.GetComponent<TrailRenderer>().enabled = false;
                 break;
 
-            case (int)Define.WeaponType.Staff:
+            case Define.WeaponType.Staff:
                 name = Resources.Load<GameObject>("Prefabs/Models/WeaponStaff");
                 name = GameObject.Instantiate(name);
                 name.name = "WeaponStaff";
@@ -391,7 +391,7 @@ public class Robot : BasePlayer
                 name.transform.localScale = Vector3.one * 0.0321f;
                 break;
 
-            case (int)Define.WeaponType.Spear:
+            case Define.WeaponType.Spear:
                 name = Resources.Load<GameObject>("Prefabs/Models/WeaponSpear");
                 name = GameObject.Instantiate(name);
                 name.name = "WeaponSpear";
@@ -405,7 +405,7 @@ public class Robot : BasePlayer
                 endPoint = weaponTrail.transform.Find("EndPoint");
                 break;
 
-            case (int)Define.WeaponType.Axe:
+            case Define.WeaponType.Axe:
                 name = Resources.Load<GameObject>("Prefabs/Models/WeaponAxe");
                 name = GameObject.Instantiate(name);
                 name.name = "WeaponAxe";
@@ -796,13 +796,13 @@ public class Robot : BasePlayer
                             {
                                 switch (weaponReference.WeaponType)
                                 {
-                                    case (int)Define.WeaponType.Bow:
+                                    case Define.WeaponType.Bow:
                                         if (playerState != Define.PlayerState.BowAttack)
                                         {
                                             SetAnimator(Define.PlayerState.BowAttack);
                                         }
                                         break;
-                                    case (int)Define.WeaponType.Dart:
+                                    case Define.WeaponType.Dart:
                                         // Steps 1, 2, 0, 1, ... once per tick while in range. 0
                                         // and 1 pick the two attack variants; 2 matches no case
                                         // and leaves the current state alone. The Axe, Spear and
@@ -830,7 +830,7 @@ public class Robot : BasePlayer
                                         }
                                         break;
 
-                                    case (int)Define.WeaponType.Axe:
+                                    case Define.WeaponType.Axe:
                                         BuffAttackSpeedTime++;
                                         if (BuffAttackSpeedTime > 2)
                                         {
@@ -854,7 +854,7 @@ public class Robot : BasePlayer
                                         }
                                         break;
 
-                                    case (int)Define.WeaponType.Spear:
+                                    case Define.WeaponType.Spear:
                                         BuffAttackSpeedTime++;
                                         if (BuffAttackSpeedTime > 2)
                                         {
@@ -878,7 +878,7 @@ public class Robot : BasePlayer
                                         }
                                         break;
 
-                                    case (int)Define.WeaponType.Staff:
+                                    case Define.WeaponType.Staff:
                                         BuffAttackSpeedTime++;
                                         if (BuffAttackSpeedTime > 2)
                                         {
@@ -902,7 +902,7 @@ public class Robot : BasePlayer
                                         }
                                         break;
 
-                                    case (int)Define.WeaponType.Sword:
+                                    case Define.WeaponType.Sword:
                                         // A sword combo step already playing is not restarted.
                                         // OnSwordAttackHit advances swordAttackIndex, and that
                                         // picks the next step.

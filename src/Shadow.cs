@@ -158,7 +158,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                     break;
 			}
 
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 // The artifact bonus applies only to the host's hits. bloodAttack is the number
                 // shown and attack is the HP actually removed. With Monster_HP and an attack of
@@ -229,7 +229,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
                 }
             }
 
-            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -248,7 +248,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         {
             this.player = player;
 
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
                 if (PlayerSystem.ArtifactTime > 0)
@@ -310,7 +310,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 				}
 			}
 
-			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+			if (monster.monsterReference.MonsterType == Define.MonsterType.SmallShadow && player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 if (currentHp <= 0)
                 {
@@ -469,7 +469,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         time += Time.deltaTime;
         // Only yaw is kept, which flattens any pitch or roll left by LookAt or RotateTowards.
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player)
         {
             if (monsterReference.MonsterType == Define.MonsterType.SmallShadow)
             {

@@ -111,7 +111,7 @@ public class StaffAttack : BaseSkill, IAutoRestoreChecker
 
         if (other.gameObject.layer == Define.Layer.Monster || other.gameObject.layer == Define.Layer.Boss)
         {
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 AudioManager.GetInstance().SoundPlay("PlayerStaffHit");
                 SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
@@ -172,11 +172,11 @@ public class StaffAttack : BaseSkill, IAutoRestoreChecker
             MonsterSystem.OnAttacked(monster, player, damage, point, type);
             switch (playerReference.PlayerType)
             {
-                case (int)Define.PlayerType.Player:
+                case Define.PlayerType.Player:
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
                     break;
-                case (int)Define.PlayerType.Robot:
+                case Define.PlayerType.Robot:
 
                     if (!isSkill)
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);

@@ -139,7 +139,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                     break;
             }
 
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
 
@@ -211,7 +211,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
             // This counts only for a small shell whose HP reaches 0 from a Player-type hitter.
             if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell
-                && player.playerReference.PlayerType == (int)Define.PlayerType.Player 
+                && player.playerReference.PlayerType == Define.PlayerType.Player 
                 && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
@@ -232,7 +232,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (monster == this)
         {
             this.player = player;
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 int bloodAttack = attack;
 
@@ -293,7 +293,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             }
 
             if (monster.monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell
-                && player.playerReference.PlayerType == (int)Define.PlayerType.Player
+                && player.playerReference.PlayerType == Define.PlayerType.Player
                 && currentHp <= 0)
             {
                 PlayerSystem.SetDailyMission((int)Define.DailyMissionType.Kill5Monsters);
@@ -460,7 +460,7 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
 
         // The nested if has no braces. Knockback runs only for a small shell hit by a Player-type
         // hitter, and its return skips death and skill handling for that step.
-        if (player != null && player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+        if (player != null && player.playerReference.PlayerType == Define.PlayerType.Player)
             if (monsterReference.MonsterType == Define.MonsterType.SmallTurtleShell && isAttacked)
             {
                 isAttacked = false;

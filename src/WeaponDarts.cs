@@ -184,7 +184,7 @@ public class WeaponDarts : BaseSkill, Com.ObjectPool.Pool.IAutoRestoreChecker
         if (other.gameObject.layer == Define.Layer.Monster || other.gameObject.layer == Define.Layer.Boss)
         {
             // Sound and vibration only play when a human player threw the dart.
-            if (player.playerReference.PlayerType == (int)Define.PlayerType.Player)
+            if (player.playerReference.PlayerType == Define.PlayerType.Player)
             {
                 AudioManager.GetInstance().SoundPlay("PlayerDartHit");
                 SDKManager.GetInstance().VibrateOnce(Define.VibrateOnceTime);
@@ -248,13 +248,13 @@ public class WeaponDarts : BaseSkill, Com.ObjectPool.Pool.IAutoRestoreChecker
             switch (playerReference.PlayerType)
             {
                 // 标准玩家
-                case ((int)Define.PlayerType.Player):
+                case (Define.PlayerType.Player):
                     if (!isSkill) 
                     { 
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower);
                     }
                     break;
-                case ((int)Define.PlayerType.Robot):
+                case (Define.PlayerType.Robot):
                     if (!isSkill)
                     {
                         PlayerSystem.OnRefreshAddPower(player, weaponGradeReference.AddPower * 0.1f);
