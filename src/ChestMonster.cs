@@ -117,20 +117,21 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
     /// <summary>
     /// The index is the meteor's position in meteoritesPosition and meteoriteRedCircles, which are
-    /// filled together. skillType is not used, and indices past the end are ignored.
+    /// filled together. Only this monster's own meteors count, skillType is not used, and indices
+    /// past the end are ignored.
     /// </summary>
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].CheckRestore();
 
             AttackPlayers(meteoritesPosition[index]);
         }
     }
-    private void MonsterSystem_EventMeteoriteRedCircleExpand(int index)
+    private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
         }
@@ -593,7 +594,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
                         // The expand event is raised after the circle is added, so the handler
                         // finds it at index i.
-                        MonsterSystem.OnMeteoriteRedCircleExpand(i);
+                        MonsterSystem.OnMeteoriteRedCircleExpand(this, i);
                     }
 
                     if (PlayerSystem.IsCompleteNoviceGuideStage == false)
@@ -998,7 +999,7 @@ public class ChestMonster : BaseMonster, IAutoRestoreChecker
 
             // Meteors start 2 units along X and 4 units above their landing point. i matches the
             // red circle index used by the hit and restore events.
-            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i);
+            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i, this);
         }
     }
 

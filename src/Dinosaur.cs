@@ -141,9 +141,9 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
 
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].CheckRestore();
             // meteoritesPosition is filled alongside meteoriteRedCircles, so the same index gives
@@ -152,9 +152,9 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
         }
     }
 
-    private void MonsterSystem_EventMeteoriteRedCircleExpand(int index)
+    private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
         }
@@ -563,7 +563,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
                             // The index passed matches the position in meteoriteRedCircles and
                             // meteoritesPosition. The handlers use it to find the circle and the
                             // impact point.
-                            MonsterSystem.OnMeteoriteRedCircleExpand(j);
+                            MonsterSystem.OnMeteoriteRedCircleExpand(this, j);
                         }
                         if (PlayerSystem.IsCompleteNoviceGuideStage == false && isShowNoviceGuideRedZonesTip == false)
                         {
@@ -909,7 +909,7 @@ public class Dinosaur : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             Vector3 item = meteoritesPosition[i];
             // Each meteor starts 2 units along x and 4 units above its impact point. The index
             // ties its landing back to the matching circle.
-            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(item.x + 2, item.y + 4, item.z), item, i);
+            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(item.x + 2, item.y + 4, item.z), item, i, this);
         }
     }
     public bool Restore { get; private set; }

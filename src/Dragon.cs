@@ -100,33 +100,33 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
   }
 
   /// <summary>
-  /// Every dragon receives these broadcasts. The index is the position in this dragon's own lists,
-  /// and it is ignored when it is past their end.
+  /// Every dragon receives these broadcasts, and only the caster handles them. The index is the
+  /// position in this dragon's own lists, and it is ignored when it is past their end.
   /// </summary>
-  private void MonsterSystem_EventAttackPlayer(int skillType, int index) {
+  private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index) {
     switch (skillType) {
       case Define.SkillType.SummonMeteorites:
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
           meteoriteRedCircles[index].CheckRestore();
           AttackPlayers(meteoritesPosition[index]);
         }
         break;
       case Define.SkillType.ShootFireballs:
-        if (fireballRedCircles != null && index < fireballRedCircles.Count) {
+        if (monster == this && fireballRedCircles != null && index < fireballRedCircles.Count) {
           fireballRedCircles[index].CheckRestore();
           AttackPlayers(fireballsPosition[index]);
         }
         break;
     }
   }
-  private void MonsterSystem_EventMeteoriteRedCircleExpand(int index) {
-    if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
+  private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index) {
+    if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count) {
       meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
     }
   }
 
-  private void MonsterSystem_EventFireballRedCircleExpand(int index) {
-    if (fireballRedCircles != null && index < fireballRedCircles.Count) {
+  private void MonsterSystem_EventFireballRedCircleExpand(BaseMonster monster, int index) {
+    if (monster == this && fireballRedCircles != null && index < fireballRedCircles.Count) {
       fireballRedCircles[index].RedCircleExpand(fireballsRedCircleTime);
     }
   }
@@ -398,7 +398,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
             MeteoriteRedCircle meteoriteRedCircle = MeteoriteRedCircleFactory.Instance.CreateMeteoriteRedCircle(skillReference.IntervalTime, position, size);
             meteoriteRedCircles.Add(meteoriteRedCircle);
             meteoritesPosition.Add(position);
-            MonsterSystem.OnMeteoriteRedCircleExpand(i);
+            MonsterSystem.OnMeteoriteRedCircleExpand(this, i);
           }
           break;
         case Define.SkillType.Strike:
@@ -616,7 +616,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       FireballRedCircle fireballRedCircle = FireballRedCircleFactory.Instance.CreateFireballRedCircle(skillReference.IntervalTime, position, size);
       fireballRedCircles.Add(fireballRedCircle);
       fireballsPosition.Add(position);
-      MonsterSystem.OnFireballRedCircleExpand(i);
+      MonsterSystem.OnFireballRedCircleExpand(this, i);
     }
   }
 
@@ -639,7 +639,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
       Vector3 position = fireballsPosition[i];
       // Fireballs leave from the head. Index i ties each fireball to the circle at that index for
       // EventAttackPlayer.
-      FireballFactory.Instance.CreateFireball(head.position, position, skillReference.SpeedPercent / 1000, i);
+      FireballFactory.Instance.CreateFireball(head.position, position, skillReference.SpeedPercent / 1000, i, this);
     }
   }
 
@@ -647,7 +647,7 @@ public class Dragon : BaseMonster, IAutoRestoreChecker {
     for (int i = 0; i < meteoritesPosition.Count; i++) {
       Vector3 position = meteoritesPosition[i];
       // A meteorite starts 2 units along x and 4 units above its landing point.
-      MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4f, position.z), position, i);
+      MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4f, position.z), position, i, this);
     }
   }
 

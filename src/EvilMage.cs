@@ -169,7 +169,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
     /// </summary>
     /// <param name="skillType"></param>
     /// <param name="index"></param>
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
         // 205 is meteor and 209 is fireball. The circle list and the position list are filled
         // together, so the same index refers to the same impact in both.
@@ -181,7 +181,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             case 205:
                 // The index is checked against the current list, which is cleared and rebuilt on
                 // every cast.
-                if (meteoriteRedCircles != null &&
+                if (monster == this && meteoriteRedCircles != null &&
                     index < meteoriteRedCircles.Count)
                 {
                     meteoriteRedCircles[index].CheckRestore();
@@ -192,7 +192,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             /// 火球
             /// </summary>
             case 209:
-                if (fireballRedCircles != null &&
+                if (monster == this && fireballRedCircles != null &&
                     index < fireballRedCircles.Count)
                 {
                     fireballRedCircles[index].CheckRestore();
@@ -256,7 +256,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             fireballsPosition.Add(fireballPosition);
             // The index is carried through the events so the later hit can find this circle and
             // position.
-            MonsterSystem.OnFireballRedCircleExpand(i);
+            MonsterSystem.OnFireballRedCircleExpand(this, i);
         }
     }
 
@@ -706,7 +706,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
                                 meteoritesPosition.Add(meteoritePosition);
                                 // The expand handler grows the circle over
                                 // meteoritesRedCircleTime.
-                                MonsterSystem.OnMeteoriteRedCircleExpand(i);
+                                MonsterSystem.OnMeteoriteRedCircleExpand(this, i);
                             }
                             break;
                     }
@@ -748,9 +748,9 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
     /// 陨石红圈
     /// </summary>
     /// <param name="index"></param>
-    private void MonsterSystem_EventMeteoriteRedCircleExpand(int index)
+    private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
-        if (meteoriteRedCircles != null &&
+        if (monster == this && meteoriteRedCircles != null &&
             index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
@@ -767,7 +767,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
             Vector3 position = fireballsPosition[i];
             // Fireballs launch from the blood transform. SpeedPercent is per-mille, e.g. 1500
             // gives 1.5. The index links each ball to its circle.
-            FireballFactory.Instance.CreateFireball(blood.position, position, skillReference.SpeedPercent / 1000f, i);
+            FireballFactory.Instance.CreateFireball(blood.position, position, skillReference.SpeedPercent / 1000f, i, this);
         }
     }
 
@@ -780,7 +780,7 @@ public class EvilMage : BaseMonster, IAutoRestoreChecker
         {
             Vector3 position = meteoritesPosition[i];
             // Meteors start 2 units along x and 4 units above the impact point.
-            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i);
+            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i, this);
         }
     }
 

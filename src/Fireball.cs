@@ -2,7 +2,8 @@ using Com.ObjectPool.Pool;
 using UnityEngine;
 
 /// <summary>
-/// Flies to endPosition, then spawns a fire burst, reports the hit with index and flags Restore.
+/// Flies to endPosition, then spawns a fire burst, reports the hit with its caster and index and
+/// flags Restore.
 /// </summary>
 public class Fireball : MonoBehaviour, IAutoRestoreChecker
 {
@@ -11,13 +12,15 @@ public class Fireball : MonoBehaviour, IAutoRestoreChecker
     private Vector3 endPosition;
     private float bulletSpeed;
     private int index;
+    private BaseMonster monster;
 
-    public void Init(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index)
+    public void Init(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index, BaseMonster monster)
     {
         this.startPosition = startPosition;
         this.endPosition = endPosition;
         this.bulletSpeed = bulletSpeed;
         this.index = index;
+        this.monster = monster;
         transform.position = startPosition;
         isMove = true;
         Restore = false;
@@ -40,7 +43,7 @@ public class Fireball : MonoBehaviour, IAutoRestoreChecker
             if (maxDistance < 0.5f)
             {
                 FireExplosionFactory.Instance.CreateFireExplosion(endPosition);
-                MonsterSystem.OnAttackPlayer(Define.SkillType.ShootFireballs, index);
+                MonsterSystem.OnAttackPlayer(monster, Define.SkillType.ShootFireballs, index);
                 // Clearing isMove makes the hit fire only once per Init.
                 isMove = false;
                 Restore = true;

@@ -16,7 +16,7 @@ public class FireballFactory : MonoBehaviour
         this.pool = this.GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public Fireball CreateFireball(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index)
+    public Fireball CreateFireball(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index, BaseMonster monster)
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
@@ -24,7 +24,7 @@ public class FireballFactory : MonoBehaviour
         if (fireball == null) fireball = g.AddComponent<Fireball>();
         g.SetActive(true);
         // Init also resets Restore, which a reused pooled fireball needs before it can fly again.
-        fireball.Init(startPosition, endPosition, bulletSpeed, index);
+        fireball.Init(startPosition, endPosition, bulletSpeed, index, monster);
         r.Restore = fireball;
         return fireball;
     }

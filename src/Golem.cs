@@ -122,11 +122,11 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
 
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
         // Both lists are cleared and refilled on each throw, so an index from an older throw may
         // be past the end.
-        if (stoneRedCircles != null)
+        if (monster == this && stoneRedCircles != null)
         {
             if (index < stoneRedCircles.Count)
             {
@@ -136,9 +136,9 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         }
     }
 
-    private void MonsterSystem_EventStoneRedCircleExpand(int index)
+    private void MonsterSystem_EventStoneRedCircleExpand(BaseMonster monster, int index)
     {
-        if (stoneRedCircles != null)
+        if (monster == this && stoneRedCircles != null)
         {
             if (index < stoneRedCircles.Count)
                 stoneRedCircles[index].RedCircleExpand(stonesRedCircleTime);
@@ -666,7 +666,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
             StoneRedCircle stoneRedCircle = StoneRedCircleFactory.Instance.CreateStoneRedCircle((float)skillReference.IntervalTime, strikePosition, radius);
             stoneRedCircles.Add(stoneRedCircle);
             stonesPosition.Add(strikePosition);
-            MonsterSystem.OnStoneRedCircleExpand(i);
+            MonsterSystem.OnStoneRedCircleExpand(this, i);
         }
     }
 
@@ -697,7 +697,7 @@ public class Golem : BaseMonster, IAutoRestoreChecker
         for (int i = 0; i < stonesPosition.Count; i++)
         {
             Vector3 stonePosition = stonesPosition[i];
-            StoneFactory.Instance.CreateStone(rightHand.position, stonePosition, skillReference.SpeedPercent / 1000f, i);
+            StoneFactory.Instance.CreateStone(rightHand.position, stonePosition, skillReference.SpeedPercent / 1000f, i, this);
         }
     }
 

@@ -7,7 +7,7 @@ using DG.Tweening;
 /// </summary>
 public class Meteorite : MonoBehaviour, IAutoRestoreChecker
 {
-    public void Init(Vector3 startPosition, Vector3 endPosition, int index)
+    public void Init(Vector3 startPosition, Vector3 endPosition, int index, BaseMonster monster)
     {
         Restore = false;
         transform.position = startPosition;
@@ -15,7 +15,7 @@ public class Meteorite : MonoBehaviour, IAutoRestoreChecker
         transform.DOMove(endPosition, 0.2f).OnComplete(() =>
         {
             FireExplosionFactory.Instance.CreateFireExplosion(endPosition);
-            MonsterSystem.OnAttackPlayer(Define.SkillType.SummonMeteorites, index);
+            MonsterSystem.OnAttackPlayer(monster, Define.SkillType.SummonMeteorites, index);
             Restore = true;
         });
     }

@@ -16,7 +16,7 @@ public class MeteoriteFactory : MonoBehaviour
         this.pool = this.GetComponent<U3DAutoRestoreObjectPool>();
     }
 
-    public Meteorite CreateMeteorite(Vector3 startPosition, Vector3 endPosition, int index)
+    public Meteorite CreateMeteorite(Vector3 startPosition, Vector3 endPosition, int index, BaseMonster monster)
     {
         IAutoRestoreObject<GameObject> r = this.pool.Take();
         GameObject g = r.Get();// 从池子里面获取对象
@@ -25,7 +25,7 @@ public class MeteoriteFactory : MonoBehaviour
         g.SetActive(true);
         // Init places the meteorite at startPosition and starts its fall, so the factory sets no
         // position.
-        meteorite.Init(startPosition, endPosition, index);
+        meteorite.Init(startPosition, endPosition, index, monster);
         r.Restore = meteorite;
         return meteorite;
     }

@@ -16,10 +16,10 @@ public class MonsterSystem : MonoBehaviour
     public static List<BaseMonster> Monsters = new List<BaseMonster>();
     public static List<TurtleShellHp> TurtleShellHp = new List<TurtleShellHp>();
     public static event UnityAction<MonsterReference, float, int> EventRefreshBossHp;
-    public static event UnityAction<int, int> EventAttackPlayer;
-    public static event UnityAction<int> EventMeteoriteRedCircleExpand;
-    public static event UnityAction<int> EventFireballRedCircleExpand;
-    public static event UnityAction<int> EventStoneRedCircleExpand;
+    public static event UnityAction<BaseMonster, int, int> EventAttackPlayer;
+    public static event UnityAction<BaseMonster, int> EventMeteoriteRedCircleExpand;
+    public static event UnityAction<BaseMonster, int> EventFireballRedCircleExpand;
+    public static event UnityAction<BaseMonster, int> EventStoneRedCircleExpand;
     public static event Action<BaseMonster, BasePlayer, int, Vector3, Define.BloodType> EventAttacked;
     public static event UnityAction<BaseMonster, BasePlayer, int, Define.BloodType> EventSkillAttacked;
     public static event UnityAction<BaseMonster> EventSpitSnowball;
@@ -32,24 +32,24 @@ public class MonsterSystem : MonoBehaviour
         EventRefreshBossHp?.Invoke(reference, currentHp, hp);
     }
 
-    public static void OnAttackPlayer(int skillType, int index)
+    public static void OnAttackPlayer(BaseMonster monster, int skillType, int index)
     {
-        EventAttackPlayer?.Invoke(skillType, index);
+        EventAttackPlayer?.Invoke(monster, skillType, index);
     }
 
-    public static void OnMeteoriteRedCircleExpand(int index)
+    public static void OnMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
-        EventMeteoriteRedCircleExpand?.Invoke(index);
+        EventMeteoriteRedCircleExpand?.Invoke(monster, index);
     }
 
-    public static void OnFireballRedCircleExpand(int index)
+    public static void OnFireballRedCircleExpand(BaseMonster monster, int index)
     {
-        EventFireballRedCircleExpand?.Invoke(index);
+        EventFireballRedCircleExpand?.Invoke(monster, index);
     }
 
-    public static void OnStoneRedCircleExpand(int index)
+    public static void OnStoneRedCircleExpand(BaseMonster monster, int index)
     {
-        EventStoneRedCircleExpand?.Invoke(index);
+        EventStoneRedCircleExpand?.Invoke(monster, index);
     }
 
     public static void OnAttacked(BaseMonster monster, BasePlayer player, int attack, Vector3 position,

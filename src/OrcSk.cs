@@ -143,10 +143,10 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
         MonsterSystem.EventSkillAttacked -= MonsterSystem_EventSkillAttacked;
     }
 
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
         // Indices beyond this orc's own red-circle list are ignored.
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].CheckRestore();
 
@@ -158,9 +158,9 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
     /// <summary>
     /// 放大陨石红圈大小
     /// </summary>
-    private void MonsterSystem_EventMeteoriteRedCircleExpand(int index)
+    private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             // Expands over the same time span that runs until the meteorites appear.
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
@@ -739,7 +739,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
                         meteoritesPosition.Add(position);
 
                         //通知播放魔法阵扩大的动画
-                        MonsterSystem.OnMeteoriteRedCircleExpand(i);
+                        MonsterSystem.OnMeteoriteRedCircleExpand(this, i);
                     }
 
                     //新手引导
@@ -1286,7 +1286,7 @@ public class OrcSk : BaseMonster, IAutoRestoreChecker
             Vector3 createPosition = new Vector3(v.x + 2, v.y + 4, v.z);
 
             //陨石创建中心地点
-            MeteoriteFactory.Instance.CreateMeteorite(createPosition, v, i);
+            MeteoriteFactory.Instance.CreateMeteorite(createPosition, v, i, this);
         }
     }
 

@@ -111,10 +111,10 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 	}
 
     //攻击玩家
-    private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+    private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
     {
         //判断是否是自己的技能
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             //检查是否回收
             meteoriteRedCircles[index].CheckRestore();
@@ -124,11 +124,11 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
     }
 
     //陨石红圈放大
-    private void MonsterSystem_EventMeteoriteRedCircleExpand(int index)
+    private void MonsterSystem_EventMeteoriteRedCircleExpand(BaseMonster monster, int index)
     {
         // The index is a position in this monster's own circle list. Indices past its end are
         // ignored.
-        if (meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
+        if (monster == this && meteoriteRedCircles != null && index < meteoriteRedCircles.Count)
         {
             meteoriteRedCircles[index].RedCircleExpand(meteoritesRedCircleTime);
         }
@@ -706,7 +706,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
 
                         meteoritesPosition.Add(position);
 
-                        MonsterSystem.OnMeteoriteRedCircleExpand(i);
+                        MonsterSystem.OnMeteoriteRedCircleExpand(this, i);
                     }
                     break;
                 //践踏
@@ -1037,7 +1037,7 @@ public class Shadow : BaseMonster, IAutoRestoreChecker
         {
             Vector3 position = meteoritesPosition[i];
 
-            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i);
+            MeteoriteFactory.Instance.CreateMeteorite(new Vector3(position.x + 2, position.y + 4, position.z), position, i, this);
         }
 
     }

@@ -96,7 +96,7 @@ public class Snowman : BaseMonster, IAutoRestoreChecker
 	/// </summary>
 	/// <param name="skillType">技能类型</param>
 	/// <param name="index">怪物数据索引</param>
-	private void MonsterSystem_EventAttackPlayer(int skillType, int index)
+	private void MonsterSystem_EventAttackPlayer(BaseMonster monster, int skillType, int index)
 	{
 	}
 

@@ -10,14 +10,16 @@ public class Stone : MonoBehaviour, IAutoRestoreChecker {
 	private Vector3 endPosition;
 	private float bulletSpeed;
 	private int index;
+	private BaseMonster monster;
 
 	public bool Restore { get; private set; }
 
-	public void Init(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index) {
+	public void Init(Vector3 startPosition, Vector3 endPosition, float bulletSpeed, int index, BaseMonster monster) {
 		this.startPosition = startPosition;
 		this.endPosition = endPosition;
 		this.bulletSpeed = bulletSpeed;
 		this.index = index;
+		this.monster = monster;
 		transform.position = startPosition;
 		isMove = true;
 		Restore = false;
@@ -41,7 +43,7 @@ public class Stone : MonoBehaviour, IAutoRestoreChecker {
 			// only once.
 			if (distance < 0.5f) {
 				FireExplosionFactory.Instance.CreateFireExplosion(endPosition);
-				MonsterSystem.OnAttackPlayer(208, index);
+				MonsterSystem.OnAttackPlayer(monster, 208, index);
 				isMove = false;
 				Restore = true;
 			}
