@@ -618,6 +618,9 @@ public class TurtleShell : BaseMonster, Com.ObjectPool.Pool.IAutoRestoreChecker
             switch (skillReference.SkillType)
             {
                 case Define.SkillType.Stomp:
+                    // The shell has no stomp of its own, so the countdown is armed and the next
+                    // skill is rolled once the cycle has passed, whether the stomp is skipped or not.
+                    isCanCountdown = true;
                     targetPlayer = PlayerSystem.GetMinRangePlayer(transform.position);
                     // The Stomp skill is used only when the nearest player is within Radius plus
                     // the collider radius scaled by the shell's X scale. Otherwise the rest of
