@@ -697,7 +697,7 @@ public class PlayerSystem
 
     public static void OnRefreshSelectSkin(int skinID)
     {
-        EventRefreshSelectSkin.Invoke(skinID);
+        EventRefreshSelectSkin?.Invoke(skinID);
     }
 
     public static void OnRefreshSkin()
@@ -712,7 +712,7 @@ public class PlayerSystem
 
     public static void OnPlayBuffEffects(List<BuffItem> buffItems)
     {
-        EventPlayBuffEffects.Invoke(buffItems);
+        EventPlayBuffEffects?.Invoke(buffItems);
     }
 
     public static void OnRefreshMainPanel()
@@ -732,17 +732,17 @@ public class PlayerSystem
 
     public static void OnNoviceGuideClickWeaponsButton()
     {
-        EventNoviceGuideClickWeaponsButton.Invoke();
+        EventNoviceGuideClickWeaponsButton?.Invoke();
     }
 
     public static void OnNoviceGuideClickUpgradeWeaponButton()
     {
-        EventNoviceGuideClickUpgradeWeaponButton.Invoke();
+        EventNoviceGuideClickUpgradeWeaponButton?.Invoke();
     }
 
     public static void OnNoviceGuideClickChangeWeaponButton()
     {
-        EventNoviceGuideClickChangeWeaponButton.Invoke();
+        EventNoviceGuideClickChangeWeaponButton?.Invoke();
     }
 
     public static void OnShowMainDail(bool isShow)
