@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using ServerBase.Config;
@@ -1815,7 +1816,7 @@ public class PlayerSystem
     {
         // Requires the key to have been written by SetLastBarbecueTime. InitGameData writes a 1970
         // value on first launch for this reason.
-        return Convert.ToDateTime(PlayerPrefs.GetString("LastBarbecueTime"));
+        return Convert.ToDateTime(PlayerPrefs.GetString("LastBarbecueTime"), CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -1825,8 +1826,9 @@ public class PlayerSystem
     public static void SetLastBarbecueTime(DateTime lastBarbecueTime)
     {
         LastBarbecueTime = lastBarbecueTime;
-        // Formatted with the current culture. GetLastBarbecueTime parses it back the same way.
-        PlayerPrefs.SetString("LastBarbecueTime", lastBarbecueTime.ToString());
+        // Formatted with the invariant culture, and GetLastBarbecueTime parses it back the same
+        // way, so a change of the device's language between launches still reads it.
+        PlayerPrefs.SetString("LastBarbecueTime", lastBarbecueTime.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -1886,7 +1888,7 @@ public class PlayerSystem
         }
         else
         {
-            return Convert.ToDateTime(value);
+            return Convert.ToDateTime(value, CultureInfo.InvariantCulture);
         }
     }
 
@@ -1896,9 +1898,9 @@ public class PlayerSystem
     /// <param name="dateTime"></param>
     public static void SetLastRandomDailyMissionsTime(DateTime dateTime)
     {
-        // Formatted with the current culture. GetLastRandomDailyMissionsTime parses it back the
-        // same way, so both need the same culture.
-        string value = Convert.ToString(dateTime);
+        // Formatted with the invariant culture. GetLastRandomDailyMissionsTime parses it back the
+        // same way, whatever the device's language.
+        string value = Convert.ToString(dateTime, CultureInfo.InvariantCulture);
         PlayerPrefs.SetString("LastRandomDailyMissionsTime", value);
     }
 
@@ -2013,8 +2015,8 @@ public class PlayerSystem
     /// <param name="dateTime"></param>
     public static void SetLastSignTime(DateTime dateTime)
     {
-        // Formatted with the current culture. GetLastSignTime parses it back the same way.
-        string value = dateTime.ToString();
+        // Formatted with the invariant culture. GetLastSignTime parses it back the same way.
+        string value = dateTime.ToString(CultureInfo.InvariantCulture);
         PlayerPrefs.SetString("LastSignTime", value);
     }
 
@@ -2029,12 +2031,12 @@ public class PlayerSystem
         if (string.IsNullOrEmpty(value))
         {
             DateTime dateTime = new DateTime(1970, 1, 1);
-            value = dateTime.ToString();
+            value = dateTime.ToString(CultureInfo.InvariantCulture);
         }
 
         // A missing key falls back to 1970. It is formatted and parsed through the same
-        // current-culture path, so the fallback always parses.
-        return DateTime.Parse(value);
+        // invariant-culture path, so the fallback always parses.
+        return DateTime.Parse(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -2103,8 +2105,8 @@ public class PlayerSystem
     public static void SetApplicationQuitTime(DateTime applicationQuitTime)
     {
         ApplicationQuitTime = applicationQuitTime;
-        // Formatted with the current culture. GetApplicationQuitTime parses it back the same way.
-        PlayerPrefs.SetString("ApplicationQuitTime", ApplicationQuitTime.ToString());
+        // Formatted with the invariant culture. GetApplicationQuitTime parses it back the same way.
+        PlayerPrefs.SetString("ApplicationQuitTime", ApplicationQuitTime.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -2115,7 +2117,7 @@ public class PlayerSystem
     {
         // Requires the key to have been written by SetApplicationQuitTime, which InitGameData does
         // on first launch.
-        return DateTime.Parse(PlayerPrefs.GetString("ApplicationQuitTime"));
+        return DateTime.Parse(PlayerPrefs.GetString("ApplicationQuitTime"), CultureInfo.InvariantCulture);
     }
     #endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,7 +28,7 @@ public class MenuTests
     /// <summary>Saves the time minutes from now under key, as the game writes times.</summary>
     private static void SaveTime(string key, double minutes)
     {
-        PlayerPrefs.SetString(key, DateTime.Now.AddMinutes(minutes).ToString());
+        PlayerPrefs.SetString(key, DateTime.Now.AddMinutes(minutes).ToString(CultureInfo.InvariantCulture));
     }
 
     [Fact]
@@ -224,6 +225,26 @@ public class MenuTests
         PlayerPrefs.SetInt("OfflineLevel", 2);
         Reopen();
         Assert.Equal("200", Play.Screen("Canvas/OfflinePanel/Gold"));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void SavedTimesStillReadAfterTheDeviceLanguageChanges()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Launch();
+            PlayerSystem.SetApplicationQuitTime(DateTime.Now.AddMinutes(-30));
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Reopen();
+            Assert.Equal("60", Play.Screen("Canvas/OfflinePanel/Gold"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Play.NoErrors();
     }
 
