@@ -57,15 +57,15 @@ public class MainPlayer : MonoBehaviour
         if (sword != null)
         {
             // Runs every frame on whatever model is held in sword, including darts, staff, spear
-            // and axe. It overrides the position and rotation that SetContent gave them.
+            // and axe, and holds it at the offset SetContent gives the sword of that grade.
             if (weaponGrade == 0)
             {
-                sword.transform.localPosition = Vector3.zero;
+                sword.transform.localPosition = new Vector3(0, 0.02f, 0);
                 sword.transform.localEulerAngles = Vector3.zero;
             }
             else
             {
-                sword.transform.localPosition = new Vector3(0, 0.02f, 0);
+                sword.transform.localPosition = Vector3.zero;
                 sword.transform.localEulerAngles = Vector3.zero;
             }
         }

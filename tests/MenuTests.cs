@@ -133,6 +133,9 @@ public class MenuTests
         Transform[] armed = GameObject.Find("Player").GetComponentsInChildren<Transform>();
         Assert.Contains(armed, t => t.name == "Sword");
         Assert.DoesNotContain(armed, t => t.name == "Bow");
+        // The grade-0 sword stays at the hand offset it was given, frame after frame.
+        Play.Run("wait 0.1");
+        Assert.Equal(new Vector3(0, 0.02f, 0), armed.First(t => t.name == "Sword").localPosition);
         Play.Run("tap " + Menu + "WeaponPanel/ChangeWeaponButton");
         Assert.Equal(1, PlayerSystem.GetWeaponID());
 
