@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -185,7 +186,7 @@ public class PanelTests
         Assert.Equal("Day 1", Play.Screen(Days + "0/Title"));
         Play.Run("tap Canvas/SignPanel/GetButton");
         Assert.Equal(1, Play.Saved("SignDays"));
-        Assert.Equal(DateTime.Today, DateTime.Parse(PlayerPrefs.GetString("LastSignTime")).Date);
+        Assert.Equal(DateTime.Today, DateTime.Parse(PlayerPrefs.GetString("LastSignTime"), CultureInfo.InvariantCulture).Date);
         Assert.True(Play.Shown(Days + "0/Received"));
         Assert.False(Play.Shown(Days + "1/Received"));
         Assert.False(Play.Shown("Canvas/SignPanel/GetButton"));
@@ -198,7 +199,7 @@ public class PanelTests
     [Fact]
     public void ClaimedMissionsStayClaimedAndSignInRestartsAfterTheLastDay()
     {
-        Play.Launch("DailyMission9=7", "IsGetDailyMissionReward9=1", "SignDays=7", "LastSignTime=" + DateTime.Now.AddDays(-1));
+        Play.Launch("DailyMission9=7", "IsGetDailyMissionReward9=1", "SignDays=7", "LastSignTime=" + DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
         UIManager.ShowPanel<DailyMissionPanel>();
         Assert.False(Play.Shown(Missions + "2/GetButton"));
         Assert.True(Play.Shown(Missions + "2/Completed"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -12,14 +13,14 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    /// <summary>What a launched game has saved (the first launch's defaults), missions rolled today.</summary>
+    /// <summary>What a launched game has saved (the first launch's defaults, times as the game writes them), missions rolled today.</summary>
     public static readonly string[] Launched =
     {
         "IsInitGameData=1", "IsSecondInitGameData=1", "WeaponID=1", "Weapon1=1", "Stage=1", "GrillStageLevel=1",
-        "LastBarbecueTime=" + new DateTime(1970, 1, 1), "EnergyLevel=1", "DamageLevel=1", "OfflineLevel=1",
-        "ApplicationQuitTime=" + DateTime.Now, "Skin101=1", "SelectSkin=101", "IsAudio=1", "IsVibrate=1",
+        "LastBarbecueTime=" + new DateTime(1970, 1, 1).ToString(CultureInfo.InvariantCulture), "EnergyLevel=1", "DamageLevel=1", "OfflineLevel=1",
+        "ApplicationQuitTime=" + DateTime.Now.ToString(CultureInfo.InvariantCulture), "Skin101=1", "SelectSkin=101", "IsAudio=1", "IsVibrate=1",
         "IsCompleteNoviceGuideStage=1", "IsCompleteNoviceGuideUpgradeWeapon=1", "IsCompleteNoviceGuideChangeWeapon=1",
-        "PlayerName=Hero", "DailyMissionIDs=1,3,9", "LastRandomDailyMissionsTime=" + DateTime.Now,
+        "PlayerName=Hero", "DailyMissionIDs=1,3,9", "LastRandomDailyMissionsTime=" + DateTime.Now.ToString(CultureInfo.InvariantCulture),
     };
 
     /// <summary>
